@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// In ping-pong mode, (1+sin)/2 swings the position between toPos (sin -1) and fromPos (sin 1).
+/// With isOnce, speed 2 and times 4, the object disables after 2 seconds.
+/// </summary>
+public class MyTweenPosition : MonoBehaviour {
+	
+	public bool isOnce = false;
+	public bool isPingPong = false;
+	private float value = 0;
+	
+	[SerializeField]
+	private Vector3 fromPos = Vector3.zero;
+	[SerializeField]
+	private Vector3 toPos = Vector3.zero;
+	[SerializeField]
+	private int times = 4;
+	
+	private Vector3 origin;
+	
+	private bool isInit = false;
+	
+	void Start () {
+		origin = transform.localPosition;
+		isInit = true;
+	}
+	
+	void Update () {
+		if(isPingPong){
+			value += speed * Time.deltaTime;
+			
+			Vector3 sub = fromPos - toPos;	
+			transform.localPosition =  toPos + ((1+Mathf.Sin(value)) * 0.5f) * sub;
+			
+			if(isOnce && value > times){
+				gameObject.SetActive(false);
+			}
+			
+		}else if(isChangeSize){
+			
+			if(transform.localPosition.AlmostEquals(toPos,speed * Time.deltaTime * 5)){
+				isChangeSize = false;
+			}	
+			// Outside ping-pong mode, all three axes move equally. Movement stops once within
+			// speed*dt*5 of toPos, and the direction comes from OnEnable.
+			transform.localPosition += speed * sign * Time.deltaTime * Vector3.one;
+		}
+	}
+	
+	private bool isChangeSize = false;
+	private float sign = 1;
+	public float speed;
+	
+	void OnEnable(){
+		// Skipped before Start has run, so the first enable neither resets nor starts the move.
+		if(isInit){
+			if(isOnce){
+				value = 0;
+				transform.localPosition = fromPos;
+			}
+			if(!isPingPong){
+				isChangeSize = true;
+				sign = transform.localPosition.magnitude > toPos.magnitude ? -1 : 1;
+			}
+		}
+	}
+}
