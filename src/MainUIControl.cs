@@ -328,18 +328,20 @@ public class MainUIControl : MonoBehaviour
         }
     }
 
-    public void OnSetActive (bool isOpen, bool isShow = true)
+    public void OnSetActive (bool? isOpen = null, bool isShow = true, bool isHideExp = false)
     {
-        if (isOpen)
+        // Without isOpen, isShow opens or closes both; isHideExp has no element to hide yet.
+        bool open = isOpen ?? isShow;
+        if (open)
             OnResumeMainUI ();
         else
             OnPauseMainUI ();
 
         // When closing, isShow decides whether the HUD stays visible; input is blocked either way.
-        bool isActive = isOpen ? true : isShow;
+        bool isActive = open ? true : isShow;
 		m_MainUIAlpha.alpha = isActive ? 1 : 0;
-		m_MainUIAlpha.interactable = isOpen;
-		m_MainUIAlpha.blocksRaycasts = isOpen;
+		m_MainUIAlpha.interactable = open;
+		m_MainUIAlpha.blocksRaycasts = open;
     }
 
     void OnShowGameTime ()

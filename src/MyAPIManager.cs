@@ -37,6 +37,10 @@ public class MyAPIManager : MonoBehaviour {
     [SerializeField]
     private bool isUseHTTPS;
 
+    //server address set by the boot scene; when given, the fixed addresses below are not used
+    [SerializeField]
+    private string m_ServerURL;
+
     private GameObject m_CanvasNatErrorUI;
 
     private Coroutine m_ReConnectCoroutine;
@@ -50,6 +54,12 @@ public class MyAPIManager : MonoBehaviour {
 	// Use this for initialization
 	public void Init (ServerMode server_mode)
     {
+        if (!string.IsNullOrEmpty(m_ServerURL))
+        {
+            m_apiURL = m_ServerURL;
+            m_downloadURL = new System.Uri(new System.Uri(m_ServerURL), "/patches/").ToString();
+            return;
+        }
         switch (server_mode)
         {            
             case ServerMode.ReleaseServer:

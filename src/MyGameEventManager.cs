@@ -190,6 +190,24 @@ public class MyGameEventManager
         m_MyTaskManagerControl.TaskEventTrigger(eventID);
     }
 
+    public enum EventType
+    {
+        BOSS_ANIM_NOTIFY,
+    }
+
+    public enum GameButton
+    {
+        PrevPage, NextPage
+    }
+
+    /// <summary>
+    /// No quest or listener waits on these events yet, so they are only logged.
+    /// </summary>
+    public void NotifyTriggerEvent(EventType eventtype)
+    {
+        MyGameTools.ShowLog("NotifyTriggerEvent: " + eventtype);
+    }
+
     #endregion
 
     public void PushFB(string desc, Action<bool> callback)

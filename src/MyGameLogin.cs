@@ -192,7 +192,7 @@ public class MyGameLogin : MonoBehaviour
         {
             Caching.maximumAvailableDiskSpace = 512L * 1024L * 1024L;
             DownloadManager mDownloadManager = DownloadManager.Instance;
-            while(DownloadManager.IsInitFinished)
+            while(!DownloadManager.IsInitFinished)
             {
                 yield return null;
             }

@@ -13,6 +13,7 @@ public class SkillStaticData
     public enum SkillTriggerType
     {
         common          = 0,
+        none            = common,
         hitCount        = 1,        // 擊中幾次時發動
         attackerHalfHp        = 2,        // 攻擊者血量低於
         deffenderHalfHp       = 3,        // 受擊者血量低於

@@ -1,0 +1,142 @@
+// The typed commands: game time in fixed frames, clicks, virtual buttons and axes, animation
+// events, the Facebook stand-in's user, and the texts on screen.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using UnityStandardAssets.CrossPlatformInput;
+
+namespace Host
+{
+    public static class Commands
+    {
+        public const float Frame = 1f / 30f;
+
+        /// <summary>Runs one command line; false for quit.</summary>
+        public static bool Run(string line, TextWriter output)
+        {
+            string[] a = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+            if (a.Length == 0)
+            {
+                return true;
+            }
+            switch (a[0])
+            {
+                case "wait":
+                    Wait(float.Parse(a[1], CultureInfo.InvariantCulture));
+                    break;
+                case "click":
+                    Click(string.Join(" ", a.Skip(1)), output);
+                    break;
+                case "button":
+                    CrossPlatformInputManager.SetButtonDown(a[1]);
+                    Engine.Step(Frame);
+                    CrossPlatformInputManager.SetButtonUp(a[1]);
+                    Engine.Step(Frame);
+                    break;
+                case "axis":
+                    CrossPlatformInputManager.SetAxis(a[1], float.Parse(a[2], CultureInfo.InvariantCulture));
+                    break;
+                case "event":
+                    Event(a[1], a[2], a.Length > 3 ? a[3] : null, output);
+                    break;
+                case "fb":
+                    Facebook.Unity.FB.SetSignedInUser(a.Length > 1 ? a[1] : null);
+                    break;
+                case "texts":
+                    foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+                    {
+                        if (t.enabled && t.text.Length > 0)
+                        {
+                            output.WriteLine("  [" + t.gameObject.name + "] " + t.text);
+                        }
+                    }
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    output.WriteLine("unknown command: " + a[0]);
+                    break;
+            }
+            return !Application.isQuitRequested;
+        }
+
+        /// <summary>Runs that much game time in fixed frames.</summary>
+        public static void Wait(float seconds)
+        {
+            for (float t = 0; t < seconds - 0.0001f && !Application.isQuitRequested; t += Frame)
+            {
+                Engine.Step(Frame);
+            }
+        }
+
+        /// <summary>Clicks the active object of that name (a Button or Toggle), then runs a frame.</summary>
+        public static bool Click(string name, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                output.WriteLine("no active object named " + name);
+                return false;
+            }
+            bool handled = ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Engine.Step(Frame);
+            return handled;
+        }
+
+        /// <summary>An animation event: calls the method by name on the object's components.</summary>
+        public static void Event(string name, string method, string arg, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                output.WriteLine("no active object named " + name);
+                return;
+            }
+            bool called = false;
+            foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo m = b.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1));
+                if (m != null)
+                {
+                    object[] args = arg == null ? new object[0] : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+                    m.Invoke(b, args);
+                    called = true;
+                }
+            }
+            if (!called)
+            {
+                output.WriteLine("no method " + method + " on " + name);
+            }
+        }
+
+        static object Convert(string arg, Type type)
+        {
+            if (type.IsEnum)
+            {
+                return Enum.Parse(type, arg);
+            }
+            if (type == typeof(string) || type == typeof(object))
+            {
+                return arg;
+            }
+            return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>An active object by name or path, the first found.</summary>
+        public static GameObject Find(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go != null)
+            {
+                return go;
+            }
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+// The engine's part on scene loads: builds the named scene's objects when it becomes active.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        /// <summary>Resets the engine, builds the boot scene and listens to scene loads.</summary>
+        public static MyGameLogin Start(string serverUrl)
+        {
+            Engine.Reset();
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+            SceneManager.sceneLoaded += OnSceneLoaded;
+            return BootScene.Create(serverUrl);
+        }
+
+        static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            Debug.Log("[Scene] " + scene.name);
+        }
+    }
+}

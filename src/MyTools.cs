@@ -1,0 +1,4 @@
+// Imported by BubbleTalkUI; holds no types.
+namespace MyTools
+{
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Shared yield instructions, so coroutines do not allocate a new one on every wait.
+/// </summary>
+public static class Yielders
+{
+    static Dictionary<float, WaitForSeconds> m_WaitForSeconds = new Dictionary<float, WaitForSeconds>();
+    static WaitForEndOfFrame m_EndOfFrame = new WaitForEndOfFrame();
+
+    public static WaitForEndOfFrame EndOfFrame
+    {
+        get { return m_EndOfFrame; }
+    }
+
+    /// <summary>
+    /// One cached instance per distinct number of seconds.
+    /// </summary>
+    public static WaitForSeconds GetWaitForSeconds(float seconds)
+    {
+        WaitForSeconds wait;
+        if (!m_WaitForSeconds.TryGetValue(seconds, out wait))
+        {
+            wait = new WaitForSeconds(seconds);
+            m_WaitForSeconds.Add(seconds, wait);
+        }
+        return wait;
+    }
+}
