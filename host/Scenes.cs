@@ -12,12 +12,22 @@ namespace Host
             Engine.Reset();
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
+            StageScene.RegisterPrefabs();
             return BootScene.Create(serverUrl);
         }
 
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             Debug.Log("[Scene] " + scene.name);
+            if (scene.name == "Menu")
+            {
+                MenuScene.Create();
+            }
+            else
+            {
+                StageScene.Create(scene.name);
+            }
+            RankShopScene.Create(scene.name);
         }
     }
 }
