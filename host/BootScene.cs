@@ -78,7 +78,7 @@ namespace Host
             login.m_isPayment = true;
             login.m_isPassPayment = false;
             login.VersionText = Label("VersionText", r);
-            login.m_RegisterPage = Obj("RegisterPage", r);
+            login.m_RegisterPage = Obj("RegisterPage", scene.m_CanvasStartPageUI.transform);
             Btn("BtnGuest", login.m_RegisterPage.transform, login.OnBtnByGuest);
             Btn("BtnFacebook", login.m_RegisterPage.transform, login.OnBtnByFB);
             login.m_RegisterPage.SetActive(false);

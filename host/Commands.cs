@@ -50,7 +50,7 @@ namespace Host
                 case "texts":
                     foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                     {
-                        if (t.enabled && t.text.Length > 0)
+                        if (t.enabled && t.text.Length > 0 && Visible(t.transform))
                         {
                             output.WriteLine("  [" + t.gameObject.name + "] " + t.text);
                         }
@@ -63,6 +63,20 @@ namespace Host
                     break;
             }
             return !Application.isQuitRequested;
+        }
+
+        /// <summary>False under a faded-out canvas group, as a player would not see it.</summary>
+        static bool Visible(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                CanvasGroup g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.alpha <= 0f)
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         /// <summary>Runs that much game time in fixed frames.</summary>

@@ -22,7 +22,8 @@ namespace Game.Tests
         public static void Reset(string prefsFile = null)
         {
             Engine.Reset();
-            PlayerPrefs.FilePath = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
+            PlayerPrefs.FilePath = prefsFile ?? NewPrefsFile();
+            PlayerPrefs.Reload();
             MyLocalization.s_LocalizationMap.Clear();
             GameItemStaticDate.s_GameItemMap.Clear();
             TaskStaticDate.s_TaskMap.Clear();
@@ -36,6 +37,11 @@ namespace Game.Tests
             Facebook.Unity.FB.SetSignedInUser(null);
             Facebook.Unity.FB.LogOut();
             Application.isQuitRequested = false;
+        }
+
+        public static string NewPrefsFile()
+        {
+            return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");
         }
 
         /// <summary>Resets, then starts the game as the host does; returns the login object.</summary>

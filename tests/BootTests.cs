@@ -1,0 +1,70 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BootTests
+    {
+        [Fact]
+        public void BootLoadsTheTablesAndShowsTheStartAndRegisterPages()
+        {
+            World.Boot();
+            World.Wait(2);
+            Assert.True(StageStaticData.s_StageMap.ContainsKey(120001));
+            Assert.True(SkillStaticData.s_SkillMap.Count > 0);
+            Assert.True(MyLocalization.s_LocalizationMap.Count > 0);
+            Assert.Equal("1.0.0", GameObject.Find("VersionText").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.True(World.Shown("StartPageText"));
+            Assert.True(World.Shown("BtnGuest"));
+        }
+
+        [Fact]
+        public void GuestRegistersWatchesTheOpeningAndLogsInOnTheNextStart()
+        {
+            string prefs = World.NewPrefsFile();
+            World.Boot(prefs);
+            World.Wait(2);
+            Assert.True(World.Click("BtnGuest"));
+            World.Wait(2);
+            string account = PlayerSaveData.s_PlayerData.UserAccount;
+            Assert.NotEqual("", account);
+            Assert.True(Soomla.Store.SoomlaStore.Initialized);
+            Assert.Equal("OPMV", SceneManager.GetActiveScene().name);
+            World.Wait(75);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+            World.Boot(prefs);
+            World.Wait(4);
+            Assert.False(World.Shown("BtnGuest"));
+            Assert.Equal(account, (string)PlayerSaveData.s_PlayerData.UserAccount);
+            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void ALoginTheServerRefusesShowsTheGamesMessage()
+        {
+            World.Reset();
+            PlayerSaveData.s_PlayerData.UserAccount = "nobody";
+            PlayerSaveData.s_PlayerData.UserPassword = "wrong";
+            Host.Scenes.Start(World.Server.Url);
+            World.Wait(3);
+            Assert.Equal("Error: Server Data Not Found", World.MessageText());
+            Assert.NotEqual("Menu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void ProgressAndSettingsWrittenByTheGameSurviveARestart()
+        {
+            string prefs = World.NewPrefsFile();
+            World.Boot(prefs);
+            World.Wait(2);
+            PlayerSaveData.s_PlayerData.IsMute = true;
+            PlayerSaveData.s_PlayerData.OnUpdateRecord(120002);
+            World.Boot(prefs);
+            Assert.True(PlayerSaveData.s_PlayerData.IsMute);
+            Assert.Equal(120002, (int)PlayerSaveData.s_PlayerData.ProgressChapterID);
+            Assert.Equal("English", PlayerSaveData.s_PlayerData.Language);
+        }
+    }
+}
