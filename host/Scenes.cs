@@ -13,6 +13,7 @@ namespace Host
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
             StageScene.RegisterPrefabs();
+            EffectPrefabs.Register();
             return BootScene.Create(serverUrl);
         }
 
