@@ -262,9 +262,8 @@ public class AnimEventFuctions : MonoBehaviour {
         yield return new WaitForSeconds(continueTime);
         OnSetSpAbilityFX(false);
         yield return new WaitForSeconds(cdTime);
-        // Clears nothing before restarting, so crtnSpAbilityAuto still holds this coroutine and
-        // OnSetSpAbilityAuto returns early. In this loop, later cycles are never scheduled unless
-        // the handle is cleared.
+        // Clears the handle first, so OnSetSpAbilityAuto schedules the next cycle.
+        crtnSpAbilityAuto = null;
         OnSetSpAbilityAuto();
     }
 

@@ -78,15 +78,15 @@ public class CharacterControl : IGameCharacter
     {
         // The current aggro target is kept while it stays in range and within 178 degrees, so the
         // lock does not flip to a slightly nearer enemy.
-        if (mainAttackEvent.IsInRange(m_AttackObject) && mainAttackEvent.IsInAngle(m_AttackObject.transform, 178f))
+        if (m_AttackObject != null && mainAttackEvent.IsInRange(m_AttackObject, radius) && mainAttackEvent.IsInAngle(m_AttackObject.transform, 178f))
         {
             return m_AttackObject;
         }
         else
         {            
-            // GetComponent runs on the result without a null check, so an empty range is not
-            // handled here, unlike GetFrontEnemy.
-            return mainAttackEvent.GetNearestEnemy(180f).GetComponent<EnemyControl>();
+            // An empty range gives null.
+            GameObject nearest = mainAttackEvent.GetNearestEnemy(180f);
+            return nearest == null ? null : nearest.GetComponent<EnemyControl>();
         }
     }
 

@@ -369,13 +369,13 @@ public class EnemyControl : IMyGameObject
         // again after a respawn.
         if (this.CompareTag("Death"))
         {
-            if (this is EnemyControl)
-            {
-                this.tag = "Enemy";
-            }
-            else if (this is Trap)
+            if (this is Trap)
             {
                 this.tag = "Trap";
+            }
+            else if (this is EnemyControl)
+            {
+                this.tag = "Enemy";
             }
         }
         m_AISys.ResetAI();

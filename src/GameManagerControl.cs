@@ -1557,7 +1557,7 @@ public class GameManagerControl : MonoBehaviour {
             questRecord = string.Empty;
         }
         // Each entry is totalTime rounded to whole seconds and followed by a comma.
-        questRecord += totalTime.ToString("N0") + ",";
+        questRecord += totalTime.ToString("F0", System.Globalization.CultureInfo.InvariantCulture) + ",";
     }
     private void OnSetDeathRecord() {
         // Contains is used here while OnSetQuestRecord compares for equality. Both clear the
@@ -1565,7 +1565,7 @@ public class GameManagerControl : MonoBehaviour {
         if (deathRecord.Contains("null")) {
             deathRecord = string.Empty;
         }
-        deathRecord += totalTime.ToString("N0") + ",";
+        deathRecord += totalTime.ToString("F0", System.Globalization.CultureInfo.InvariantCulture) + ",";
     }
 
     /// <summary>

@@ -31,10 +31,10 @@ public class Skill : MonoBehaviour {
 
 	public int SkillID { 
 		get {
-			// For an object tagged "player", the special-table ID replaces the stored ID whenever
+			// For an object tagged "Player", the special-table ID replaces the stored ID whenever
 			// the ability flag is set, so every lookup below (CD, animation, trigger, effects)
 			// uses the substituted skill while it holds.
-			if(m_master.tag.Equals("player")&&(m_master as CharacterControl).CharacterStatus.fightAbi.isSpExtraDmg){
+			if(m_master.tag.Equals("Player")&&(m_master as CharacterControl).CharacterStatus.fightAbi.isSpExtraDmg){
 				MyGameTools.ShowLog(string.Format("爆氣效果：技能增強{0} >> {1}",m_SkillID,SpSkillID));
 					return SpSkillID;
 			}else {

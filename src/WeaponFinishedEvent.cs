@@ -152,7 +152,8 @@ public class WeaponFinishedEvent : MonoBehaviour
             else if (SkillStaticData.s_SkillMap[parameter.SkillID].SkillTarget == 2)
             {
                 // Distance is in basic attack range units plus the player's model radius.
-                target = m_Master.Player.FindAttackObject(Radius).gameObject;
+                EnemyControl found = m_Master.Player.FindAttackObject(Radius);
+                target = found == null ? null : found.gameObject;
                 
             }
         }

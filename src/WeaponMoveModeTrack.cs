@@ -54,7 +54,7 @@ public class WeaponMoveModeTrack : MonoBehaviour , IWeeponMoveMode
 		if(MasterWeapon.m_Target == null)
 		{
 			GameObject m_obj = MyGameTools.GetAsset("WeaponMoveMode_Default","WeaponMoveMode",false);
-			MasterWeapon.m_moveTr = MyGameTools.AddChild(m_obj,this.transform,true).transform;
+			MasterWeapon.m_moveTr = MyGameTools.AddChild(m_obj,MasterWeapon.transform,true).transform;
 			MasterWeapon.m_moveMode = MasterWeapon.m_moveTr.GetComponent<IWeeponMoveMode>();
 			MasterWeapon.m_moveMode.StartMove(Move);
 			Destroy(this.gameObject);

@@ -416,9 +416,9 @@ public class WeaponValidEvent : MonoBehaviour
                 }
                 else if (SkillStaticData.s_SkillMap[parameter.SkillID].SkillTarget == 2)
                 {
-                    // If no object is found within attackdis, FindAttackObject may return null and
-                    // this line would throw.
-                    target = m_Master.Player.FindAttackObject(attackdis).gameObject;
+                    // FindAttackObject returns null when no object is found within attackdis.
+                    EnemyControl found = m_Master.Player.FindAttackObject(attackdis);
+                    target = found == null ? null : found.gameObject;
                 }
             }
         }
