@@ -9,10 +9,12 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            using (GameServer.Server server = GameServer.Server.Start())
+            // The server stand-in keeps its accounts beside the save, so a second start can log in.
+            string state = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(UnityEngine.PlayerPrefs.FilePath)), "GameServer.json");
+            using (GameServer.Server server = GameServer.Server.Start(state))
             {
                 Scenes.Start(server.Url);
-                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, event <name> <method> [arg], fb <user id>, texts, quit");
+                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, key <KeyCode>, event <name> <method> [arg], fb <user id>, texts, sounds, quit");
                 string line;
                 while (!UnityEngine.Application.isQuitRequested && (line = Console.ReadLine()) != null)
                 {

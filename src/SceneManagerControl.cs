@@ -274,7 +274,8 @@ public class SceneManagerControl : MonoBehaviour
         
         int StageID = PlayerSaveData.s_PlayerData.NowChapterID;
         m_NowChapter = StageStaticData.s_StageMap[StageID].Chapter;
-        IsFreeTrialStage = false;
+        // A reload (a retry) keeps a free trial's limit.
+        if (!isRe) IsFreeTrialStage = false;
 
         StartCoroutine(ILoadScene(StageID, isRe));
     }

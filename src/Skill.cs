@@ -24,6 +24,10 @@ public class Skill : MonoBehaviour {
 	private Dictionary<int,int> m_SpSkillTable;
 	private List<Weapon> m_WeaponList = new List<Weapon>();
 
+	public Skill()
+	{
+	}
+
 	public Skill(MonoBehaviour master,int skillID)
 	{
 		Init(master,skillID);

@@ -1,7 +1,8 @@
 // Stand-in for the game's server (a plain local substitute, not the real service): answers on
 // 127.0.0.1 the POST envelope {"serviceName", "methodName", "parameters": [...]} that MyAPIManager
 // sends, with in-memory accounts, FB binding, chapter records, ranks, nick names and store prices.
-// Purchase verification always refuses. Nothing is kept after Stop.
+// Purchase verification always refuses. Nothing is kept after Stop, unless Start is given a state
+// file: then accounts and runs are read from it and written back after each request.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -66,6 +67,14 @@ namespace GameServer
         readonly List<Run> m_Runs = new List<Run>();
         readonly HttpListener m_Listener;
         readonly Thread m_Thread;
+        string m_StateFile;
+
+        class State
+        {
+            public List<Account> Accounts = new List<Account>();
+            public List<Run> Runs = new List<Run>();
+        }
+        static readonly JsonSerializerOptions s_StateJson = new JsonSerializerOptions { IncludeFields = true };
 
         public string Url { get; private set; }
 
@@ -75,6 +84,20 @@ namespace GameServer
             Url = "http://127.0.0.1:" + port + ApiPath;
             m_Thread = new Thread(Loop) { IsBackground = true, Name = "GameServer" };
             m_Thread.Start();
+        }
+
+        /// <summary>Starts with the accounts and runs kept in stateFile (created on the first request).</summary>
+        public static Server Start(string stateFile)
+        {
+            Server server = Start();
+            server.m_StateFile = stateFile;
+            if (File.Exists(stateFile))
+            {
+                State state = JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), s_StateJson);
+                server.m_Accounts.AddRange(state.Accounts);
+                server.m_Runs.AddRange(state.Runs);
+            }
+            return server;
         }
 
         public static Server Start()
@@ -165,6 +188,11 @@ namespace GameServer
             lock (m_Lock)
             {
                 reply = Answer(body);
+                if (m_StateFile != null)
+                {
+                    State state = new State { Accounts = m_Accounts, Runs = m_Runs };
+                    File.WriteAllText(m_StateFile, JsonSerializer.Serialize(state, s_StateJson));
+                }
             }
 
             byte[] bytes = Encoding.UTF8.GetBytes(reply.ToJsonString(s_Json));
@@ -413,7 +441,9 @@ namespace GameServer
             JsonObject reply = new JsonObject
             {
                 ["min_time_rank_top3"] = Rows(rows, 0, 3),
-                ["min_time_rank_top20"] = Rows(rows, 0, 20)
+                // The rest of the top 20 below the podium: the client moves any row ranked 1-3
+                // here to the podium as well, so repeating them would show a player twice.
+                ["min_time_rank_top20"] = Rows(rows, 3, 17)
             };
 
             int own = rows.FindIndex(r => r["user_id"].GetValue<string>() == user.Id.ToString());
