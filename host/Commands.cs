@@ -1,5 +1,5 @@
-// The typed commands: game time in fixed frames, clicks, virtual buttons and axes, animation
-// events, the Facebook stand-in's user, and the texts on screen.
+// The typed commands: game time in fixed frames, clicks, pointer drags and taps, virtual buttons and
+// axes, keys, animation events, the Facebook stand-in's user, the texts and images on screen and the sounds playing.
 using System;
 using System.Globalization;
 using System.IO;
@@ -44,6 +44,22 @@ namespace Host
                 case "event":
                     Event(a[1], a[2], a.Length > 3 ? a[3] : null, output);
                     break;
+                case "key":
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1]));
+                    Engine.Step(Frame);
+                    break;
+                case "pad":
+                    Pad(a[1], a.Length > 2 ? a[2] : null);
+                    break;
+                case "drag":
+                    Drag(a[1], float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture), output);
+                    break;
+                case "tap":
+                    Drag(a[1], 0, 0, output);
+                    break;
+                case "look":
+                    Look(string.Join(" ", a.Skip(1)), output);
+                    break;
                 case "fb":
                     Facebook.Unity.FB.SetSignedInUser(a.Length > 1 ? a[1] : null);
                     break;
@@ -53,6 +69,27 @@ namespace Host
                         if (t.enabled && t.text.Length > 0 && Visible(t.transform))
                         {
                             output.WriteLine("  [" + t.gameObject.name + "] " + t.text);
+                        }
+                    }
+                    break;
+                case "enemies":
+                    StageEnemies.Print(output);
+                    break;
+                case "sounds":
+                    foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+                    {
+                        if (s.isPlaying)
+                        {
+                            output.WriteLine("  [" + s.gameObject.name + "] volume " + s.volume.ToString("0.00", CultureInfo.InvariantCulture) + (AudioListener.volume == 0f ? " (muted)" : ""));
+                        }
+                    }
+                    break;
+                case "images":
+                    foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
+                    {
+                        if (i.enabled && i.sprite != null && i.color.a > 0f && Visible(i.transform))
+                        {
+                            output.WriteLine("  [" + i.gameObject.name + "] " + i.sprite.name);
                         }
                     }
                     break;
@@ -100,6 +137,77 @@ namespace Host
             bool handled = ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
             Engine.Step(Frame);
             return handled;
+        }
+
+        /// <summary>
+        /// The gamepad: "pad A" presses and releases an Input Manager button over two frames (as
+        /// "button" does for a virtual one); "pad LT 1" sets an axis, held until set again.
+        /// </summary>
+        static void Pad(string name, string value)
+        {
+            if (value != null)
+            {
+                Input.SetAxis(name, float.Parse(value, CultureInfo.InvariantCulture));
+                Engine.Step(Frame);
+                return;
+            }
+            Input.SetButton(name, true);
+            Engine.Step(Frame);
+            Engine.Step(Frame);
+            Input.SetButton(name, false);
+            Engine.Step(Frame);
+            Engine.Step(Frame);
+        }
+
+        /// <summary>
+        /// A pointer pressed on the active object of that name, moved by (dx, dy) pixels at 10 pixels
+        /// a frame with a drag event each frame, and released; without movement a tap (down, up, click).
+        /// </summary>
+        public static void Drag(string name, float dx, float dy, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                output.WriteLine("no active object named " + name);
+                return;
+            }
+            Vector2 move = new Vector2(dx, dy);
+            PointerEventData data = new PointerEventData(EventSystem.current) { pointerPress = go };
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerDownHandler);
+            Engine.Step(Frame);
+            int frames = Mathf.CeilToInt(move.magnitude / 10f);
+            for (int i = 0; i < frames; i++)
+            {
+                data.delta = move / frames;
+                data.position += data.delta;
+                data.dragging = true;
+                ExecuteEvents.Execute(go, data, ExecuteEvents.dragHandler);
+                Engine.Step(Frame);
+            }
+            ExecuteEvents.Execute(go, data, ExecuteEvents.pointerUpHandler);
+            if (frames == 0)
+            {
+                ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
+            }
+            Engine.Step(Frame);
+        }
+
+        /// <summary>An object's rotation and its animator's parameters, as a player would see the model turn and move.</summary>
+        static void Look(string name, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                output.WriteLine("no active object named " + name);
+                return;
+            }
+            Vector3 e = go.transform.eulerAngles;
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  [{0}] rotation ({1:0.0}, {2:0.0}, {3:0.0})", go.name, e.x, e.y, e.z));
+            Animator anim = go.GetComponentInChildren<Animator>();
+            if (anim != null)
+            {
+                output.WriteLine("  [" + anim.gameObject.name + "] animator " + string.Join(", ", anim.parameters.Select(p => p.name + "=" + anim.GetInteger(p.name))));
+            }
         }
 
         /// <summary>An animation event: calls the method by name on the object's components.</summary>

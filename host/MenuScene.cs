@@ -32,6 +32,8 @@ namespace Host
             BookUI book = Add<BookUI>("CanvasBookUI", r);
             book.m_thisUI = book.gameObject.AddComponent<CanvasGroup>();
             book.m_MenuStageInfoUI = menu.m_StageInfo;
+            StageItems.Book(book);
+            MenuBook.Create(book);
             UIManager ui = Add<UIManager>("UIManager", r);
             ui.MenuUI = menu;
 

@@ -10,11 +10,11 @@ namespace Host
         public static int Main(string[] args)
         {
             // The server stand-in keeps its accounts beside the save, so a second start can log in.
-            string state = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(UnityEngine.PlayerPrefs.FilePath)), "GameServer.json");
+            string state = Path.ChangeExtension(Path.GetFullPath(UnityEngine.PlayerPrefs.FilePath), ".server.json");
             using (GameServer.Server server = GameServer.Server.Start(state))
             {
                 Scenes.Start(server.Url);
-                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, key <KeyCode>, event <name> <method> [arg], fb <user id>, texts, sounds, quit");
+                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, key <KeyCode>, drag <name> <dx> <dy>, tap <name>, look <name>, event <name> <method> [arg], fb <user id>, texts, images, sounds, quit");
                 string line;
                 while (!UnityEngine.Application.isQuitRequested && (line = Console.ReadLine()) != null)
                 {

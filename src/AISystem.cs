@@ -575,6 +575,13 @@ public class AISystem : MonoBehaviour
             AIDecision = OnAISprintMove;
             AIDecisionForAttack = null;
         }
+        // Every type that fights a target (a hit gives even the passive ones one through
+        // OnAddAggro) lets its aggro decay, drops the target and walks home.
+        if (AIDecisionForAttack != null)
+        {
+            UpdateAction.Add(OnStopTracingMyEnemy);
+            UpdateAction.Add(OnUpdateAggro);
+        }
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public class AttackEventControlCollider : MonoBehaviour {
 	}
 	void OnTriggerEnter(Collider col)
 	{
-		if(col.CompareTag("Player")||col.CompareTag("Player")){
+		if(col.CompareTag("Player")||col.CompareTag("Partner")){
 			m_listCharacter.Add(col.GetComponent<IMyGameObject>());
 		}else if(col.CompareTag("Enemy")){
 			m_listEnemy.Add(col.GetComponent<IMyGameObject>());
@@ -24,7 +24,7 @@ public class AttackEventControlCollider : MonoBehaviour {
 
 	void OnTriggerExit(Collider col)
 	{
-		if(col.CompareTag("Player")||col.CompareTag("Player")){
+		if(col.CompareTag("Player")||col.CompareTag("Partner")){
 			m_listCharacter.Remove(col.GetComponent<IMyGameObject>());
 		}else if(col.CompareTag("Enemy")){
 			m_listEnemy.Remove(col.GetComponent<IMyGameObject>());

@@ -57,7 +57,7 @@ public class ButtonCD : MonoBehaviour
 	}
 
     /// <summary>
-    /// Registers under the ButtonHandler name; a second button with the same name is ignored by the
+    /// Registers under the ButtonHandler name; a later button with the same name replaces it in the
     /// manager.
     /// </summary>
     private void InitBtnCD()

@@ -25,15 +25,12 @@ public class ButtonCDManager  {
     }
 
     /// <summary>
-    /// The first registration for a name wins; later ones are dropped with no error.
+    /// The latest registration for a name wins, so a reloaded stage's button replaces the
+    /// destroyed one.
     /// </summary>
     public void RegisterBtnCD(string name, ButtonCD btn)
     {
-        if (m_listBtnCD.ContainsKey(name))
-        {
-            return;
-        }
-        m_listBtnCD.Add(name, btn);
+        m_listBtnCD[name] = btn;
     }
 
     /// <summary>

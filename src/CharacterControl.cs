@@ -130,6 +130,11 @@ public class CharacterControl : IGameCharacter
         ch_HpInfo.Init(this);
 
         m_BuffContinue.Init(this);
+        m_BuffControlUI = GetComponentInChildren<BuffControlUI>(true);
+        if (m_BuffControlUI != null)
+        {
+            m_BuffControlUI.Init(m_BuffContinue);
+        }
 
         m_flesh = GetComponent<Flash>();
         // Init must run after ch_HpInfo and m_BuffContinue are assigned, and the object must carry

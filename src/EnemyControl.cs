@@ -147,6 +147,11 @@ public class EnemyControl : IMyGameObject
         
         //設增益
         m_BuffContinue.Init(this);
+        m_BuffControlUI = GetComponentInChildren<BuffControlUI>(true);
+        if (m_BuffControlUI != null)
+        {
+            m_BuffControlUI.Init(m_BuffContinue);
+        }
         // The status is created by OnInitstatus above, so the buff link can only be made after it;
         // the HP bar also reads max_hp, so status must come first.
         enemy_status.fightAbi.Buff= m_BuffContinue;

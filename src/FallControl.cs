@@ -114,8 +114,11 @@ public class FallControl : MonoBehaviour
                 }
 
                 // Camera follow and every zone come back only on this path and the delayed death
-                // path; a game over leaves them switched off.
+                // path; a game over leaves them switched off. The HUD input and hero switching
+                // turned off at the start come back here too.
                 this.m_MainCameraFollow.IsFollow = true;
+                MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(true, true);
+                MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnFreezeChangeRole(false);
                 List<FallControl> m_FallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
                 for (int i = 0; i < m_FallControlList.Count; i++)
                 {

@@ -125,6 +125,10 @@ public class GameItemBagControlUI : MonoBehaviour
         m_select.anchoredPosition = Vector2.zero;
         m_select.localScale = Vector3.one;
         m_select.gameObject.SetActive(true);
+        m_useButton.interactable = true;
+        m_useImage.color = Color.white;
+        m_hotKeyButton.interactable = true;
+        m_hotKeyImage.color = Color.white;
     }
 
     /// <summary>

@@ -587,7 +587,8 @@ public class MyFungusManager : MonoBehaviour
 
     /// <summary>
     /// A portrait talk stops whatever talk is running, including queued bubble waiters and delayed
-    /// Call* actions, because StopAllCoroutines stops every coroutine on this object.
+    /// Call* actions, because StopAllCoroutines stops every coroutine on this object; the queued
+    /// bubble ids are dropped with their waiter, so later bubbles queue afresh.
     /// </summary>
     void PlayHeadPortrait(int talkid)
     {
@@ -598,6 +599,7 @@ public class MyFungusManager : MonoBehaviour
         if (m_isTalk)
         {
             StopAllCoroutines();
+            m_BubbleList.Clear();
             BubbleReset();
             if (m_HeadPortraitUI.gameObject.activeInHierarchy)
             {

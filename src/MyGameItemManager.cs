@@ -145,9 +145,8 @@ public class MyGameItemManager : MonoBehaviour
         //判斷是否馬上使用
         if (isimmediate)
         {
-            // The effect fires after 2 seconds and removes the same count it was given, even if
-            // the clamp kept fewer in the bag.
-            StartCoroutine(this.immediateUse(item_id, item_number));
+            // The effect fires after 2 seconds and uses at most the count the clamp kept.
+            StartCoroutine(this.immediateUse(item_id, Mathf.Min(item_number, this.m_GameItemBag[item_id].itemNumber)));
         }
 
         return true;

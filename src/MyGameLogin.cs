@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 
-public class MyGameLogin : MonoBehaviour
+public class MyGameLogin : MonoBehaviour, IFBSociety
 {
 	[Header("測試用:帳號密碼")]
 	public bool m_isTest;
@@ -387,8 +387,17 @@ public class MyGameLogin : MonoBehaviour
             return;
         }
         Debug.Log("FB");
-        m_FB.Login(OnFBLoginCallBack);
         isWaitLogin = true;
+        m_FB.impl = this;
+        m_FB.Login(OnFBLoginCallBack);
+    }
+    //FB登入失敗或取消: 登入按鈕恢復可用
+    public void fbLogin(bool success, string id)
+    {
+        if(!success)
+        {
+            isWaitLogin = false;
+        }
     }
     public void OnFBLoginCallBack()
     {
@@ -510,12 +519,12 @@ public class MyGameLogin : MonoBehaviour
                 PlayerSaveData.s_PlayerData.UserID = int.Parse(obj.GetField("user_info").GetField("user_id").str);
                 PlayerSaveData.s_PlayerData.UserOsType = int.Parse(obj.GetField("user_info").GetField("user_os_type").str);
 
+                m_MyAPIManager.SetIDandAuthkey();
                 if(isFB)
                 {
                     OnBindFBAccount();
                 }
 
-                m_MyAPIManager.SetIDandAuthkey();
             	m_MyInAppPurchaseManager.Init();
                 OnSetUDID();
                 CheckVersionNum(obj.GetField("game_android_version").str);

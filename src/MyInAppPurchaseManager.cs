@@ -242,6 +242,7 @@ public class MyInAppPurchaseManager : MonoBehaviour
     void onMarketPurchase(PurchasableVirtualItem pvi, string payload, Dictionary<string, string> extra)
     {
         int stageID = this.stageID;
+        this.stageID = 0;
 
         JSONObject jsonObj = new JSONObject(extra["originalJson"]);
         string PackageName = jsonObj.GetField("packageName").str;
@@ -284,6 +285,7 @@ public class MyInAppPurchaseManager : MonoBehaviour
     void onMarketPurchaseCancelled(PurchasableVirtualItem pvi)
     {
         CanBuy = true;
+        stageID = 0;
 
         MsgControlUI.s_MsgControlUI.setMsg("77545", false);
 

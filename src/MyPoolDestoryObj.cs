@@ -7,6 +7,12 @@ public class MyPoolDestoryObj : MonoBehaviour {
 
 	public float m_Time = 1f;
 	[HideInInspector]public bool OpenBool = true;
+
+	// Reset on every activation, so a copy the pool reuses is sent back again.
+	void OnEnable ()
+	{
+		OpenBool = true;
+	}
 	
 	void Update () 
 	{

@@ -363,11 +363,15 @@ public class MyPoolSoundManage : MonoBehaviour
 
             m_BGMFadeOut = m_BGM;
             m_BGM = null;
+            AudioSource fadeOut = m_BGMFadeOut;
 
             // The old track is reparented to this manager before despawning, since it may have
-            // been spawned under another transform.
+            // been spawned under another transform. A fade whose track was already returned by a
+            // later stop leaves the newer one alone.
             BGMFadeOut(() => 
             {
+                if (m_BGMFadeOut != fadeOut)
+                    return;
                 m_BGMFadeOut.transform.SetParent(transform);
                 m_PoolBMGSource.OnDespawn(m_BGMFadeOut.transform);
                 m_BGMFadeOut = null;

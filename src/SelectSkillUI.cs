@@ -117,9 +117,11 @@ public class SelectSkillUI : MonoBehaviour {
         if (!isChangeCharacter)
             callback(AbilityID);
         // Fewer than four skills leaves nothing to rotate, so the wheel hides itself and skips the
-        // animation.
+        // animation; on a character change the skills are still set.
         if (AbilityStaticData.s_AbilityMap[AbilityID].GetSkillList.Count < 4)
         {
+            if (isChangeCharacter)
+                callback(AbilityID);
             gameObject.SetActive(false);
             return;
         }

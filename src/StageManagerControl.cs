@@ -863,8 +863,8 @@ public class StageManagerControl : MonoBehaviour
         {
             return;
         }
-        m_GameManager.m_CharacterManager.Saltoo.transform.Find("Point light").gameObject.SetActive(false);
-        m_GameManager.m_CharacterManager.Shiya.transform.Find("Point light").gameObject.SetActive(false);
+        m_GameManager.m_CharacterManager.Saltoo.transform.Find("Pointlight_120003").gameObject.SetActive(false);
+        m_GameManager.m_CharacterManager.Shiya.transform.Find("Pointlight_120003").gameObject.SetActive(false);
         MyGameTools.ShowLog("通過密室，結束火把時間");
     }
 

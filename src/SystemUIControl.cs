@@ -10,7 +10,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 /// Settings and info menu. Opening it through SetActive pauses the game and closing it resumes
 /// play, so visibility and pause state change together.
 /// </summary>
-public class SystemUIControl : MonoBehaviour {
+public class SystemUIControl : MonoBehaviour, IFBSociety {
 
 	public GameManagerControl m_GameManager;
 	private FBSociety m_FB;
@@ -348,10 +348,20 @@ public class SystemUIControl : MonoBehaviour {
 	/// Pauses the game and hides the main UI until OnBindingFinished restores them.
 	/// </summary>
 	public void OnBtnFB() {
-		m_FB.Login(OnBindFBAccount);
 		if ( MyGameEventManager.s_MyGameEventManager.m_GameManagerControl != null ) {
 			MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnPauseGame();
 			MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(false, true);
+		}
+		m_FB.impl = this;
+		m_FB.Login(OnBindFBAccount);
+	}
+
+	/// <summary>
+	/// A failed or cancelled login ends the binding: the game resumes and the HUD returns.
+	/// </summary>
+	public void fbLogin(bool success, string id) {
+		if (!success) {
+			OnBindingFinished(false);
 		}
 	}
 
@@ -452,6 +462,7 @@ public class SystemUIControl : MonoBehaviour {
 		m_ClauseStatementContent.SetKey(77589);
 		// 增加條目
 		SiteButton.SetActive(PlayerSaveData.s_PlayerData.IsLinkInternet);
+		SiteDiscrimination = 1;
 	}
 
 	public void OnOpenCustomerServicePage() {

@@ -35,11 +35,10 @@ public class WeaponValidEvent : MonoBehaviour
     {
         for (int i = 0; i < Parameter.Length; i++)
         {
-            // The first disabled entry stops the whole loop, so every entry after it is skipped
-            // too, even if those are still enabled.
+            // A disabled entry is skipped; the entries after it still run.
             if (!Parameter[i].ValidEventEnable)
             {
-                return;
+                continue;
             }
             else
             {

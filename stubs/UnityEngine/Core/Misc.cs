@@ -283,7 +283,21 @@ namespace UnityEngine
         // Non-Unity: the key is down (GetKeyDown and GetKey) during the next frame, up (GetKeyUp) the frame after.
         public static void PressKey(KeyCode key) { s_PressFrame[key] = Time.frameCount + 1; }
 
-        internal static void Reset() { s_PressFrame.Clear(); }
+        // Non-Unity: the gamepad's Input Manager buttons (held from the next frame until released) and axes.
+        static readonly Dictionary<string, int> s_ButtonDown = new Dictionary<string, int>();
+        static readonly Dictionary<string, int> s_ButtonUp = new Dictionary<string, int>();
+        static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+
+        public static void SetButton(string buttonName, bool pressed)
+        {
+            if (pressed == GetButton(buttonName)) return;
+            if (pressed) { s_ButtonDown[buttonName] = Time.frameCount + 1; s_ButtonUp.Remove(buttonName); }
+            else { s_ButtonUp[buttonName] = Time.frameCount + 1; s_ButtonDown.Remove(buttonName); }
+        }
+
+        public static void SetAxis(string axisName, float value) { s_Axes[axisName] = value; }
+
+        internal static void Reset() { s_PressFrame.Clear(); s_ButtonDown.Clear(); s_ButtonUp.Clear(); s_Axes.Clear(); }
 
         static bool PressedAt(KeyCode key, int frame) { return s_PressFrame.TryGetValue(key, out int f) && f == frame; }
 
@@ -305,11 +319,11 @@ namespace UnityEngine
 
         public static bool anyKeyDown { get { return anyKey; } }
 
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
+        public static float GetAxis(string axisName) { return s_Axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
+        public static bool GetButton(string buttonName) { return s_ButtonDown.TryGetValue(buttonName, out int f) && f <= Time.frameCount; }
+        public static bool GetButtonDown(string buttonName) { return s_ButtonDown.TryGetValue(buttonName, out int f) && f == Time.frameCount; }
+        public static bool GetButtonUp(string buttonName) { return s_ButtonUp.TryGetValue(buttonName, out int f) && f == Time.frameCount; }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }

@@ -1,7 +1,8 @@
 // Stand-in for Unity's UnityEngine.Animator, AnimatorStateInfo, StateMachineBehaviour and the legacy
 // Animation component (animation module): parameters by name and hash, a current state per layer
-// set by Play whose normalized time runs with game time times speed (a state lasts 1 s); no state
-// machine, no transitions, no root motion.
+// set by Play whose normalized time runs with game time times speed (a state lasts 1 s), with the tag
+// the controller gives it (SetStateTag, the host's part: the controller asset); no state machine, no
+// transitions, no root motion.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,6 +72,7 @@ namespace UnityEngine
         private Dictionary<int, object> m_Values = new Dictionary<int, object>();
         private List<string> m_Names = new List<string>();
         private Dictionary<int, Layer> m_Layers = new Dictionary<int, Layer>();
+        private Dictionary<string, string> m_Tags = new Dictionary<string, string>();
 
         public float speed = 1f;
 
@@ -241,6 +243,12 @@ namespace UnityEngine
             return l;
         }
 
+        // Not Unity API: the tag the controller asset gives a state (by name), which IsTag reads.
+        public void SetStateTag(string stateName, string tag)
+        {
+            m_Tags[stateName] = tag;
+        }
+
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             Layer l = GetLayer(layer);
@@ -257,6 +265,8 @@ namespace UnityEngine
             info.m_FullPathHash = l.Name.Length > 0 ? StringToHash(layerName + "." + l.Name) : 0;
             info.m_NormalizedTime = l.Time;
             info.m_Length = 1f;
+            string tag;
+            info.m_TagHash = m_Tags.TryGetValue(l.Name, out tag) ? StringToHash(tag) : 0;
             return info;
         }
 
