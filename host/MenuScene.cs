@@ -36,6 +36,7 @@ namespace Host
             MenuBook.Create(book);
             UIManager ui = Add<UIManager>("UIManager", r);
             ui.MenuUI = menu;
+            StageEffects.ButtonSounds(r);
 
             root.SetActive(true);
         }

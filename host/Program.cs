@@ -14,7 +14,7 @@ namespace Host
             using (GameServer.Server server = GameServer.Server.Start(state))
             {
                 Scenes.Start(server.Url);
-                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, key <KeyCode>, drag <name> <dx> <dy>, tap <name>, look <name>, event <name> <method> [arg], fb <user id>, texts, images, sounds, quit");
+                Console.WriteLine("Commands: wait <s>, click <name>, button <name>, axis <name> <v>, key <KeyCode>, pad <button> | pad <axis> <v>, drag <name> <dx> <dy>, tap <name>, look <name>, event <name> <method> [arg], fb <user id>, texts, images, sounds, enemies, quit");
                 string line;
                 while (!UnityEngine.Application.isQuitRequested && (line = Console.ReadLine()) != null)
                 {

@@ -2,7 +2,8 @@
 // flowchart (blocks "Start<chapter>" and "Skip", the say dialog and skip button), the bubble talk
 // UIs and the portrait talk UI of MyFungusManager, the heroes' fire-time lights, and the trigger
 // zones (MyGameEventTirgger, MyFunctionTrigger, FogControl, LightControl, FallControl,
-// TriggerDelay, CreateBuff) in the managers prefab beside the stage's start, off the main path.
+// TriggerDelay, CreateBuff) in the managers prefab (they refer to its objects), in rows to the left
+// of and behind the stage's start, off the main path.
 using System;
 using Fungus;
 using UnityEngine;
@@ -121,11 +122,7 @@ namespace Host
             Transform root = Obj("EventTriggers", stage.transform).transform;
             Zone(root, "TalkZone", -10, MyTriggerEventType.BubbleTalk, p => { p.Talkid = scene == "scene03" ? 110301 : 110101; p.IsPause = true; });
             Zone(root, "TipZone", -16, MyTriggerEventType.DirectionTip, p => p.Tips = DirectionTip.L);
-            GameObject key = Zone(root, "KeyItemZone", -22, MyTriggerEventType.KeyItemTrigger, p => { });
-            if (stage.m_StageSetting.m_gKeyItemTrigger == null)
-            {
-                stage.m_StageSetting.m_gKeyItemTrigger = key;
-            }
+            Zone(root, "KeyItemZone", -22, MyTriggerEventType.KeyItemTrigger, p => { });
             GameObject chest = Obj("Chest", root);
             chest.transform.localPosition = new Vector3(-28, 0, 6);
             CreateBuff buff = Add<CreateBuff>("ChestBlessing", chest.transform);
@@ -134,9 +131,9 @@ namespace Host
             buff.IsTargetNowPlayer = true;
             chest.SetActive(false);
             GameObject open = Zone(root, "OpenZone", -28, MyTriggerEventType.OpenObject, p => p.ObjectList = new[] { chest });
-            open.AddComponent<TriggerDelay>();
-            Set(open.GetComponent<TriggerDelay>(), "isOpen", true);
-            Set(open.GetComponent<TriggerDelay>(), "fDelay", 3f);
+            TriggerDelay delay = open.AddComponent<TriggerDelay>();
+            Set(delay, "isOpen", true);
+            Set(delay, "fDelay", 3f);
             GameObject scrollReward = Obj("ScrollReward", root);
             scrollReward.SetActive(false);
             Zone(root, "ScrollZone", -34, MyTriggerEventType.OpenMagicScroll, p => { p.LocalizeID = 78501; p.ObjectList = new[] { scrollReward }; });
@@ -161,14 +158,15 @@ namespace Host
             }
             Zone(root, "BossZone", -82, MyTriggerEventType.BossAnimEvent, p => { p.Talkid = scene == "scene04" ? 110401 : 110111; p.IsPause = true; });
 
-            // The camera, animation, hero-switch, boss-camera and name zones, a row further back (z -40).
+            // The camera, animation, hero-switch, boss-camera, name, Shiya's arrival and phantom
+            // zones, a row further back (z -40).
             Zone(root, "CameraZone", -10, MyTriggerEventType.SetCameraOffsetAndRot, p => { p.cameraOffset = new Vector3(0, 2, -2); p.eulerAngles = new Vector3(50, 0, 0); }, -40);
             Animator gate = Obj("Gate", root).AddComponent<Animator>();
             GameObject gateDust = Obj("GateDust", gate.transform);
             gateDust.SetActive(false);
             Zone(root, "AnimZone", -16, MyTriggerEventType.TriggerAnimtor, p => { p.AnimatorObject = gate; p.TriggerName = "Open"; p.ObjectList = new[] { gateDust }; }, -40);
             Zone(root, "RoleLockZone", -22, MyTriggerEventType.ChangeRole, p => p.IsFreezeChangeRole = true, -40);
-            Zone(root, "RoleFreeZone", -28, MyTriggerEventType.ChangeRole, p => p.IsFreezeChangeRole = false, -40);
+            GameObject roleFree = Zone(root, "RoleFreeZone", -28, MyTriggerEventType.ChangeRole, p => p.IsFreezeChangeRole = false, -40);
             Zone(root, "BossCameraZone", -34, MyTriggerEventType.SetBossCamera, p => { }, -40);
             Zone(root, "NameZone", -40, MyTriggerEventType.SetUserName, p => { }, -40);
             if (scene == "scene02")
@@ -176,6 +174,22 @@ namespace Host
                 GameObject shiyaFx = Obj("ShiyaArrivalFX", root);
                 shiyaFx.SetActive(false);
                 Zone(root, "ShiyaZone", -46, MyTriggerEventType.ShiyaAppearance, p => { p.BlackTime = 1f; p.ObjectList = new[] { shiyaFx }; }, -40);
+            }
+            if (scene == "scene04")
+            {
+                // The phantoms of the hero being played: one emitter per hero, summoned by the zone.
+                int enemy = stage.transform.Find("Emitter01").GetComponent<MonsterSetting>().MonsterID;
+                GameObject phantomFx = Obj("PhantomFX", root);
+                phantomFx.SetActive(false);
+                MonsterEmitter saltoo = PhantomEmitter(root, "PhantomSaltoo", new Vector3(-52, 0, -48), enemy);
+                MonsterEmitter shiya = PhantomEmitter(root, "PhantomShiya", new Vector3(-58, 0, -48), enemy);
+                Zone(root, "PhantomZone", -52, MyTriggerEventType.PhantomMonster, p =>
+                {
+                    p.PhantomParticle = phantomFx;
+                    p.SaltooPhantomMonster = new[] { saltoo };
+                    p.ShiyaPhantomMonster = new[] { shiya };
+                }, -40);
+                roleFree.GetComponent<MyGameEventTirgger>().m_MyGameEventParameter.PhantomParticle = phantomFx;
             }
 
             // Fog, light and fall, behind the start.
@@ -226,6 +240,20 @@ namespace Host
             setup(p);
             go.AddComponent<MyGameEventTirgger>().m_MyGameEventParameter = p;
             return go;
+        }
+
+        /// <summary>An emitter of one enemy that only a call summons.</summary>
+        static MonsterEmitter PhantomEmitter(Transform root, string name, Vector3 pos, int monster)
+        {
+            GameObject go = Box(root, name, pos);
+            MonsterSetting setting = go.AddComponent<MonsterSetting>();
+            setting.MonsterID = monster;
+            setting.type = MonsterType.追蹤型_主動;
+            setting.birthType = BirthType.Single;
+            MonsterEmitter emitter = go.AddComponent<MonsterEmitter>();
+            Set(emitter, "m_collider", go.GetComponent<BoxCollider>());
+            Set(emitter, "isSummonByTrigger", true);
+            return emitter;
         }
 
         static GameObject Box(Transform root, string name, Vector3 pos)

@@ -87,6 +87,7 @@ public class Flash : MonoBehaviour {
 
     void OpenFlash(int count, Color col)
     {
+        m_isTrigge = true;
 
         LeanTween.value(
             this.gameObject,

@@ -347,10 +347,11 @@ public class MyInputSetup : MonoBehaviour {
             CrossPlatformInputManager.SetButtonUp("KeyItem");
         }
         //道具2
+        // Released only when held: a release every frame would read as an OpenMenu tap each frame.
         if (isDPAD_D) {
             CrossPlatformInputManager.SetButtonDown("OpenMenu");
 
-        } else {
+        } else if (CrossPlatformInputManager.GetButton("OpenMenu")) {
             CrossPlatformInputManager.SetButtonUp("OpenMenu");
         }
 

@@ -59,6 +59,9 @@ public class SliderBarUI : MonoBehaviour
 			if(m_CurValue > m_MaxValue)
 			{
 				m_CurValue = m_MaxValue ;
+				// The shown value follows the clamp; SetValue with the same number changes nothing.
+				if(m_CurValueText != null)
+					m_CurValueText.text = m_CurValue.ToString();
 			}
 
 			// update UI

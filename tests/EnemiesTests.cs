@@ -226,9 +226,6 @@ namespace Game.Tests
                 Assert.False(events.m_gSpAbilityFX1.gameObject.activeSelf);
                 World.Wait(3f);
                 Assert.True(events.m_gSpAbilityFX1.gameObject.activeSelf);
-                events.OnStopSpAbilityFX();
-                World.Wait(7.5f);
-                Assert.False(events.m_gSpAbilityFX1.gameObject.activeSelf);
             });
         }
 

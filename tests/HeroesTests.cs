@@ -16,12 +16,13 @@ namespace Game.Tests
         static GameManagerControl ToStage(int stage, bool tv = false)
         {
             World.Reset();
-            PlayerSaveData.s_PlayerData.IsTV = tv;
             PlayerSaveData.s_PlayerData.IsOpening = true;
             PlayerSaveData.s_PlayerData.Story1ProgressID = stage;
             PlayerSaveData.s_PlayerData.ProgressChapterID = stage;
             PlayerSaveData.s_PlayerData.NowChapterID = stage;
             Host.Scenes.Start(World.Server.Url);
+            // What the login's Awake sets in a TV build.
+            PlayerSaveData.s_PlayerData.IsTV = tv;
             World.Wait(2);
             World.Click("BtnGuest");
             for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
@@ -155,10 +156,14 @@ namespace Game.Tests
             Assert.False(cm.Saltoo.gameObject.activeSelf);
             Assert.Equal(at, cm.Shiya.transform.position);
             Assert.Same(cm.Shiya, ui.m_MainHpInfo.m_Character);
+            Assert.Equal("480", ((Text)Host.Build.Get(ui.m_MainHpInfo.uibar_hp, "m_CurValueText")).text);
             Assert.Equal(85019, ui.m_SkillBtn1.SkillID);
             Assert.Equal(85010, ui.m_AttackBtn.SkillID);
+            Assert.True(World.Shown("ChangeAvatarTip"));
+            Run("wait 2.5");
+            Assert.False(World.Shown("ChangeAvatarTip"));
 
-            Run("wait 1\nclick ChangeAvatarBtn\nwait 1");
+            Run("click ChangeAvatarBtn\nwait 1");
             Assert.Same(cm.Saltoo, cm.player);
             Assert.Equal(85001, ui.m_SkillBtn1.SkillID);
         }
@@ -475,6 +480,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMovingWeaponFiresItsMoveEndAndWallCollisionEvents()
+        {
+            GameManagerControl gm = ToStage(120001);
+            SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
+            GameObject end = new GameObject("Weapon_99301");
+            Resources.RegisterPrefab("Weapon/Weapon_99301", end);
+            end.AddComponent<WeaponMoveEndEvent>().Parameter = new[] { new FinishedEventParameter { Type = WeaponValidEventType.Audio, AudioName = "Audio005" } };
+            GameObject hit = new GameObject("Weapon_99302");
+            Resources.RegisterPrefab("Weapon/Weapon_99302", hit);
+            hit.AddComponent<WeaponCollisionEvent>().Parameter = new[] { new FinishedEventParameter { Type = WeaponValidEventType.Audio, AudioName = "Audio006" } };
+
+            Cast(AddSkill(99301, 3, area: 1, distance: 1f), saltoo, null);
+            Run("wait 0.5");
+            Assert.True(Playing("Audio005"));
+            Assert.False(Playing("Audio006"));
+
+            // A wall 3 units ahead stops a colliding shot (Collision 1) before its 7.9 units.
+            GameObject wall = new GameObject("TestWall");
+            wall.layer = LayerMask.NameToLayer("Wall");
+            wall.transform.position = new Vector3(0, 1, 3.5f);
+            wall.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
+            AddSkill(99302, 4, area: 1, distance: 4f);
+            SkillStaticData.s_SkillMap[99302].Collision = 1;
+            Weapon shot = Cast(99302, saltoo, null);
+            Run("wait 0.5");
+            Assert.True(Playing("Audio006"));
+            Assert.InRange(shot.transform.position.z, 2f, 3.5f);
+        }
+
+        [Fact]
         public void AHomingWeaponWithoutATargetFliesOnStraight()
         {
             GameManagerControl gm = ToStage(120001);
@@ -593,13 +628,22 @@ namespace Game.Tests
             Assert.True(World.Shown("MyInputSetup"));
             Assert.False(World.Shown("JoyStickScript"));
 
-            Run("pad AxisY 1\nwait 1\npad AxisY 0");
+            // The gamepad waits while the story card talks.
+            GameObject say = MyGameEventManager.s_MyGameEventManager.m_MyFungusManager.m_sayDialog.gameObject;
+            for (int i = 0; i < 300 && say.activeInHierarchy; i++)
+            {
+                World.Wait(Host.Commands.Frame);
+            }
+            Run("pad AxisY 1\nwait 1");
+            Run("pad AxisY 0");
             Assert.InRange(saltoo.transform.position.z, 5f, 7f);
+            Assert.False(gm.IsGamePause);
             Run("pad A");
             Assert.Equal(1, saltoo.animCharacter.curComboCount);
             Run("pad X");
             Assert.True(ui.m_SkillBtn5.IsCD);
             Run("pad RB\nwait 0.6");
+            Assert.False(World.Shown("CanvasSystemUI"));
             Assert.Equal("Skill4", ui.m_SelectSkillUI.GetSkillBtnHandlerName(1));
 
             MyGameEventManager.s_MyGameEventManager.m_MyInputManager.OnOpenInputTest();
@@ -612,6 +656,10 @@ namespace Game.Tests
             Input.SetButton("B", false);
             Run("click BtnCloseInputTest\nclick MsgOK");
             Assert.False(gm.IsGamePause);
+
+            // D-pad down opens the settings.
+            Run("pad DPAD_U2D -1\npad DPAD_U2D 0\nwait 0.1");
+            Assert.True(World.Shown("CanvasSystemUI"));
         }
     }
 }

@@ -94,6 +94,7 @@ namespace Game.Tests
         [Fact]
         public void TheBoardShowsACompletedRunWithTheOwnRowMarkedAndTheNicknameRefusedWhenTaken()
         {
+            World.NewServer();
             string[] bob = OtherPlayer();
             Post("update_rank_data", bob[0], bob[1], "1", "1", "1");
             Post("add_user_nick_name", bob[0], bob[1], "Bob");
@@ -146,6 +147,7 @@ namespace Game.Tests
         [Fact]
         public void BoardRowsBelowThePodiumAndTheBossTimeSortFollowTheServer()
         {
+            World.NewServer();
             ToLoginPage();
             World.Click("BtnGuest");
             World.Wait(1);

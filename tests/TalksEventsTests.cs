@@ -318,6 +318,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APhantomZoneSummonsThePlayedHerosPhantomsAndLocksSwitchingUntilReleased()
+        {
+            GameManagerControl gm = Playing(120004);
+            Assert.Equal(CharacterManagerControl.CharacterTag.Saltoo, gm.m_CharacterManager.GetNowCharacterTag);
+            Enter("PhantomZone");
+            Assert.True(World.Shown("PhantomFX"));
+            Assert.True((bool)Host.Build.Get(gm.m_MainUI, "isFreezeChangeRole"));
+            Assert.Equal(77596, (int)Host.Build.Get(gm.m_MainUI, "FreezeChangeRoleMsg"));
+            World.Wait(0.5f);
+            Assert.Contains(GameObject.Find("PhantomSaltoo").GetComponent<MonsterEmitter>().ListEnemy, e => e.CompareTag("Enemy"));
+            Assert.DoesNotContain(GameObject.Find("PhantomShiya").GetComponent<MonsterEmitter>().ListEnemy, e => e.CompareTag("Enemy"));
+
+            Enter("RoleFreeZone");
+            Assert.False((bool)Host.Build.Get(gm.m_MainUI, "isFreezeChangeRole"));
+            Assert.False(World.Shown("PhantomFX"));
+        }
+
+        [Fact]
         public void AZoneEnteredBeforeTheStartWaitsForItAndSectionsOpenWalls()
         {
             GameManagerControl gm = ToStage(120001);
@@ -328,7 +346,12 @@ namespace Game.Tests
             World.Wait(0.2f);
             Assert.True(World.Shown("TipZone"));
 
-            Assert.Contains(GameObject.Find("Area01"), gm.m_StageManager.AreaMap[1]);
+            GameObject area = GameObject.Find("Area01");
+            Assert.Contains(area, gm.m_StageManager.AreaMap[1]);
+            gm.m_StageManager.CloseArea(1);
+            Assert.False(area.activeSelf);
+            gm.m_StageManager.OpenArea(1);
+            Assert.True(area.activeSelf);
             BoxCollider wall = GameObject.Find("Section01").GetComponentInChildren<BoxCollider>();
             Assert.True(wall.enabled);
             MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.CompleteTask(100001);

@@ -39,6 +39,16 @@ namespace Game.Tests
             Application.isQuitRequested = false;
         }
 
+        /// <summary>A new, empty server, so the test sees no other test's accounts or runs.</summary>
+        public static void NewServer()
+        {
+            if (s_Server != null)
+            {
+                s_Server.Stop();
+                s_Server = null;
+            }
+        }
+
         public static string NewPrefsFile()
         {
             return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".json");

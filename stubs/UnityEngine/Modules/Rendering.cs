@@ -95,6 +95,12 @@ namespace UnityEngine
         {
             m_Colors[name] = value;
         }
+
+        public Color GetColor(string name)
+        {
+            Color c;
+            return m_Colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
+        }
     }
 
     public class Renderer : Component
