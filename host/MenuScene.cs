@@ -105,6 +105,7 @@ namespace Host
             info.m_Encounters.gameObject.AddComponent<AlphaTween>();
             info.m_Encounters_Color = Add<Image>("EncountersColor", s);
             info.m_Encounters_Color.gameObject.AddComponent<AlphaTween>();
+            StageEffects.Blink(info);
             info.m_LoadButton = Btn("BtnLoadStage", s, info.LoadScene);
             info.m_CloseButton = Btn("BtnCloseStageInfo", s, info.CloseStargInfo);
             info.m_switchButton = Btn("BtnSwitch", s);

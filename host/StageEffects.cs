@@ -1,6 +1,7 @@
-// The click sound and hit flash pieces of the scenes and prefabs: a UIButtonSound on each UI button
-// of the menu and of the stage's managers (its call set in the button's inspector), and the body
-// mesh of a hero's model that its Flash colours on a hit.
+// The click sound, tween and hit flash pieces of the scenes and prefabs: a UIButtonSound on each UI
+// button of the menu and of the stage's managers (its call set in the button's inspector), the
+// inspector values of the stage info's AlphaTweens and the hero choice's MyTweenScale, and on a
+// hero's model the body mesh its Flash colours on a hit and its rage effect's particle system.
 using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
@@ -26,10 +27,39 @@ namespace Host
             }
         }
 
-        /// <summary>The skinned body mesh under a hero model's "Model" (its animator object).</summary>
-        public static void Mesh(GameObject hero)
+        /// <summary>The stage info's encounter images blink (alpha 1 to 0.3 and back) while they run, on an uncleared stage.</summary>
+        public static void Blink(MenuStageInfoUI info)
+        {
+            foreach (AlphaTween tween in new[] { info.m_Encounters.GetComponent<AlphaTween>(), info.m_Encounters_Color.GetComponent<AlphaTween>() })
+            {
+                tween.isPingPong = true;
+                tween.speed = 3f;
+                Build.Set(tween, "fromAlpha", 1f);
+                Build.Set(tween, "toAlpha", 0.3f);
+            }
+        }
+
+        /// <summary>The hero choice's OK button pulses (scale 1 to 1.1 and back) once enabled.</summary>
+        public static void Pulse(MyTweenScale scale)
+        {
+            scale.isPingPong = true;
+            scale.speed = 5f;
+            Build.Set(scale, "fromSize", Vector3.one * 1.1f);
+            Build.Set(scale, "toSize", Vector3.one);
+        }
+
+        /// <summary>
+        /// A hero model's skinned body mesh under "Model" (its animator object), and the particle
+        /// system of its rage effect "FX_SpMode" (Saltoo, Shiya) that the ActiveParticle plays.
+        /// </summary>
+        public static void Model(GameObject hero)
         {
             Build.Add<SkinnedMeshRenderer>("Body", hero.transform.Find("Model"));
+            Transform rage = hero.transform.Find("FX_SpMode");
+            if (rage != null)
+            {
+                Build.Add<ParticleSystem>("Particle", rage);
+            }
         }
     }
 }

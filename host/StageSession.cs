@@ -16,6 +16,7 @@ namespace Host
             main.m_StartRoleOKBtn.onClick.AddListener(main.OnBtnClickToStart);
             main.m_StartRoleOKBtn.interactable = false;
             main.m_StartRoleOKBtn.gameObject.AddComponent<MyTweenScale>().enabled = false;
+            StageEffects.Pulse(main.m_StartRoleOKBtn.GetComponent<MyTweenScale>());
         }
 
         /// <summary>The stage setting's group of monsters, hidden during the boss intro and the end-of-stage demo.</summary>

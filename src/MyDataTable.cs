@@ -31,11 +31,11 @@ public class MyDataTable {
 					if( f.FieldType == typeof( int ) )
 					{
 						int outdata = 0;
-						// An empty cell becomes 0. A non-numeric cell throws, and float parsing
-						// follows the current culture's decimal separator.
+						// An empty cell becomes 0. A non-numeric cell throws; numbers read the same
+						// under every culture.
 						if( !string.IsNullOrEmpty( csvTable[index][cindex] ) )
 						{
-							outdata = System.Convert.ToInt32( csvTable[index][cindex] );
+							outdata = System.Convert.ToInt32( csvTable[index][cindex], System.Globalization.CultureInfo.InvariantCulture );
 						}
 						f.SetValue(dataInstance, outdata );
 					}else if( f.FieldType == typeof( float ) )
@@ -43,7 +43,7 @@ public class MyDataTable {
 						float outdata = 0f;
 						if( !string.IsNullOrEmpty( csvTable[index][cindex] ) )                                                      
 						{
-							outdata = System.Convert.ToSingle( csvTable[index][cindex] );
+							outdata = System.Convert.ToSingle( csvTable[index][cindex], System.Globalization.CultureInfo.InvariantCulture );
 						}
 						f.SetValue(dataInstance, outdata );
 					}else

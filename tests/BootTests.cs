@@ -1,7 +1,3 @@
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using Xunit;
-
 namespace Game.Tests
 {
     public class BootTests

@@ -1,10 +1,4 @@
-using System;
-using System.IO;
-using System.Linq;
 using System.Reflection;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 
 namespace Game.Tests
 {
@@ -12,31 +6,6 @@ namespace Game.Tests
     {
         static GameManagerControl Gm { get { return MyGameEventManager.s_MyGameEventManager.m_GameManagerControl; } }
         static PlayerSaveData Save { get { return PlayerSaveData.s_PlayerData; } }
-
-        /// <summary>A returning player's save, stage 120001 loaded and started (the start page clicked).</summary>
-        static GameManagerControl ToStage()
-        {
-            World.Reset();
-            Save.IsOpening = true;
-            Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.OnLoadScene(120001, false);
-            World.Wait(0.2f);
-            for (int i = 0; i < 400 && !Save.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            Assert.True(Save.InGame);
-            World.Click("BtnClickToStart");
-            World.Wait(0.5f);
-            Assert.True(Gm.IsGameActive());
-            return Gm;
-        }
 
         static CharacterControl Hero(GameManagerControl gm)
         {
@@ -85,7 +54,7 @@ namespace Game.Tests
             CharacterControl hero = null;
             string log = Logged(() =>
             {
-                gm = ToStage();
+                gm = World.Playing(120001);
                 hero = Hero(gm);
                 emitter = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>();
                 goblin = emitter.ListEnemy.Single();
@@ -131,7 +100,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                CharacterControl hero = Hero(ToStage());
+                CharacterControl hero = Hero(World.Playing(120001));
                 Trap trap = GameObject.Find("Trap01").GetComponent<Trap>();
                 Assert.Equal("Trap", trap.tag);
                 Assert.False(trap.m_thisModel.activeSelf);
@@ -161,7 +130,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                CharacterControl hero = Hero(ToStage());
+                CharacterControl hero = Hero(World.Playing(120001));
                 EnemyControl goblin = Goblin(hero);
                 goblin.OnHit(hero);
                 int damage = goblin.EnemyStatus.fightAbi.max_hp - goblin.EnemyStatus.fightAbi.hp;
@@ -189,7 +158,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                CharacterControl hero = Hero(ToStage());
+                CharacterControl hero = Hero(World.Playing(120001));
                 EnemyControl goblin = Goblin(hero);
                 Vector3 home = goblin.transform.position;
                 goblin.OnHit(hero);
@@ -215,7 +184,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                GameManagerControl gm = ToStage();
+                GameManagerControl gm = World.Playing(120001);
                 gm.m_StageManager.m_BossEmitter.OnSummon();
                 World.Wait(0.2f);
                 EnemyControl boss = gm.m_StageManager.m_BossEmitter.ListEnemy.Single();
@@ -234,7 +203,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                GameManagerControl gm = ToStage();
+                GameManagerControl gm = World.Playing(120001);
                 gm.m_StageManager.m_BossEmitter.OnSummon();
                 World.Wait(0.2f);
                 EnemyControl boss = gm.m_StageManager.m_BossEmitter.ListEnemy.Single();
@@ -277,7 +246,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                ToStage();
+                World.Playing(120001);
                 GameObject zone = new GameObject("TrapEmitter");
                 zone.AddComponent<BoxCollider>().isTrigger = true;
                 MonsterSetting setting = zone.AddComponent<MonsterSetting>();
@@ -394,7 +363,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                CharacterControl hero = Hero(ToStage());
+                CharacterControl hero = Hero(World.Playing(120001));
                 EnemyControl goblin = Goblin(hero);
                 BuffContinue buffs = goblin.m_BuffContinue;
                 (int type, int skill)[] all = { (1, 80009), (2, 80009), (3, 80005), (4, 80009), (5, 80009), (6, 85022), (7, 80009), (8, 80009), (9, 85021), (11, 80009), (10, 80009) };
@@ -433,7 +402,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                CharacterControl hero = Hero(ToStage());
+                CharacterControl hero = Hero(World.Playing(120001));
                 EnemyControl goblin = Goblin(hero);
                 BuffContinue buffs = goblin.m_BuffContinue;
                 buffs.OnCreateBuffItem(80009, 5);
@@ -464,7 +433,7 @@ namespace Game.Tests
         [Fact]
         public void TheAiPicksSkillsByDistanceChanceAndAvoidsAFourthPickOfOneRange()
         {
-            CharacterControl hero = Hero(ToStage());
+            CharacterControl hero = Hero(World.Playing(120001));
             EnemyControl goblin = Goblin(hero);
             goblin.m_LongChance = new AIChance(100, 0);
             goblin.m_CloseChance = new AIChance(0, 100);
@@ -497,7 +466,7 @@ namespace Game.Tests
         [Fact]
         public void TheDistanceCheckAnswersAttackChaseBackOffOrBadRange()
         {
-            CharacterControl hero = Hero(ToStage());
+            CharacterControl hero = Hero(World.Playing(120001));
             EnemyControl goblin = Goblin(hero);
             AISystem ai = goblin.GetAISys;
             typeof(AISystem).GetField("m_AttackObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ai, hero);
@@ -524,7 +493,7 @@ namespace Game.Tests
         {
             Logged(() =>
             {
-                GameManagerControl gm = ToStage();
+                GameManagerControl gm = World.Playing(120001);
                 CharacterControl hero = Hero(gm);
                 MonsterEmitter emitter = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>();
                 MonsterSetting setting = emitter.GetComponent<MonsterSetting>();

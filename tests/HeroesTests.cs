@@ -1,61 +1,10 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
-using Xunit;
 
 namespace Game.Tests
 {
     /// <summary>Heroes, HUD controls, skills and weapons on a started stage (issue 6: J7, J8, J9).</summary>
     public class HeroesTests
     {
-        /// <summary>A returning player's save at that stage, a guest login, the stage loaded and started.</summary>
-        static GameManagerControl ToStage(int stage, bool tv = false)
-        {
-            World.Reset();
-            PlayerSaveData.s_PlayerData.IsOpening = true;
-            PlayerSaveData.s_PlayerData.Story1ProgressID = stage;
-            PlayerSaveData.s_PlayerData.ProgressChapterID = stage;
-            PlayerSaveData.s_PlayerData.NowChapterID = stage;
-            Host.Scenes.Start(World.Server.Url);
-            // What the login's Awake sets in a TV build.
-            PlayerSaveData.s_PlayerData.IsTV = tv;
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            SceneManagerControl scenes = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl;
-            scenes.OnLoadScene(stage, false);
-            Loaded();
-            if (World.Shown("StartRolePage"))
-            {
-                // Stages with two heroes open on the hero choice: Saltoo.
-                World.Click("StartRoleSaltoo");
-                World.Click("StartRoleOKBtn");
-                World.Wait(1f);
-            }
-            else
-            {
-                World.Click("BtnClickToStart");
-            }
-            return scenes.m_GameManager;
-        }
-
-        static void Loaded()
-        {
-            PlayerSaveData.s_PlayerData.InGame = false;
-            for (int i = 0; i < 400 && !PlayerSaveData.s_PlayerData.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            Assert.True(PlayerSaveData.s_PlayerData.InGame);
-        }
-
         static string Run(string commands)
         {
             StringWriter output = new StringWriter();
@@ -115,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void J7_TheStagesHeroesSpendEnergyUseRageAndSwitch()
         {
-            GameManagerControl gm = ToStage(120003);
+            GameManagerControl gm = World.Started(World.ToStage(120003));
             CharacterManagerControl cm = gm.m_CharacterManager;
             MainUIControl ui = gm.m_MainUI;
 
@@ -171,7 +120,7 @@ namespace Game.Tests
         [Fact]
         public void J8_TheHeroWalksAttacksAnEnemyUntilItDiesJumpsCastsAndTurnsTheSkillWheel()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             MainUIControl ui = gm.m_MainUI;
 
@@ -211,10 +160,11 @@ namespace Game.Tests
             Run("wait 1");
             Assert.Equal(string.Format("{0:00}:{1:00}", (int)gm.GameTime / 60, (int)gm.GameTime % 60), ui.m_TimerText.text);
         }
+
         [Fact]
         public void J9_ASkillCastCreatesItsWeaponWhichHitsAppliesItsBuffFiresItsEventsAndEnds()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             EnemyControl enemy = MeetEnemy(saltoo);
             enemy.EnemyStatus.fightAbi.max_hp = enemy.EnemyStatus.fightAbi.hp = 2000;
@@ -250,7 +200,7 @@ namespace Game.Tests
         [Fact]
         public void ASkillIsRefusedWhileDizzyParalysedCoolingDownOrShortOfEnergy()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             CharacterManagerControl cm = gm.m_CharacterManager;
             BuffContinue buffs = cm.Saltoo.m_BuffContinue;
 
@@ -280,7 +230,7 @@ namespace Game.Tests
         [Fact]
         public void EnergyIsRefilledFromAnEnergyPotionOnlyBelowTwenty()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             CharacterManagerControl cm = gm.m_CharacterManager;
             Assert.True(cm.IsEnergyEnough(80));
             Run("wait 0.2");
@@ -296,7 +246,7 @@ namespace Game.Tests
         [Fact]
         public void RageCostsTwentyFiveForEightSecondsIsRefilledBelowThirtyFiveAndRefusedWhenEmpty()
         {
-            GameManagerControl gm = ToStage(120002);
+            GameManagerControl gm = World.Started(World.ToStage(120002));
             CharacterManagerControl cm = gm.m_CharacterManager;
             Assert.True(gm.m_MainUI.m_SuperModeBtn.gameObject.activeSelf);
 
@@ -330,18 +280,18 @@ namespace Game.Tests
         [Fact]
         public void AHeroSwitchIsRefusedWithoutShiyaBeforeChapterThreeAndByAFightUnlessForced()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             Assert.False(gm.m_MainUI.m_ChangeAvatarBtn.gameObject.activeSelf);
             Assert.False(gm.m_CharacterManager.OnChangeMainCharacter(true));
             Assert.Equal(MyLocalization.Get(75024), TempMsg());
 
-            gm = ToStage(120002);
+            gm = World.Started(World.ToStage(120002));
             CharacterManagerControl cm = gm.m_CharacterManager;
             Assert.NotNull(cm.Shiya);
             gm.m_MainUI.OnBtnChangeAvatar();
             Assert.Same(cm.Saltoo, cm.player);
 
-            gm = ToStage(120003);
+            gm = World.Started(World.ToStage(120003));
             cm = gm.m_CharacterManager;
             EnemyControl enemy = MeetEnemy(cm.Saltoo);
             cm.Saltoo.OnHit(enemy, 0);
@@ -373,7 +323,7 @@ namespace Game.Tests
         [Fact]
         public void SaltooUpgradesOnceToTheNextStagesModelOnStage120004()
         {
-            GameManagerControl gm = ToStage(120004);
+            GameManagerControl gm = World.Started(World.ToStage(120004));
             CharacterManagerControl cm = gm.m_CharacterManager;
             SaltooCharacterControl old = cm.Saltoo;
             old.transform.position = new Vector3(3, 0, 7);
@@ -397,7 +347,7 @@ namespace Game.Tests
         [Fact]
         public void MoonFollowsTheHeroHelpsAgainstItsTargetHealsThenAttacks()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             CharacterManagerControl cm = gm.m_CharacterManager;
             MoonCharacterControl moon = cm.Moon;
             Assert.Equal("Partner", moon.tag);
@@ -444,7 +394,7 @@ namespace Game.Tests
         [Fact]
         public void EachWeaponClassHitsTheEnemyTheWayItsValidTypePicks()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             EnemyControl enemy = MeetEnemy(saltoo);
             enemy.EnemyStatus.fightAbi.max_hp = enemy.EnemyStatus.fightAbi.hp = 5000;
@@ -482,7 +432,7 @@ namespace Game.Tests
         [Fact]
         public void AMovingWeaponFiresItsMoveEndAndWallCollisionEvents()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             GameObject end = new GameObject("Weapon_99301");
             Resources.RegisterPrefab("Weapon/Weapon_99301", end);
@@ -512,7 +462,7 @@ namespace Game.Tests
         [Fact]
         public void AHomingWeaponWithoutATargetFliesOnStraight()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             GameObject track = new GameObject("WeaponMoveMode_99013");
             Resources.RegisterPrefab("WeaponMoveMode/WeaponMoveMode_99013", track);
@@ -527,7 +477,7 @@ namespace Game.Tests
         [Fact]
         public void AColliderWeaponHitsThePartnerAsWellAsThePlayer()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             CharacterManagerControl cm = gm.m_CharacterManager;
             EnemyControl enemy = MeetEnemy(cm.Saltoo);
             GameObject prefab = new GameObject("Weapon_99101");
@@ -549,7 +499,7 @@ namespace Game.Tests
         [Fact]
         public void FindAttackObjectKeepsItsTargetWithinTheRadiusAndFollowUpsFlyWithoutOne()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             Assert.Null(saltoo.FindAttackObject(5f));
 
@@ -574,7 +524,7 @@ namespace Game.Tests
         [Fact]
         public void AHitEffectShowsOnEveryEnemyAnAreaSkillHits()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             EnemyControl enemy = MeetEnemy(saltoo);
             gm.m_StageManager.m_BossEmitter.OnSummon();
@@ -589,10 +539,10 @@ namespace Game.Tests
         [Fact]
         public void AfterAStageReloadTheAttackButtonStillCoolsDown()
         {
-            GameManagerControl first = ToStage(120001);
+            GameManagerControl first = World.Started(World.ToStage(120001));
             first.OnRetry(false);
             Run("wait 1.2");
-            Loaded();
+            World.Loaded();
             World.Click("BtnClickToStart");
             GameManagerControl gm = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.m_GameManager;
             Assert.NotSame(first, gm);
@@ -608,7 +558,7 @@ namespace Game.Tests
         [Fact]
         public void SwitchingToAHeroWithThreeSkillsPutsHerSkillsOnTheButtons()
         {
-            GameManagerControl gm = ToStage(120003);
+            GameManagerControl gm = World.Started(World.ToStage(120003));
             CharacterManagerControl cm = gm.m_CharacterManager;
             AbilityStaticData.s_AbilityMap[90008].Skilllist = "85019#85020#85021";
             Run("wait 1\nclick ChangeAvatarBtn\nwait 1");
@@ -622,7 +572,7 @@ namespace Game.Tests
         [Fact]
         public void InTvModeTheGamepadDrivesTheHeroThroughTheVirtualButtonsAndItsTestPageShowsTheSignals()
         {
-            GameManagerControl gm = ToStage(120001, tv: true);
+            GameManagerControl gm = World.Started(World.ToStage(120001, tv: true));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             MainUIControl ui = gm.m_MainUI;
             Assert.True(World.Shown("MyInputSetup"));

@@ -1,11 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
 using UnityStandardAssets.CrossPlatformInput;
-using Xunit;
 
 namespace Game.Tests
 {
@@ -14,33 +7,6 @@ namespace Game.Tests
     {
         static MyGameItemManager Items { get { return MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager; } }
         static MyTaskManagerControl Quests { get { return MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl; } }
-
-        /// <summary>A returning player's save at that stage, a guest login, the stage loaded and started.</summary>
-        static GameManagerControl ToStage(int stage)
-        {
-            World.Reset();
-            PlayerSaveData.s_PlayerData.IsOpening = true;
-            PlayerSaveData.s_PlayerData.Story1ProgressID = stage;
-            PlayerSaveData.s_PlayerData.ProgressChapterID = stage;
-            PlayerSaveData.s_PlayerData.NowChapterID = stage;
-            Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.OnLoadScene(stage, false);
-            World.Wait(0.2f);
-            for (int i = 0; i < 400 && !PlayerSaveData.s_PlayerData.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            Assert.True(PlayerSaveData.s_PlayerData.InGame);
-            World.Click("BtnClickToStart");
-            World.Wait(0.5f);
-            return MyGameEventManager.s_MyGameEventManager.m_GameManagerControl;
-        }
 
         static int Count(int id)
         {
@@ -106,7 +72,7 @@ namespace Game.Tests
         [Fact]
         public void J12_AnEnemysHerbFliesToTheHudLandsInTheBagAndIsUsedOnPickup()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Playing(120001);
             CharacterControl hero = (CharacterControl)gm.m_CharacterManager.player;
             hero.CharacterStatus.fightAbi.hp = 300;
             EnemyControl enemy = MeetEnemy(gm);
@@ -132,7 +98,7 @@ namespace Game.Tests
         [Fact]
         public void J12_TheKeyItemFromTheHudSaysItIsNotUsableHereAndClearsTheObstacleAtItsPoint()
         {
-            GameManagerControl gm = ToStage(120002);
+            GameManagerControl gm = World.Playing(120002);
             Items.AddGameItem(10015, 1, false);
             Assert.True(World.Shown("gBtnKeyItem"));
             World.Click("gBtnKeyItem");
@@ -153,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void J12_TheBagListsSelectsUsesAndSortsItems()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Playing(120001);
             gm.m_CharacterManager.OnAddSpEnergy(-50);
             int energy = PlayerSaveData.s_PlayerData.GameEnergy;
             int potions = Count(10001);
@@ -181,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void J13_KillsAndPickupsAdvanceTheStagesQuestsShownOnTheQuestScreensTheirWallsOpenAndTheLastCompletesTheStage()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Playing(120001);
             Assert.Equal(StageStaticData.s_StageMap[120001].Quest.Split('#').Select(int.Parse), Quests.UnfinishedTasks.Select(t => t.TaskID));
             Assert.Equal("Defeat 2 Goblins 0/2", Tip());
             World.Click("BtnTask");
@@ -224,7 +190,7 @@ namespace Game.Tests
         [Fact]
         public void TheBagKeepsAtMostItemStackOfAnItemAndSavesEveryChange()
         {
-            ToStage(120001);
+            World.Playing(120001);
             Items.AddGameItem(10012, 150, false);
             Assert.Equal(99, Count(10012));
             Assert.Contains(PlayerSaveData.s_PlayerData.GameItemBag, i => i.itemID == 10012 && i.itemNumber == 99);
@@ -246,7 +212,7 @@ namespace Game.Tests
         [Fact]
         public void EachItemPropertyHasItsEffect()
         {
-            GameManagerControl gm = ToStage(120002);
+            GameManagerControl gm = World.Playing(120002);
             CharacterManagerControl cm = gm.m_CharacterManager;
             CharacterControl hero = (CharacterControl)cm.player;
             int max = hero.CharacterStatus.fightAbi.max_hp;
@@ -304,7 +270,7 @@ namespace Game.Tests
         [Fact]
         public void EachQuestTypeAdvancesOnlyByItsOwnEventOnTheFirstOpenQuestAndGivesItsAward()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.Playing(120001);
             Quest(900001, "90011:2", 1, "10001:2");
             Quest(900002, "10008:3", 2, "10016:1");
             Quest(900003, "10013:1#" + (int)MyTriggerEventType.KeyItemTrigger + ":1", 3, "10012:1");

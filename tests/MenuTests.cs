@@ -1,34 +1,7 @@
-using System;
-using System.Collections.Generic;
-using System.IO;
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using Xunit;
-
 namespace Game.Tests
 {
     public class MenuTests
     {
-        /// <summary>A returning player's save at that story progress, registered as a guest, on the chapter map.</summary>
-        static MenuUI ToMenu(int progress)
-        {
-            World.Reset();
-            PlayerSaveData.s_PlayerData.IsOpening = true;
-            PlayerSaveData.s_PlayerData.Story1ProgressID = progress;
-            PlayerSaveData.s_PlayerData.ProgressChapterID = progress;
-            PlayerSaveData.s_PlayerData.NowChapterID = progress;
-            Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-            return GameObject.Find("CanvasMenuUI").GetComponent<MenuUI>();
-        }
-
         /// <summary>Waits for a stage load to end (InGame), returning each loading text shown.</summary>
         static List<string> LoadTexts()
         {
@@ -49,7 +22,7 @@ namespace Game.Tests
         [Fact]
         public void TheMenuShowsTheUnlockedChaptersTheirClearedMarkersAndTheStoryScroll()
         {
-            MenuUI menu = ToMenu(120003);
+            MenuUI menu = World.ToMenu(120003);
             Assert.True(World.Shown("BtnChapter1") && World.Shown("BtnChapter2") && World.Shown("BtnChapter3"));
             Assert.False(World.Shown("BtnChapter4"));
             Assert.True(World.Shown("Clear1") && World.Shown("Clear2"));
@@ -80,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void ALockedStageAsksToBuyIsRefusedByBillingThenLoadsAsAFreeTrial()
         {
-            ToMenu(120002);
+            World.ToMenu(120002);
             World.Click("BtnChapter2");
             World.Wait(0.6f);
             World.Click("BtnLoadStage");
@@ -105,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void Stage120001LoadsInFullAndRunsThirtySeconds()
         {
-            ToMenu(120001);
+            World.ToMenu(120001);
             World.Click("BtnChapter1");
             World.Wait(0.6f);
             StringWriter log = new StringWriter();
@@ -147,7 +120,7 @@ namespace Game.Tests
         [Fact]
         public void ARetryDuringAFreeTrialKeepsTheTrialLimit()
         {
-            ToMenu(120002);
+            World.ToMenu(120002);
             SceneManagerControl scenes = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl;
             scenes.OnLoadScene(120002, true);
             LoadTexts();

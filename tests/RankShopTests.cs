@@ -1,15 +1,9 @@
 // Leaderboard and nickname, shop, Facebook link and share (issue 10, J16-J18).
-using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
 using Facebook.Unity;
 using Soomla.Store;
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using Xunit;
 
 namespace Game.Tests
 {
@@ -42,25 +36,10 @@ namespace Game.Tests
             return GameObject.Find(name).GetComponent<Text>().text;
         }
 
-        /// <summary>A returning guest (opening seen) at the login page, its buttons shown.</summary>
-        static MyGameLogin ToLoginPage(string prefs = null)
-        {
-            World.Reset(prefs);
-            PlayerSaveData.s_PlayerData.IsOpening = true;
-            MyGameLogin login = Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            return login;
-        }
-
         /// <summary>A new guest in stage 120001, started.</summary>
         static GameManagerControl ToStage()
         {
-            ToLoginPage();
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
+            World.ToMenu(120001);
             World.Click("BtnChapter1");
             World.Wait(0.6f);
             World.Click("BtnLoadStage");
@@ -148,7 +127,7 @@ namespace Game.Tests
         public void BoardRowsBelowThePodiumAndTheBossTimeSortFollowTheServer()
         {
             World.NewServer();
-            ToLoginPage();
+            World.ToLoginPage();
             World.Click("BtnGuest");
             World.Wait(1);
             for (int i = 0; i < 5; i++)
@@ -207,7 +186,7 @@ namespace Game.Tests
         [Fact]
         public void TheShopListsTheServersGoodsAndAPaidPurchaseNoLongerCarriesACancelledStage()
         {
-            ToLoginPage();
+            World.ToLoginPage();
             World.Click("BtnGuest");
             World.Wait(1);
             MyInAppPurchaseManager iap = MyInAppPurchaseManager.s_IAP;
@@ -234,7 +213,7 @@ namespace Game.Tests
         public void FacebookLinksFromTheLoginPageAfterACancelledLoginLeftTheButtonsUsable()
         {
             string prefs = World.NewPrefsFile();
-            ToLoginPage(prefs);
+            World.ToLoginPage(prefsFile: prefs);
             World.Click("BtnFacebook");
             World.Wait(1);
             Assert.True(World.Shown("BtnFacebook"));
@@ -251,7 +230,7 @@ namespace Game.Tests
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
 
             // Another device signed in with the same Facebook user gets the same account.
-            ToLoginPage();
+            World.ToLoginPage();
             FB.SetSignedInUser("fb-1001");
             World.Click("BtnFacebook");
             World.Wait(3);

@@ -1,12 +1,6 @@
 // Stage session (issue 5, J6): start page and clock, death and continue, game over and retry,
 // free trial, completion with progress saved, save point restored.
-using System;
 using System.Globalization;
-using System.IO;
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using Xunit;
 
 namespace Game.Tests
 {
@@ -14,40 +8,6 @@ namespace Game.Tests
     {
         static SceneManagerControl Scenes { get { return MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl; } }
         static PlayerSaveData Save { get { return PlayerSaveData.s_PlayerData; } }
-
-        /// <summary>A returning player's save at that progress, on the menu, then that stage loaded (prefs kept in prefsFile when given).</summary>
-        static GameManagerControl ToStage(int stage, string prefsFile = null)
-        {
-            World.Reset(prefsFile);
-            Save.IsOpening = true;
-            Save.Story1ProgressID = Math.Max(stage, (int)Save.Story1ProgressID);
-            Save.ProgressChapterID = Math.Max(stage, (int)Save.ProgressChapterID);
-            Save.NowChapterID = stage;
-            Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            Scenes.OnLoadScene(stage, false);
-            return Loaded();
-        }
-
-        /// <summary>Waits for a stage load (begun or about to begin) to end.</summary>
-        static GameManagerControl Loaded()
-        {
-            for (int i = 0; i < 100 && Save.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            for (int i = 0; i < 400 && !Save.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            Assert.True(Save.InGame);
-            return Scenes.m_GameManager;
-        }
 
         static string Text(string name)
         {
@@ -67,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void TheStartPageStartsTheClockWhichShowsMinutesAndSecondsRegeneratesEnergyAndStopsWhilePaused()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             Assert.Equal("00:00", Text("TimerText"));
             Assert.False(gm.IsGameStart);
             World.Wait(1);
@@ -99,7 +59,7 @@ namespace Game.Tests
         [Fact]
         public void OnAStageWithAHeroChoiceTheChosenHeroStarts()
         {
-            GameManagerControl gm = ToStage(120003);
+            GameManagerControl gm = World.ToStage(120003);
             Assert.True(World.Shown("StartRolePage"));
             Button ok = GameObject.Find("StartRoleOKBtn").GetComponent<Button>();
             Assert.False(ok.interactable);
@@ -119,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void AHeroAtZeroHpCostsALifeShowsTheFiveSecondCountdownAndRevives()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             World.Click("BtnClickToStart");
             World.Wait(2);
             Die(gm);
@@ -163,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void GameOverOffersRetryFromStartOrTheMenuAndEachWorks()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             World.Click("BtnClickToStart");
             World.Wait(2);
             GameOver(gm);
@@ -171,7 +131,7 @@ namespace Game.Tests
             Assert.False(World.Shown("BtnRetryFromSave"));
 
             World.Click("BtnRetryFromStart");
-            GameManagerControl again = Loaded();
+            GameManagerControl again = World.Loaded();
             Assert.True(gm == null);
             Assert.Equal("scene01", SceneManager.GetActiveScene().name);
             Assert.Equal(3f, again.GameLife);
@@ -190,7 +150,7 @@ namespace Game.Tests
         public void ASavePointKeepsPositionLivesTimeHpAndQuestsForALaterLoadAndForARetryFromIt()
         {
             string prefs = World.NewPrefsFile();
-            GameManagerControl gm = ToStage(120001, prefs);
+            GameManagerControl gm = World.ToStage(120001, prefs);
             World.Click("BtnClickToStart");
             World.Wait(2);
             Die(gm);
@@ -210,14 +170,11 @@ namespace Game.Tests
             // A later start of the game loads the stage from the menu at its save point.
             World.Reset(prefs);
             Host.Scenes.Start(World.Server.Url);
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
+            World.MenuShown();
             World.Click("BtnChapter1");
             World.Wait(0.6f);
             World.Click("BtnLoadStage");
-            gm = Loaded();
+            gm = World.Loaded();
             World.Wait(3);
             AssertRestored(gm, time);
 
@@ -227,7 +184,7 @@ namespace Game.Tests
             Assert.True(World.Shown("BtnRetryFromSave"));
             Assert.False(World.Shown("BtnToMenu"));
             World.Click("BtnRetryFromSave");
-            gm = Loaded();
+            gm = World.Loaded();
             World.Wait(3);
             AssertRestored(gm, time);
         }
@@ -247,7 +204,7 @@ namespace Game.Tests
         [Fact]
         public void TheLastQuestCompletesTheStageRecordsTheRunAdvancesProgressAndOpensTheNextStage()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             World.Click("BtnClickToStart");
             World.Wait(2);
             Host.Commands.Run("button OpenMenu", TextWriter.Null);
@@ -291,7 +248,7 @@ namespace Game.Tests
         [Fact]
         public void AFallIntoAPitCostsALifeAndTheRecoveredHeroHasTheHudBack()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             World.Click("BtnClickToStart");
             World.Wait(4);
             IGameCharacter hero = gm.m_CharacterManager.player;
@@ -316,14 +273,14 @@ namespace Game.Tests
             {
                 CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 Assert.Equal("1.234", 1234f.ToString("N0"));
-                GameManagerControl gm = ToStage(120001);
+                GameManagerControl gm = World.ToStage(120001);
                 World.Click("BtnClickToStart");
                 Host.Build.Set(gm, "totalTime", 1233.9f);
                 gm.OnSetDmgRecord(50);
                 Die(gm);
                 World.Wait(5.1f);
                 gm.m_SystemUI.OnBtnRetry();
-                Assert.NotNull(Loaded());
+                Assert.NotNull(World.Loaded());
                 Assert.True(gm == null);
                 string log = PlayerPrefs.GetString("GameLog", "");
                 Assert.Contains("\"TotalTime\":1234", log);
@@ -338,11 +295,11 @@ namespace Game.Tests
         [Fact]
         public void AFreeTrialEndsAfterSixtySecondsAndUnpaidGoesBackToTheMenu()
         {
-            ToStage(120001);
+            World.ToStage(120001);
             Save.ProgressChapterID = 120002;
             Save.Story1ProgressID = 120002;
             Scenes.OnLoadScene(120002, true);
-            GameManagerControl gm = Loaded();
+            GameManagerControl gm = World.Loaded();
             World.Click("BtnClickToStart");
             Host.Build.Set(gm, "totalTime", 59f);
             World.Wait(0.5f);

@@ -40,5 +40,22 @@ namespace Game.Tests
             MyLocalization.InitStaticData("ID,Type,English\n77501,,\"Chapter 1, the forest\"\n");
             Assert.Equal("Chapter 1, the forest", MyLocalization.Get(77501));
         }
+
+        [Fact]
+        public void NumbersReadTheSameUnderACommaDecimalCulture()
+        {
+            World.Reset();
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                SkillStaticData.InitStaticData("ID,CD\n85001,0.5\n");
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(0.5f, SkillStaticData.s_SkillMap[85001].CD);
+        }
     }
 }

@@ -1,10 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
-
 namespace Game.Tests
 {
     public class TalksEventsTests
@@ -13,54 +6,6 @@ namespace Game.Tests
         static MyFungusManager Talk { get { return MyGameEventManager.s_MyGameEventManager.m_MyFungusManager; } }
         static PlayerSaveData Save { get { return PlayerSaveData.s_PlayerData; } }
         const string Shown = "<color=#FFFFFF00></color>";
-
-        /// <summary>A returning player's save at that progress, on the menu, then that stage loaded.</summary>
-        static GameManagerControl ToStage(int stage, string prefsFile = null, bool trial = false)
-        {
-            World.Reset(prefsFile);
-            Save.IsOpening = true;
-            Save.Story1ProgressID = Math.Max(stage, (int)Save.Story1ProgressID);
-            Save.ProgressChapterID = Math.Max(stage, (int)Save.ProgressChapterID);
-            Save.NowChapterID = stage;
-            Host.Scenes.Start(World.Server.Url);
-            World.Wait(2);
-            World.Click("BtnGuest");
-            for (int i = 0; i < 100 && !World.Shown("BtnChapter1"); i++)
-            {
-                World.Wait(0.2f);
-            }
-            MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.OnLoadScene(stage, trial);
-            World.Wait(0.2f);
-            for (int i = 0; i < 400 && !Save.InGame; i++)
-            {
-                World.Wait(Host.Commands.Frame);
-            }
-            Assert.True(Save.InGame);
-            return Gm;
-        }
-
-        /// <summary>The stage loaded and started (its story card skipped, the start page clicked).</summary>
-        static GameManagerControl Playing(int stage, bool trial = false)
-        {
-            GameManagerControl gm = ToStage(stage, null, trial);
-            if (World.Shown("BtnSkipStory"))
-            {
-                World.Click("BtnSkipStory");
-            }
-            if (World.Shown("StartRolePage"))
-            {
-                World.Click("StartRoleSaltoo");
-                World.Click("StartRoleOKBtn");
-                World.Wait(1f);
-            }
-            else
-            {
-                World.Click("BtnClickToStart");
-            }
-            World.Wait(0.5f);
-            Assert.True(gm.IsGameActive());
-            return gm;
-        }
 
         /// <summary>Puts the hero into the named zone (or a point), as walking there would, and runs a frame.</summary>
         static void Enter(string zone)
@@ -111,7 +56,7 @@ namespace Game.Tests
         public void AStoryCardOpensOnceAndSkipEndsIt()
         {
             string prefs = World.NewPrefsFile();
-            ToStage(120001, prefs);
+            World.ToStage(120001, prefs);
             Assert.Equal("Start1", Talk.m_flowchart.LastMessage);
             Assert.True(Save.StoryCardSkip[120001]);
             Assert.False(Save.StoryCardSkip[120002]);
@@ -121,7 +66,7 @@ namespace Game.Tests
             Assert.False(World.Shown("storyText"));
             Assert.False(Talk.m_flowchart.gameObject.activeSelf);
 
-            ToStage(120001, prefs);
+            World.ToStage(120001, prefs);
             Assert.Null(Talk.m_flowchart.LastMessage);
             Assert.False(World.Shown("storyText"));
         }
@@ -129,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void AStoryCardTypesItsLinesThenClosesItself()
         {
-            ToStage(120002);
+            World.ToStage(120002);
             Assert.Equal("Start2", Talk.m_flowchart.LastMessage);
             World.Wait(0.5f);
             string early = Text("storyText");
@@ -142,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void ABubbleTalkZonePausesAndShowsItsLinesWithHeadsAndTypewriter()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Enter("TalkZone");
             World.Wait(1f);
             Assert.False(gm.IsGameActive());
@@ -162,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void APortraitTalkShowsTheSpeakersLeftAndRight()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             HeadPortraitTalkUI ui = Talk.m_HeadPortraitUI;
             Enter("PortraitZone");
             World.Wait(1.5f);
@@ -185,7 +130,7 @@ namespace Game.Tests
         [Fact]
         public void ABossIntroZoneTalksThenItsLineEventShowsTheAngerButtonAndTheBossCamera()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Assert.False(gm.m_MainUI.m_SuperModeBtn.gameObject.activeSelf);
             Enter("BossZone");
             for (int i = 0; i < 300 && (i < 5 || Talk.IsTalk); i++)
@@ -205,7 +150,7 @@ namespace Game.Tests
         [Fact]
         public void DramaChainsQueueInArrivalOrderAndLineEventsBecomeGameEvents()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Talk.OpenTalk(TalkType.Bubble, 110103);
             Talk.OpenTalk(TalkType.Bubble, 110301);
             Talk.OpenTalk(TalkType.Bubble, 999999);
@@ -223,7 +168,7 @@ namespace Game.Tests
         [Fact]
         public void APortraitTalkCuttingABubbleQueueLeavesLaterBubblesPlaying()
         {
-            Playing(120001);
+            World.Playing(120001, skipStory: true);
             Talk.OpenTalk(TalkType.Bubble, 110103);
             Talk.OpenTalk(TalkType.Bubble, 110122);
             World.Wait(0.3f);
@@ -244,7 +189,7 @@ namespace Game.Tests
         [Fact]
         public void ZonesRunTheirActionAndAreUsedUpPerTriggerNumber()
         {
-            GameManagerControl gm = Playing(120002);
+            GameManagerControl gm = World.Playing(120002, skipStory: true);
             Enter("TipZone");
             Assert.True(World.Shown("gDirectionL"));
             Assert.False(World.Shown("gDirectionR"));
@@ -290,7 +235,7 @@ namespace Game.Tests
         [Fact]
         public void CameraAnimationHeroSwitchBossCameraAndNameZonesRunTheirEffects()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             CameraFollow cam = gm.m_StageManager.m_camera;
             Vector3 offset = (Vector3)Host.Build.Get(cam, "offset");
             Enter("CameraZone");
@@ -320,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void APhantomZoneSummonsThePlayedHerosPhantomsAndLocksSwitchingUntilReleased()
         {
-            GameManagerControl gm = Playing(120004);
+            GameManagerControl gm = World.Playing(120004, skipStory: true);
             Assert.Equal(CharacterManagerControl.CharacterTag.Saltoo, gm.m_CharacterManager.GetNowCharacterTag);
             Enter("PhantomZone");
             Assert.True(World.Shown("PhantomFX"));
@@ -338,7 +283,7 @@ namespace Game.Tests
         [Fact]
         public void AZoneEnteredBeforeTheStartWaitsForItAndSectionsOpenWalls()
         {
-            GameManagerControl gm = ToStage(120001);
+            GameManagerControl gm = World.ToStage(120001);
             Enter("TipZone");
             Assert.False(World.Shown("TipZone"));
             Assert.False(World.Shown("gDirectionL"));
@@ -361,7 +306,7 @@ namespace Game.Tests
         [Fact]
         public void AMagicScrollPausesUntilClosedThenOpensItsObjects()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Enter("ScrollZone");
             Assert.False(gm.IsGameActive());
             Assert.Equal("The old scroll reads: beyond the fire, the crystal waits.", Text("Localize"));
@@ -377,7 +322,7 @@ namespace Game.Tests
         [Fact]
         public void ADelayedZoneOpensItsChestWhoseBlessingBuffsTheHero()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Assert.False(GameObject.Find("OpenZone").GetComponent<BoxCollider>().enabled);
             Enter("OpenZone");
             Assert.False(World.Shown("Chest"));
@@ -393,7 +338,7 @@ namespace Game.Tests
         [Fact]
         public void MoonLeavesAtHisZoneAndTheSecondPointLoadsTheBossStage()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             MoonCharacterControl moon = gm.m_CharacterManager.Moon;
             Enter("MoonZone");
             World.Wait(6.2f);
@@ -410,7 +355,7 @@ namespace Game.Tests
         [Fact]
         public void TheFreeTrialEndZoneStopsOnlyATrial()
         {
-            GameManagerControl gm = Playing(120002, true);
+            GameManagerControl gm = World.Playing(120002, skipStory: true, trial: true);
             Enter("TrialEndZone");
             Assert.False(gm.IsGameActive());
             Assert.Equal(MyLocalization.Get(77547), World.MessageText());
@@ -419,7 +364,7 @@ namespace Game.Tests
         [Fact]
         public void TheFireRoomLightsTheHeroesTorchesUntilTheRoomIsLeft()
         {
-            GameManagerControl gm = Playing(120003);
+            GameManagerControl gm = World.Playing(120003, skipStory: true);
             Transform saltoo = gm.m_CharacterManager.Saltoo.transform.Find("Pointlight_120003");
             Transform shiya = gm.m_CharacterManager.Shiya.transform.Find("Pointlight_120003");
             Assert.False(saltoo.gameObject.activeSelf);
@@ -437,7 +382,7 @@ namespace Game.Tests
         {
             RenderSettings.fog = false;
             RenderSettings.fogDensity = 0f;
-            Playing(120001);
+            World.Playing(120001, skipStory: true);
             Enter("MistOpenZone");
             Enter("FogZone");
             Assert.True(RenderSettings.fog);
@@ -477,7 +422,7 @@ namespace Game.Tests
         [Fact]
         public void AFallZoneCostsALifeThenRevivesTheHeroAndALifePickupGivesItBack()
         {
-            GameManagerControl gm = Playing(120001);
+            GameManagerControl gm = World.Playing(120001, skipStory: true);
             Enter("PitZone");
             World.Wait(0.2f);
             Assert.Equal(2f, gm.GameLife);
