@@ -1,7 +1,7 @@
 // The item and quest pieces of a stage's managers prefab and of the menu, as the host builds them:
 // the HUD's key item button, the stage's key item point and obstacle, the book's bag page
 // (GameItemBagControlUI with its slot prefab GameItemUI) and quest page (TaskControlUI,
-// TaskPageControlUI, TaskItemUI), the HUD's quest tip (TaskTipsUI) and the weapon pickup scenes
+// TaskPageControlUI, TaskItemUI) and the weapon pickup scenes
 // "Prefab/GetWeapon_<stage>_<character>". No art.
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,9 +24,6 @@ namespace Host
             {
                 widget.gameObject.AddComponent<RectTransform>();
             }
-            TaskTipsUI tips = Add<TaskTipsUI>("TaskTips", main.transform);
-            tips.m_Tip = Obj("Tip", tips.transform);
-            tips.m_Task = TaskRow("TaskTip", tips.m_Tip.transform);
             KeyItemScene(gm.m_StageManager, type);
 
             BookUI book = Add<BookUI>("CanvasBookUI", gm.transform);

@@ -54,13 +54,6 @@ namespace Game.Tests
             return GameObject.Find("SlotsGrid").GetComponentsInChildren<GameItemUI>();
         }
 
-        /// <summary>The HUD's quest tip: description and progress.</summary>
-        static string Tip()
-        {
-            TaskItemUI tip = GameObject.Find("TaskTip").GetComponent<TaskItemUI>();
-            return tip.m_Description.text + " " + tip.m_Progress.text;
-        }
-
         /// <summary>The quest page's rows.</summary>
         static TaskItemUI[] Rows()
         {
@@ -149,13 +142,12 @@ namespace Game.Tests
         {
             GameManagerControl gm = World.Playing(120001);
             Assert.Equal(StageStaticData.s_StageMap[120001].Quest.Split('#').Select(int.Parse), Quests.UnfinishedTasks.Select(t => t.TaskID));
-            Assert.Equal("Defeat 2 Goblins 0/2", Tip());
             World.Click("BtnTask");
             Assert.Equal(9, Rows().Length);
+            Assert.Equal("Defeat 2 Goblins", Rows()[0].m_Description.text);
             EnemyControl enemy = MeetEnemy(gm);
             Kill(gm, enemy);
             Assert.Equal(100001, Quests.UnfinishedTasks[0].TaskID);
-            Assert.Equal("Defeat 2 Goblins 1/2", Tip());
             Assert.Equal("1/2", Rows()[0].m_Progress.text);
             BoxCollider wall = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.m_listSection.Single().GetComponentInChildren<BoxCollider>();
             Assert.True(wall.enabled);
@@ -166,7 +158,7 @@ namespace Game.Tests
             Assert.True(World.Shown("gDirectionL"));
             World.Wait(0.1f);
             Assert.True(Rows()[0].m_Finished.activeSelf && !Rows()[1].m_Finished.activeSelf);
-            Assert.Equal("Find a Healing Herb 0/1", Tip());
+            Assert.Equal("0/1", Rows()[1].m_Progress.text);
 
             Items.AddGameItem(10016, 1, true);
             Assert.Equal(100003, Quests.UnfinishedTasks[0].TaskID);
