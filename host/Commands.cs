@@ -128,10 +128,9 @@ namespace Host
         /// <summary>Clicks the active object of that name (a Button or Toggle), then runs a frame.</summary>
         public static bool Click(string name, TextWriter output)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, output);
             if (go == null)
             {
-                output.WriteLine("no active object named " + name);
                 return false;
             }
             bool handled = ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
@@ -165,10 +164,9 @@ namespace Host
         /// </summary>
         public static void Drag(string name, float dx, float dy, TextWriter output)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, output);
             if (go == null)
             {
-                output.WriteLine("no active object named " + name);
                 return;
             }
             Vector2 move = new Vector2(dx, dy);
@@ -195,10 +193,9 @@ namespace Host
         /// <summary>An object's rotation and its animator's parameters, as a player would see the model turn and move.</summary>
         static void Look(string name, TextWriter output)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, output);
             if (go == null)
             {
-                output.WriteLine("no active object named " + name);
                 return;
             }
             Vector3 e = go.transform.eulerAngles;
@@ -213,10 +210,9 @@ namespace Host
         /// <summary>An animation event: calls the method by name on the object's components.</summary>
         public static void Event(string name, string method, string arg, TextWriter output)
         {
-            GameObject go = Find(name);
+            GameObject go = Find(name, output);
             if (go == null)
             {
-                output.WriteLine("no active object named " + name);
                 return;
             }
             bool called = false;
@@ -248,6 +244,17 @@ namespace Host
                 return arg;
             }
             return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The active object of that name, or null after telling the player there is none.</summary>
+        static GameObject Find(string name, TextWriter output)
+        {
+            GameObject go = Find(name);
+            if (go == null)
+            {
+                output.WriteLine("no active object named " + name);
+            }
+            return go;
         }
 
         /// <summary>An active object by name or path, the first found.</summary>

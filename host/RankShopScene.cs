@@ -15,7 +15,6 @@ namespace Host
     {
         public static void Create(string sceneName)
         {
-            RegisterPrefabs();
             if (sceneName == "Menu")
             {
                 userAccountNameUI account = Add<userAccountNameUI>("UserAccountName", Obj("CanvasAccountUI").transform);
@@ -100,29 +99,24 @@ namespace Host
         }
 
         /// <summary>The board row and the nickname prompt, registered once.</summary>
-        static void RegisterPrefabs()
+        public static void RegisterPrefabs()
         {
-            if (Resources.Load<GameObject>("Prefab/RankObject") == null)
-            {
-                GameObject row = Obj("RankObject");
-                Resources.RegisterPrefab("Prefab/RankObject", row);
-                RankObject r = row.AddComponent<RankObject>();
-                r.m_Image = row.AddComponent<Image>();
-                r.m_TextRank = Label("Rank", row.transform);
-                r.m_TextName = Label("Name", row.transform);
-                r.m_TextValue = Label("Value", row.transform);
-                row.SetActive(false);
-            }
-            if (Resources.Load<GameObject>("Prefab/CanvasNickName") == null)
-            {
-                GameObject canvas = Obj("CanvasNickName");
-                Resources.RegisterPrefab("Prefab/CanvasNickName", canvas);
-                UserNameUI ui = canvas.AddComponent<UserNameUI>();
-                Set(ui, "m_inputName", Add<InputField>("NickNameInput", canvas.transform));
-                Label("NickNameTitle", canvas.transform, "Your name on the rank board");
-                Btn("BtnSendName", canvas.transform, ui.OnBtnSendMyName);
-                Btn("BtnSkipName", canvas.transform, ui.OnBtnSendDefault);
-            }
+            GameObject row = Obj("RankObject");
+            Resources.RegisterPrefab("Prefab/RankObject", row);
+            RankObject r = row.AddComponent<RankObject>();
+            r.m_Image = row.AddComponent<Image>();
+            r.m_TextRank = Label("Rank", row.transform);
+            r.m_TextName = Label("Name", row.transform);
+            r.m_TextValue = Label("Value", row.transform);
+            row.SetActive(false);
+
+            GameObject canvas = Obj("CanvasNickName");
+            Resources.RegisterPrefab("Prefab/CanvasNickName", canvas);
+            UserNameUI ui = canvas.AddComponent<UserNameUI>();
+            Set(ui, "m_inputName", Add<InputField>("NickNameInput", canvas.transform));
+            Label("NickNameTitle", canvas.transform, "Your name on the rank board");
+            Btn("BtnSendName", canvas.transform, ui.OnBtnSendMyName);
+            Btn("BtnSkipName", canvas.transform, ui.OnBtnSendDefault);
         }
     }
 }

@@ -14,6 +14,7 @@ namespace Host
             SceneManager.sceneLoaded += OnSceneLoaded;
             StageScene.RegisterPrefabs();
             EffectPrefabs.Register();
+            RankShopScene.RegisterPrefabs();
             return BootScene.Create(serverUrl);
         }
 

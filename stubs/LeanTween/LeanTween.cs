@@ -63,11 +63,7 @@ public class LeanTween
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
     {
         Transform t = gameObject.transform;
-        LTDescr d = Create(gameObject, time);
-        d.SetVectors(Vector3.zero, to);
-        d.onStart = () => d.fromV = t.position;
-        d.setVector = v => t.position = v;
-        return d;
+        return VectorTo(gameObject, to, time, () => t.position, v => t.position = v);
     }
 
     public static LTDescr move(GameObject gameObject, LTBezierPath path, float time)
@@ -82,11 +78,7 @@ public class LeanTween
 
     public static LTDescr move(RectTransform rectTransform, Vector3 to, float time)
     {
-        LTDescr d = Create(rectTransform.gameObject, time);
-        d.SetVectors(Vector3.zero, to);
-        d.onStart = () => d.fromV = rectTransform.anchoredPosition3D;
-        d.setVector = v => rectTransform.anchoredPosition3D = v;
-        return d;
+        return VectorTo(rectTransform.gameObject, to, time, () => rectTransform.anchoredPosition3D, v => rectTransform.anchoredPosition3D = v);
     }
 
     public static LTDescr moveX(RectTransform rectTransform, float to, float time)
@@ -115,21 +107,23 @@ public class LeanTween
 
     private static LTDescr scale(Transform t, Vector3 to, float time)
     {
-        LTDescr d = Create(t.gameObject, time);
-        d.SetVectors(Vector3.zero, to);
-        d.onStart = () => d.fromV = t.localScale;
-        d.setVector = v => t.localScale = v;
-        return d;
+        return VectorTo(t.gameObject, to, time, () => t.localScale, v => t.localScale = v);
     }
 
     // Euler angles from the current ones to `to`.
     public static LTDescr rotate(GameObject gameObject, Vector3 to, float time)
     {
         Transform t = gameObject.transform;
+        return VectorTo(gameObject, to, time, () => t.eulerAngles, v => t.eulerAngles = v);
+    }
+
+    // A tween of a Vector3 property from its value when the tween starts to `to`.
+    private static LTDescr VectorTo(GameObject gameObject, Vector3 to, float time, Func<Vector3> get, Action<Vector3> set)
+    {
         LTDescr d = Create(gameObject, time);
         d.SetVectors(Vector3.zero, to);
-        d.onStart = () => d.fromV = t.eulerAngles;
-        d.setVector = v => t.eulerAngles = v;
+        d.onStart = () => d.fromV = get();
+        d.setVector = set;
         return d;
     }
 

@@ -26,24 +26,22 @@ namespace HutongGames.PlayMaker
 
         public FsmBool FindFsmBool(string name)
         {
-            FsmBool variable;
-            if (!m_Bools.TryGetValue(name, out variable))
-            {
-                variable = new FsmBool();
-                variable.Name = name;
-                m_Bools[name] = variable;
-            }
-            return variable;
+            return Find(m_Bools, name, () => new FsmBool { Name = name });
         }
 
         public FsmFloat FindFsmFloat(string name)
         {
-            FsmFloat variable;
-            if (!m_Floats.TryGetValue(name, out variable))
+            return Find(m_Floats, name, () => new FsmFloat { Name = name });
+        }
+
+        // The variable of that name, created on first use.
+        private static T Find<T>(Dictionary<string, T> variables, string name, System.Func<T> create)
+        {
+            T variable;
+            if (!variables.TryGetValue(name, out variable))
             {
-                variable = new FsmFloat();
-                variable.Name = name;
-                m_Floats[name] = variable;
+                variable = create();
+                variables[name] = variable;
             }
             return variable;
         }
