@@ -8,8 +8,11 @@ namespace Host
 {
     public static class BootScene
     {
-        /// <summary>Builds the boot scene pointed at the game server's url; returns the login object.</summary>
-        public static MyGameLogin Create(string serverUrl)
+        /// <summary>The build's version (the login's m_Version).</summary>
+        public const string Version = "1.0.0";
+
+        /// <summary>Builds the boot scene pointed at the game server's url (of the TV build when tv); returns the login object.</summary>
+        public static MyGameLogin Create(string serverUrl, bool tv = false)
         {
             RegisterPrefabs();
             GameObject root = Obj("GameRoot");
@@ -49,6 +52,8 @@ namespace Host
             Set(scene, "m_gBuySuccessUI", buySuccess);
             Set(scene, "m_reporter", Add<Reporter>("Reporter", r).gameObject);
             scene.themeBGM = Add<AudioSource>("ThemeBGM", r);
+            scene.themeBGM.clip = new AudioClip();
+            scene.themeBGM.loop = true;
 
             MyPoolSoundManage sound = Add<MyPoolSoundManage>("MyPoolSoundManage", r);
             Set(sound, "m_BGM", Add<AudioSource>("BGM", sound.transform));
@@ -70,8 +75,9 @@ namespace Host
             login.m_MyStaticDataManager = login.gameObject.AddComponent<MyStaticDataManager>();
             login.m_MyAPIManager = api;
             login.m_MyInAppPurchaseManager = iap;
-            login.m_Version = "1.0.0";
-            login.m_serverMode = ServerMode.TestServer;
+            login.m_Version = Version;
+            login.m_serverMode = ServerMode.ReleaseServer;
+            Set(login, "m_isVersionTV", tv);
             login.m_Language = MyLanguage.English;
             login.m_isLogin = true;
             login.m_isDownload = false;

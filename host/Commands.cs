@@ -1,5 +1,6 @@
 // The typed commands: game time in fixed frames, clicks, pointer drags and taps, virtual buttons and
-// axes, keys, animation events, the Facebook stand-in's user, the texts and images on screen and the sounds playing.
+// axes, keys, animation events, typing into a text field, the Facebook stand-in's user, the texts and images on
+// screen and the sounds playing.
 using System;
 using System.Globalization;
 using System.IO;
@@ -56,6 +57,9 @@ namespace Host
                     break;
                 case "tap":
                     Drag(a[1], 0, 0, output);
+                    break;
+                case "type":
+                    Type(a[1], string.Join(" ", a.Skip(2)), output);
                     break;
                 case "look":
                     Look(string.Join(" ", a.Skip(1)), output);
@@ -187,6 +191,26 @@ namespace Host
             {
                 ExecuteEvents.Execute(go, data, ExecuteEvents.pointerClickHandler);
             }
+            Engine.Step(Frame);
+        }
+
+        /// <summary>Types into the active InputField of that name: focused, its text set, the edit ended; then runs a frame.</summary>
+        static void Type(string name, string text, TextWriter output)
+        {
+            GameObject go = Find(name, output);
+            if (go == null)
+            {
+                return;
+            }
+            InputField field = go.GetComponent<InputField>();
+            if (field == null)
+            {
+                output.WriteLine("no input field on " + name);
+                return;
+            }
+            field.ActivateInputField();
+            field.text = text;
+            field.DeactivateInputField();
             Engine.Step(Frame);
         }
 

@@ -49,7 +49,7 @@ namespace Host
             }
         }
 
-        /// <summary>A blank source with a clip; music sources loop.</summary>
+        /// <summary>A blank source with a clip, played by the sound manager (not on awake); music sources loop.</summary>
         static void Sound(string name, bool music)
         {
             GameObject go = Obj(name);
@@ -57,6 +57,7 @@ namespace Host
             AudioSource source = go.AddComponent<AudioSource>();
             source.clip = new AudioClip();
             source.loop = music;
+            source.playOnAwake = false;
         }
 
         /// <summary>

@@ -6,8 +6,8 @@ namespace Host
 {
     public static class Scenes
     {
-        /// <summary>Resets the engine, builds the boot scene and listens to scene loads.</summary>
-        public static MyGameLogin Start(string serverUrl)
+        /// <summary>Resets the engine, builds the boot scene (of the TV build when tv) and listens to scene loads.</summary>
+        public static MyGameLogin Start(string serverUrl, bool tv = false)
         {
             Engine.Reset();
             SceneManager.sceneLoaded -= OnSceneLoaded;
@@ -15,7 +15,7 @@ namespace Host
             StageScene.RegisterPrefabs();
             EffectPrefabs.Register();
             RankShopScene.RegisterPrefabs();
-            return BootScene.Create(serverUrl);
+            return BootScene.Create(serverUrl, tv);
         }
 
         static void OnSceneLoaded(Scene scene, LoadSceneMode mode)

@@ -70,7 +70,7 @@ public class MyInAppPurchaseManager : MonoBehaviour
                             product_id,
                             product_id,
                             product_id,
-                            new PurchaseWithMarket(product_id, System.Convert.ToDouble(list[i].GetField("sell_price").str))));
+                            new PurchaseWithMarket(product_id, System.Convert.ToDouble(list[i].GetField("sell_price").str, System.Globalization.CultureInfo.InvariantCulture))));
 
                         List<MyGameItem> list2 = new List<MyGameItem>();
                         string[] itemStrs = list[i].GetField("item").str.Split(';');
@@ -106,7 +106,7 @@ public class MyInAppPurchaseManager : MonoBehaviour
                                 productid,
                                 productid,
                                 productid,
-                                new PurchaseWithMarket(productid, System.Convert.ToDouble("0.99"))));
+                                new PurchaseWithMarket(productid, System.Convert.ToDouble("0.99", System.Globalization.CultureInfo.InvariantCulture))));
 
                                 List<MyGameItem> list3 = new List<MyGameItem>();
                                 list3.Clear();
@@ -142,7 +142,7 @@ public class MyInAppPurchaseManager : MonoBehaviour
                     productid,
                     productid,
                     productid,
-                    new PurchaseWithMarket(productid, System.Convert.ToDouble("0.99"))));
+                    new PurchaseWithMarket(productid, System.Convert.ToDouble("0.99", System.Globalization.CultureInfo.InvariantCulture))));
 
                     List<MyGameItem> list3 = new List<MyGameItem>();
                     list3.Clear();

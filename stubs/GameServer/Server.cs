@@ -2,7 +2,8 @@
 // 127.0.0.1 the POST envelope {"serviceName", "methodName", "parameters": [...]} that MyAPIManager
 // sends, with in-memory accounts, FB binding, chapter records, ranks, nick names and store prices.
 // Purchase verification always refuses. Nothing is kept after Stop, unless Start is given a state
-// file: then accounts and runs are read from it and written back after each request.
+// file: then accounts and runs are read from it and written back after each request. Register and
+// login answer the game version it is given (Version; the caller's start sets it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -34,7 +35,6 @@ namespace GameServer
         const string ApiPath = "/api";
         // Names go out as plain UTF-8, not \u escapes.
         static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
-        const string GameVersion = "1.0.0";
 
         class Account
         {
@@ -77,6 +77,9 @@ namespace GameServer
         static readonly JsonSerializerOptions s_StateJson = new JsonSerializerOptions { IncludeFields = true };
 
         public string Url { get; private set; }
+
+        /// <summary>The game version register and login answer; a newer one than the build's asks the player to update.</summary>
+        public string Version { get; set; } = "1.0.0";
 
         Server(HttpListener listener, int port)
         {
@@ -298,7 +301,7 @@ namespace GameServer
                     ["user_id"] = a.Id.ToString(),
                     ["user_os_type"] = "1"
                 },
-                ["game_android_version"] = GameVersion
+                ["game_android_version"] = Version
             };
         }
 
@@ -325,7 +328,7 @@ namespace GameServer
                 },
                 // Purchases are never verified, so no account owns store items.
                 ["user_item"] = new JsonArray(),
-                ["game_android_version"] = GameVersion
+                ["game_android_version"] = Version
             };
         }
 

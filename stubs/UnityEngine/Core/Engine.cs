@@ -147,7 +147,7 @@ namespace UnityEngine
             }
         }
 
-        // Awake/OnEnable for behaviours under go that are now live.
+        // Awake/OnEnable for behaviours under go that are now live; their audio sources play on awake.
         internal static void WakeUp(GameObject go)
         {
             List<GameObject> all = new List<GameObject>();
@@ -158,6 +158,7 @@ namespace UnityEngine
                 foreach (Component c in g.m_Components.ToArray())
                 {
                     if (c is MonoBehaviour mb && !mb.m_Destroyed && g.isLive) WakeBehaviour(mb);
+                    else if (c is AudioSource source) source.Awoken();
                 }
             }
         }

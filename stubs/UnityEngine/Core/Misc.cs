@@ -1,7 +1,9 @@
 // Stand-in for Unity's small engine-core services (engine core): Debug (to standard output), Gizmos (inert), Random, LayerMask, Application, Caching, Screen, SystemInfo, QualitySettings, Cursor, Input (+KeyCode), AndroidJava* (inert).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -161,7 +163,22 @@ namespace UnityEngine
         public static string companyName { get { return "Example"; } }
         public static string unityVersion { get { return "2017.4.0f1"; } }
         public static string buildGUID { get { return "0a1b2c3d4e5f60718293a4b5c6d7e8f9"; } }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        // The device's language: the machine's UI culture (on Linux, .NET takes it from LANG), by its
+        // neutral culture's English name ("French", "Chinese (Traditional)"); Unknown when none matches.
+        public static SystemLanguage systemLanguage
+        {
+            get
+            {
+                CultureInfo c = CultureInfo.CurrentUICulture;
+                while (!c.IsNeutralCulture && !c.Equals(CultureInfo.InvariantCulture))
+                {
+                    c = c.Parent;
+                }
+                SystemLanguage language;
+                string name = new string(c.EnglishName.Where(char.IsLetter).ToArray());
+                return Enum.TryParse(name, out language) ? language : SystemLanguage.Unknown;
+            }
+        }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static int targetFrameRate { get; set; } = -1;
         public static bool runInBackground { get; set; }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.AudioSource, AudioClip and AudioListener (audio module): no sound;
 // a source plays from Play for its clip's length divided by pitch in game time (forever when looping),
-// needs a clip like the engine, and stops when its object goes inactive or it is disabled.
+// needs a clip like the engine, and stops when its object goes inactive or it is disabled. With
+// playOnAwake (on by default, as in Unity) it plays each time its object becomes active.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,6 +38,7 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
+        public bool playOnAwake = true;
 
         public AudioSource()
         {
@@ -67,6 +69,15 @@ namespace UnityEngine
             m_Playing = false;
             m_Elapsed = 0f;
             s_Playing.Remove(this);
+        }
+
+        // Engine.WakeUp: the object became active.
+        internal void Awoken()
+        {
+            if (playOnAwake)
+            {
+                Play();
+            }
         }
 
         internal static void Clear()
