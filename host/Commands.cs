@@ -74,6 +74,7 @@ namespace Host
                     break;
                 case "enemies":
                     StageEnemies.Print(output);
+                    StageWeapons.Print(output);
                     break;
                 case "sounds":
                     foreach (AudioSource s in UnityEngine.Object.FindObjectsOfType<AudioSource>())

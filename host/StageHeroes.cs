@@ -24,6 +24,7 @@ namespace Host
             Asset("Weapon/Weapon_Default", "Weapon_Default");
             HammerStrike(Asset("Weapon/Weapon_85001", "Weapon_85001"));
             Asset("WeaponMoveMode/WeaponMoveMode_Default", "WeaponMoveMode_Default").AddComponent<WeaponMoveModeDefault>();
+            StageWeapons.RegisterPrefabs();
         }
 
         /// <summary>

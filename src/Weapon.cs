@@ -439,6 +439,8 @@ public class Weapon : MonoBehaviour
             return;
         }
         StopAllCoroutines();
+        // Counted as finished, so a travelling weapon hits nothing in its last 0.2 s.
+        isFinished = true;
         ImmRemoveFX();
         GameObject.Destroy(gameObject, 0.2f);
     }

@@ -1,0 +1,62 @@
+namespace Game.Tests
+{
+    /// <summary>Skills that travel: the table's ranged skills and their move modes in play (issue 16: J9).</summary>
+    public class WeaponTravelTests
+    {
+        [Fact]
+        public void ShiyasSpiritBoltHomesOnTheEnemyShePicksFliesToItAndHitsIt()
+        {
+            GameManagerControl gm = World.ToStage(120003);
+            World.Click("StartRoleShiya");
+            World.Click("StartRoleOKBtn");
+            World.Wait(1.5f);
+            ShiyaCharacterControl shiya = gm.m_CharacterManager.Shiya;
+            Assert.Same(shiya, gm.m_CharacterManager.player);
+            shiya.transform.position = new Vector3(0, 0, 19.8f);
+            World.Wait(0.5f);
+            List<EnemyControl> hounds = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy;
+            Func<int> hp = () => hounds.Sum(h => h.EnemyStatus.fightAbi.hp);
+            int before = hp();
+
+            // The attack button casts Spirit Bolt (85010, ValidType 3) at the nearest hound in reach.
+            Host.Commands.Run("button NmlAttack", TextWriter.Null);
+            Host.Commands.Run("event Shiya(Clone)/Model OnCharacterAttack", TextWriter.Null);
+            WeaponMoveToPoint bolt = UnityEngine.Object.FindObjectsOfType<WeaponMoveToPoint>().First(w => w.name == "Weapon_85010");
+            Assert.IsType<WeaponMoveModeTrack>(bolt.m_moveMode);
+            Assert.Contains(bolt.m_Target.GetComponent<EnemyControl>(), hounds);
+            float from = bolt.transform.position.z;
+            World.Wait(0.1f);
+            Assert.InRange(bolt.transform.position.z, from + 1f, 24f);
+            Assert.Equal(before, hp());
+
+            World.Wait(0.3f);
+            Assert.True(bolt.isFinished);
+            Assert.Equal(0, bolt.ValidCount);
+            Assert.True(hp() < before);
+        }
+
+        [Fact]
+        public void AnEnemysBoltWhoseCasterDiesInFlightHurtsNoOne()
+        {
+            GameManagerControl gm = World.Playing(120003);
+            SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
+            saltoo.transform.position = new Vector3(0, 0, 19.8f);
+            World.Wait(0.5f);
+            EnemyControl hound = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy[0];
+
+            // The Fire Hound's ranged attack (80003, ValidType 3) flies at Saltoo; the hound dies just before it lands.
+            Weapon bolt = Weapon.CreateWeapon(80003, hound, saltoo.gameObject, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.gameObject)[0];
+            bolt.StartWeapon();
+            Vector3 hurt = saltoo.GetFXPos(FXPosition.Hurt).position;
+            for (int i = 0; i < 60 && Vector3.Distance(bolt.transform.position, hurt) > 1.5f; i++)
+            {
+                World.Wait(Host.Commands.Frame);
+            }
+            Assert.Equal(saltoo.CharacterStatus.fightAbi.max_hp, saltoo.CharacterStatus.fightAbi.hp);
+            hound.EnemyStatus.fightAbi.hp = 0;
+            World.Wait(0.5f);
+            Assert.True(bolt == null);
+            Assert.Equal(saltoo.CharacterStatus.fightAbi.max_hp, saltoo.CharacterStatus.fightAbi.hp);
+        }
+    }
+}
