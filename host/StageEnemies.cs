@@ -24,20 +24,20 @@ namespace Host
             if (e is Trap trap)
             {
                 trap.abilityID = 90090;
-                trap.m_thisModel = Obj("Model", e.transform);
+                trap.m_thisModel = e.m_MecAnimator.gameObject;
                 Set(e.m_BuffContinue, "m_buffItem", BuffTemplate(e.name));
                 return;
             }
             Buffs(e.m_BuffContinue, e.m_canvas.transform);
-            AnimEventFuctions events = e.GetComponent<AnimEventFuctions>();
+            AnimEventFuctions events = e.m_MecAnimator.GetComponent<AnimEventFuctions>();
             StageScene.Refs(events, "m_gSpAbilityFX1", "m_gSpAbilityFX2", "m_gSpAbilityFX3", "m_gSpAbilityFX4");
             bool boss = e.name.StartsWith("Boss");
             if (boss)
             {
                 events.m_SpAbilitySkillID = SpAbilitySkill;
-                Obj("SkillFX", e.transform).SetActive(false);
+                Obj("SkillFX", events.transform).SetActive(false);
             }
-            e.gameObject.AddComponent<AnimatorStates>().Controller = boss ? "Boss" : "Enemy";
+            events.gameObject.AddComponent<AnimatorStates>().Controller = boss ? "Boss" : "Enemy";
         }
 
         /// <summary>A buff holder's item template and, under the given parent, the buff strip that shows them.</summary>

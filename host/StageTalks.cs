@@ -3,7 +3,7 @@
 // UIs and the portrait talk UI of MyFungusManager, the heroes' fire-time lights, and the trigger
 // zones (MyGameEventTirgger, MyFunctionTrigger, FogControl, LightControl, FallControl,
 // TriggerDelay, CreateBuff) in the managers prefab (they refer to its objects), in rows to the left
-// of and behind the stage's start, off the main path.
+// of and behind the stage's start, off the main path, but for the trial end across it.
 using System;
 using Fungus;
 using UnityEngine;
@@ -150,7 +150,8 @@ namespace Host
             GameObject function = Zone(root, "FunctionZone", -58, MyTriggerEventType.CallFunction, p => p.TirggerNumber = 2);
             MyFunctionTrigger call = function.AddComponent<MyFunctionTrigger>();
             call.m_StartEvent.AddListener(stage.OnTriggerPlayMainBGM);
-            Zone(root, "TrialEndZone", -64, MyTriggerEventType.FreeTrialEnd, p => { });
+            // The free trial's end spans the road before the boss (z 48), so no trial reaches it.
+            Zone(root, "TrialEndZone", 0, MyTriggerEventType.FreeTrialEnd, p => { }, 48).GetComponent<BoxCollider>().size = new Vector3(20, 4, 2);
             Zone(root, "To2ndZone", -70, MyTriggerEventType.To2ndScene, p => { p.DelayTime = 0.5f; p.MoonIsTo2nd = true; });
             if (scene == "scene03")
             {

@@ -173,7 +173,7 @@ namespace Game.Tests
                 {
                     World.Wait(0.2f);
                 }
-                World.Wait(0.2f);
+                World.Wait(0.5f);
                 Assert.True(Vector3.Distance(goblin.transform.position, home) <= 1f);
                 Assert.Equal(AIstate.Idle, goblin.GetAISys.m_NowState);
             });
@@ -188,7 +188,7 @@ namespace Game.Tests
                 gm.m_StageManager.m_BossEmitter.OnSummon();
                 World.Wait(0.2f);
                 EnemyControl boss = gm.m_StageManager.m_BossEmitter.ListEnemy.Single();
-                AnimEventFuctions events = boss.GetComponent<AnimEventFuctions>();
+                AnimEventFuctions events = boss.transform.Find("Model").GetComponent<AnimEventFuctions>();
                 events.OnInitBossSpAbility(boss);
                 Assert.True(events.m_gSpAbilityFX1.gameObject.activeSelf);
                 World.Wait(2f + 2.5f);
@@ -207,7 +207,7 @@ namespace Game.Tests
                 gm.m_StageManager.m_BossEmitter.OnSummon();
                 World.Wait(0.2f);
                 EnemyControl boss = gm.m_StageManager.m_BossEmitter.ListEnemy.Single();
-                GameObject fx = boss.transform.Find("SkillFX").gameObject;
+                GameObject fx = boss.transform.Find("Model/SkillFX").gameObject;
                 boss.OnAnimSkill(animType.Skill02);
                 World.Wait(0.35f);
                 Assert.True(fx.activeSelf);

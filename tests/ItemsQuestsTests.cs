@@ -279,7 +279,8 @@ namespace Game.Tests
             Kill(gm, enemy);
             MyGameEventManager.s_MyGameEventManager.NotifyGameEvent(MyGameEventType.EnemyDead, enemy.gameObject);
             Assert.Equal(new[] { 900001 }, Quests.FinishedTasks);
-            Assert.Equal(potions + 2, Count(10001));
+            int dropped = enemy.GetReward.reward_item.Where(i => i.itemID == 10001).Sum(i => i.itemNumber);
+            Assert.Equal(potions + dropped + 2, Count(10001));
 
             int herbs = Count(10016);
             Items.AddGameItem(10008, 2, false);

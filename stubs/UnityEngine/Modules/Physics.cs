@@ -222,8 +222,9 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    // Parts of one object or one body do not trigger each other.
-                    if (a.gameObject == b.gameObject || (bodies[i] != null && bodies[i] == bodies[j]))
+                    // Parts of one object or one body do not trigger each other, nor do two
+                    // colliders without a body (static triggers).
+                    if (a.gameObject == b.gameObject || bodies[i] == bodies[j])
                     {
                         continue;
                     }

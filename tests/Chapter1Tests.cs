@@ -1,0 +1,44 @@
+using UnityStandardAssets.CrossPlatformInput;
+
+namespace Game.Tests
+{
+    /// <summary>Chapter 1 by play: enemies that hurt, the section wall (issue 14).</summary>
+    public class Chapter1Tests
+    {
+        [Fact]
+        public void AGoblinsMeleeBlowLowersTheHerosHpAwayFromItsEmitter()
+        {
+            CharacterControl hero = (CharacterControl)World.Playing(120001).m_CharacterManager.player;
+            hero.transform.position = new Vector3(0, 0, 21);
+            World.Wait(0.6f);
+            EnemyControl goblin = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy[0];
+            goblin.transform.position = new Vector3(4, 0, 4);
+            hero.transform.position = new Vector3(4, 0, 5.5f);
+            goblin.OnHit(hero, 0);
+            int hp = hero.CharacterStatus.fightAbi.hp;
+            for (int i = 0; i < 50 && hero.CharacterStatus.fightAbi.hp == hp; i++)
+            {
+                World.Wait(0.1f);
+            }
+            Assert.True(hero.CharacterStatus.fightAbi.hp < hp);
+        }
+
+        [Fact]
+        public void TheSectionWallHoldsTheHeroWhileItsQuestIsOpen()
+        {
+            Transform hero = World.Playing(120001).m_CharacterManager.player.transform;
+            hero.position = new Vector3(0, 0, 31);
+            CrossPlatformInputManager.SetAxis("Vertical", 1);
+            World.Wait(1.5f);
+            Assert.InRange(hero.position.z, 33f, 34.5f);
+
+            MyTaskManagerControl quests = MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl;
+            quests.TaskUpdate(90011, 1);
+            quests.TaskUpdate(90011, 1);
+            Assert.Equal(new[] { 100001 }, quests.FinishedTasks);
+            World.Wait(1f);
+            CrossPlatformInputManager.SetAxis("Vertical", 0);
+            Assert.True(hero.position.z > 36f);
+        }
+    }
+}
