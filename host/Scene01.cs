@@ -3,8 +3,9 @@
 // count, in quest order (two goblins before the Section01 wall at z 35; past it a wolf, whose herb
 // and kill end 100002 and 100003, then a goblin, a wolf, a goblin, the wolf of the Water Charm
 // (100026) and the goblin of the save point (100027)), each summoned when the one before is
-// cleared; the boss intro zone across the road before the arena; and the boss emitter, which
-// summons the Ogre Chief when the hero enters the arena, as nothing else does on this stage.
+// cleared, but for the first wolf, whose area spans the road past the wall; the boss intro zone
+// across the road before the arena; and the boss emitter, which summons the Ogre Chief when the
+// hero enters the arena, as nothing else does on this stage.
 using UnityEngine;
 using static Host.Build;
 
@@ -31,8 +32,12 @@ namespace Host
             foreach (var e in Road)
             {
                 // Past the wall, the wolf's area spans the road; the others come only by the chain.
-                MonsterEmitter emitter = StageScene.Emitter(e.name, s, e.pos, e.monster, e.type, e.name != "Emitter03");
-                previous.m_SummonEmitters = new[] { emitter };
+                bool chained = e.name != "Emitter03";
+                MonsterEmitter emitter = StageScene.Emitter(e.name, s, e.pos, e.monster, e.type, chained);
+                if (chained)
+                {
+                    previous.m_SummonEmitters = new[] { emitter };
+                }
                 previous = emitter;
             }
             s.Find("Emitter03").GetComponent<BoxCollider>().size = new Vector3(20, 4, 6);
