@@ -42,6 +42,7 @@ namespace Host
             scene.m_CanvasBlackUI = Add<CanvasGroup>("CanvasBlackUI", r);
             scene.m_CanvasBlackUI.gameObject.SetActive(false);
             scene.m_CanvasStoryEndUI = Add<CanvasGroup>("CanvasStoryEndUI", r);
+            Label("ContentText", Obj("ImageMsg", scene.m_CanvasStoryEndUI.transform).transform).gameObject.AddComponent<LocalizeUI>();
             scene.m_CanvasStoryEndUI.gameObject.SetActive(false);
             GameObject buySuccess = Obj("BuySuccessUI", r);
             Btn("BtnBuySuccessOK", buySuccess.transform, scene.OnBtnBuySuccessLoadScene);

@@ -190,7 +190,7 @@ namespace Host
             Engine.Step(Frame);
         }
 
-        /// <summary>An object's rotation and its animator's parameters, as a player would see the model turn and move.</summary>
+        /// <summary>An object's rotation and place and its animator's parameters, as a player would see the model turn and move.</summary>
         static void Look(string name, TextWriter output)
         {
             GameObject go = Find(name, output);
@@ -199,7 +199,8 @@ namespace Host
                 return;
             }
             Vector3 e = go.transform.eulerAngles;
-            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  [{0}] rotation ({1:0.0}, {2:0.0}, {3:0.0})", go.name, e.x, e.y, e.z));
+            Vector3 p = go.transform.position;
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "  [{0}] rotation ({1:0.0}, {2:0.0}, {3:0.0}) at ({4:0.0}, {5:0.0}, {6:0.0})", go.name, e.x, e.y, e.z, p.x, p.y, p.z));
             Animator anim = go.GetComponentInChildren<Animator>();
             if (anim != null)
             {

@@ -1,8 +1,9 @@
 // The sound and effect prefabs the pools load by name, as the host registers them: one blank
 // AudioSource prefab per MyEffectSound and MyBGM name (bundle folder "AudioSource"), and the entries
-// of MyPoolGameObjectManage and of AnimEventFuctions.GetParticle, blank but for the components the
-// code reads from them.
+// of MyPoolGameObjectManage, of AnimEventFuctions.GetParticle and the buffs' effects, blank but for
+// the components the code reads from them.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +19,9 @@ namespace Host
             "FX_106", "FX_106-2", "FX_107", "FX_108", "FX_109", "FX_109-2", "FX_110", "FX_111",
             "FX_115", "FX_116", "FX_117", "FX_118", "TestFX_Arrow", "TestFX_Saltoo", "TestFX_Shiya",
         };
+
+        /// <summary>The buffs' effects loaded by name: the stun's, over a stunned hero or enemy.</summary>
+        static readonly string[] BuffEffects = { "Dizzy" };
 
         public static void Register()
         {
@@ -43,7 +47,7 @@ namespace Host
                     Effect(entry, entry != MyPoolGameObjectManage.EnergePotect && entry != MyPoolGameObjectManage.UIParticleCamera);
                 }
             }
-            foreach (string name in EventEffects)
+            foreach (string name in EventEffects.Concat(BuffEffects))
             {
                 Effect(new MyPoolGameObject(name, 1f, "Particle"), false);
             }

@@ -23,9 +23,6 @@ namespace Host
         public static void Create(BookUI book)
         {
             Transform b = book.transform;
-            book.m_thisUI.alpha = 0;
-            book.m_thisUI.interactable = false;
-            book.m_thisUI.blocksRaycasts = false;
             Btn("BtnCloseBook", b, book.CloseBookPage);
 
             MenuStageInfoUI info = book.m_MenuStageInfoUI;

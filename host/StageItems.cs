@@ -39,10 +39,13 @@ namespace Host
             }
         }
 
-        /// <summary>The book's bag and quest pages and the toggles that open them.</summary>
+        /// <summary>The book, hidden until opened: its bag and quest pages and the toggles that open them.</summary>
         public static void Book(BookUI book)
         {
             Transform b = book.transform;
+            book.m_thisUI.alpha = 0;
+            book.m_thisUI.interactable = false;
+            book.m_thisUI.blocksRaycasts = false;
             book.m_GameItemBagControlUI = BagPage(b);
             book.m_TaskControlUI = TaskPage(b);
             Add<Toggle>("BtnBag", b).onValueChanged.AddListener(book.OnClickBagsButton);

@@ -126,7 +126,7 @@ namespace Host
             GameObject chest = Obj("Chest", root);
             chest.transform.localPosition = new Vector3(-28, 0, 6);
             CreateBuff buff = Add<CreateBuff>("ChestBlessing", chest.transform);
-            buff.SkillID = 85003;
+            buff.SkillID = 85005;
             buff.DelayTime = 0.5f;
             buff.IsTargetNowPlayer = true;
             chest.SetActive(false);

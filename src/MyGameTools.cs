@@ -197,16 +197,10 @@ public static class MyGameTools
     }
 
     /// <summary>
-    /// Instantiates prefab under parent; the flag is Instantiate's instantiateInWorldSpace. A missing
-    /// prefab gives an empty placeholder child, so missing art does not stop the game.
+    /// Instantiates prefab under parent; the flag is Instantiate's instantiateInWorldSpace.
     /// </summary>
     public static GameObject AddChild(GameObject prefab, Transform parent, bool instantiateInWorldSpace)
     {
-        if (prefab == null)
-        {
-            Debug.LogWarning("AddChild: missing prefab under " + (parent != null ? parent.name : "root"));
-            return AddChild("MissingPrefab", parent);
-        }
         return UnityEngine.Object.Instantiate(prefab, parent, instantiateInWorldSpace);
     }
 

@@ -54,6 +54,12 @@ namespace Game.Tests
             return GameObject.Find("SlotsGrid").GetComponentsInChildren<GameItemUI>();
         }
 
+        /// <summary>The stage's book, hidden until its button on the stage's menu page opens it.</summary>
+        static void OpenBook()
+        {
+            GameObject.Find("CanvasBookUI").GetComponent<BookUI>().OpenBookPage();
+        }
+
         /// <summary>The quest page's rows.</summary>
         static TaskItemUI[] Rows()
         {
@@ -116,6 +122,7 @@ namespace Game.Tests
             gm.m_CharacterManager.OnAddSpEnergy(-50);
             int energy = PlayerSaveData.s_PlayerData.GameEnergy;
             int potions = Count(10001);
+            OpenBook();
             World.Click("BtnBag");
             GameItemUI[] slots = Slots();
             Assert.Equal(Items.MyGameItemBag.Keys.OrderBy(k => k), slots.Select(s => s.m_ItemID).OrderBy(k => k));
@@ -142,6 +149,7 @@ namespace Game.Tests
         {
             GameManagerControl gm = World.Playing(120001);
             Assert.Equal(StageStaticData.s_StageMap[120001].Quest.Split('#').Select(int.Parse), Quests.UnfinishedTasks.Select(t => t.TaskID));
+            OpenBook();
             World.Click("BtnTask");
             Assert.Equal(9, Rows().Length);
             Assert.Equal("Defeat 2 Goblins", Rows()[0].m_Description.text);
