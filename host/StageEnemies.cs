@@ -123,7 +123,12 @@ namespace Host
             public int Layer;
             /// <summary>A looping state's bool: it stays while the bool holds; others last one second.</summary>
             public string While;
-            public StateMachineBehaviour[] Behaviours;
+            public StateMachineBehaviour[] Behaviours = new StateMachineBehaviour[0];
+            /// <summary>The parameter that enters it when not the trigger of its name: a trigger, or an int at Value.</summary>
+            public string When;
+            public int Value;
+            /// <summary>The layer's state once it ends (none when null).</summary>
+            public string Then;
         }
 
         /// <summary>The states of the named controller, with new behaviour instances (one set per Animator, as Unity makes them).</summary>
@@ -203,8 +208,9 @@ namespace Host
 
     /// <summary>
     /// The engine's part of an animator controller with no transitions of its own: a trigger the
-    /// game sets enters the state of that name on its layer (leaving the layer's previous state);
-    /// a state lasts one second of animator time, a looping one while its bool holds; each frame
+    /// game sets enters the state of that name (or the state it or an int's value enters) on its
+    /// layer (leaving the layer's previous state); a state lasts one second of animator time, a
+    /// looping one while its bool holds, then the layer is in its idle state, if any; each frame
     /// the current states' behaviours get OnStateUpdate with the state's normalized time.
     /// </summary>
     public class AnimatorStates : MonoBehaviour
@@ -218,7 +224,7 @@ namespace Host
         void Awake()
         {
             m_Anim = GetComponent<Animator>();
-            m_States = StageEnemies.Controller(Controller);
+            m_States = StageClips.Controller(Controller) ?? StageEnemies.Controller(Controller);
         }
 
         void LateUpdate()
@@ -229,9 +235,14 @@ namespace Host
             }
             foreach (StageEnemies.State s in m_States)
             {
-                if (m_Anim.GetBool(s.Name))
+                string p = s.When ?? s.Name;
+                if (s.Value == 0 && m_Anim.GetBool(p))
                 {
-                    m_Anim.ResetTrigger(s.Name);
+                    m_Anim.ResetTrigger(p);
+                    Enter(s);
+                }
+                else if (s.Value != 0 && m_Anim.GetInteger(p) == s.Value && !m_Current.ContainsValue(s))
+                {
                     Enter(s);
                 }
             }
@@ -250,9 +261,13 @@ namespace Host
             }
         }
 
-        /// <summary>A death stops the controller: the state left plays out no further.</summary>
+        /// <summary>A death stops the controller: the state left plays out no further; a layer with an idle state is back in it.</summary>
         void OnDisable()
         {
+            foreach (StageEnemies.State s in m_Current.Values.Where(s => s.Then != null))
+            {
+                m_Anim.Play(s.Then, s.Layer, 0f);
+            }
             m_Current.Clear();
         }
 
@@ -276,7 +291,7 @@ namespace Host
         {
             m_Current.Remove(s.Layer);
             AnimatorStateInfo info = m_Anim.GetCurrentAnimatorStateInfo(s.Layer);
-            m_Anim.Play("", s.Layer, 0f);
+            m_Anim.Play(s.Then, s.Layer, 0f);
             foreach (StateMachineBehaviour b in s.Behaviours)
             {
                 b.OnStateExit(m_Anim, info, s.Layer);

@@ -18,6 +18,7 @@ namespace Host
                 GameObject hero = Resources.Load<GameObject>("AssetBundle/Model/" + mod);
                 Controller(hero.GetComponentInChildren<Animator>());
                 FXPoints(hero.GetComponentInChildren<AnimEventFuctions>());
+                StageClips.Hero(hero);
             }
 
             // Loaded with the bundle flag off, so from Resources "Weapon/..." and "WeaponMoveMode/...".

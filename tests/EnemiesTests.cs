@@ -173,7 +173,7 @@ namespace Game.Tests
                 {
                     World.Wait(0.2f);
                 }
-                World.Wait(0.2f);
+                World.Wait(0.5f);
                 Assert.True(Vector3.Distance(goblin.transform.position, home) <= 1f);
                 Assert.Equal(AIstate.Idle, goblin.GetAISys.m_NowState);
             });

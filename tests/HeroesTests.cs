@@ -128,11 +128,11 @@ namespace Game.Tests
             Assert.True(saltoo.transform.position.z > 19f && Mathf.Abs(saltoo.transform.position.x) < 0.01f);
 
             int hp = enemy.EnemyStatus.fightAbi.hp;
-            Run("button NmlAttack\nevent Saltoo(Clone)/Model OnCharacterAttack");
+            Run("button NmlAttack\nwait 0.5");
             Assert.True(enemy.EnemyStatus.fightAbi.hp < hp);
             for (int i = 0; i < 5 && enemy.IsAlive; i++)
             {
-                Run("wait 0.5\nbutton NmlAttack\nevent Saltoo(Clone)/Model OnCharacterAttack");
+                Run("wait 0.6\nbutton NmlAttack\nwait 0.5");
             }
             Assert.False(enemy.IsAlive);
             Assert.Equal("Death", enemy.tag);
@@ -141,7 +141,7 @@ namespace Game.Tests
             Assert.True(saltoo.GetComponentInChildren<Animator>().GetBool("Jumping"));
 
             Assert.Equal(100, Energy(gm.m_CharacterManager));
-            Run("button Skill1");
+            Run("wait 0.5\nbutton Skill1");
             Assert.True(ui.m_SkillBtn1.IsCD);
             Assert.True(ui.m_SkillBtn1.m_BtnCdDisplay.IsCD);
             Assert.Equal(90, Energy(gm.m_CharacterManager));
@@ -172,9 +172,9 @@ namespace Game.Tests
             // Stunning Slam (85004, ValidType 1): the weapon comes with the clip's attack event.
             Run("button Skill4");
             Assert.Equal(85, Energy(gm.m_CharacterManager));
-            Assert.True(saltoo.GetComponentInChildren<Animator>().GetBool("Skill04"));
+            Assert.True(saltoo.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(1).IsName("skill04"));
             Assert.Null(saltoo.transform.Find("Weapon_85004"));
-            Run("event Saltoo(Clone)/Model OnCharacterAttack");
+            Run("wait 0.6");
             Transform weapon = saltoo.transform.Find("Weapon_85004");
             Assert.IsType<WeaponValid>(weapon.GetComponent<Weapon>());
             Assert.NotNull(weapon.GetComponent<AttackEventControl>());
@@ -185,7 +185,7 @@ namespace Game.Tests
 
             // Hammer Strike (85001) has its own prefab: a hit sound, a hit effect on the enemy, a landing sound.
             int hp = enemy.EnemyStatus.fightAbi.hp;
-            Run("button Skill1\nevent Saltoo(Clone)/Model OnCharacterAttack\nwait 0.1");
+            Run("wait 0.5\nbutton Skill1\nwait 0.7");
             Assert.True(enemy.EnemyStatus.fightAbi.hp < hp);
             Assert.True(Playing("Audio003"));
             Assert.True(Host.Commands.Find("FX_106(Clone)") != null);
@@ -221,7 +221,7 @@ namespace Game.Tests
             // Energy 5 with no energy potion left: the 15-point skill is refused with a message.
             MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.RemoveGameItem(10001, Items(10001));
             cm.OnAddSpEnergy(-85);
-            Run("wait 0.2\nbutton Skill2");
+            Run("wait 0.9\nbutton Skill2");
             Assert.False(gm.m_MainUI.m_SkillBtn2.IsCD);
             Assert.Equal(5, Energy(cm));
             Assert.Equal(MyLocalization.Get(75014), TempMsg());
@@ -361,15 +361,15 @@ namespace Game.Tests
             cm.Saltoo.OnHit(enemy, 0);
             int hurt = cm.Saltoo.CharacterStatus.fightAbi.hp;
             Assert.True(hurt < cm.Saltoo.CharacterStatus.fightAbi.max_hp);
+            int hp = enemy.EnemyStatus.fightAbi.hp;
             Run("wait 3");
             Assert.Same(enemy, moon.GetAttackObject);
             Assert.True(Vector3.Distance(moon.transform.position, enemy.transform.position) < 2f);
 
-            // Its state machine's attack action: first the heal (85018), then a normal attack.
-            Run("event Moon(Clone) OnAttackNearBy\nevent Moon(Clone)/Model OnCharacterAttack\nwait 0.1");
+            // His state machine's attack state, by itself: first the heal (85018), then a normal attack.
             Assert.Equal(cm.Saltoo.CharacterStatus.fightAbi.max_hp, cm.Saltoo.CharacterStatus.fightAbi.hp);
-            int hp = enemy.EnemyStatus.fightAbi.hp;
-            Run("event Moon(Clone) OnAttackNearBy\nevent Moon(Clone)/Model OnCharacterAttack\nwait 0.1");
+            Assert.Equal(hp, enemy.EnemyStatus.fightAbi.hp);
+            Run("wait 2");
             Assert.True(enemy.EnemyStatus.fightAbi.hp < hp);
         }
 
@@ -411,7 +411,7 @@ namespace Game.Tests
             Weapon shot = Cast(AddSkill(99003, 3, area: 1, radius: 0.5f), saltoo, enemy.gameObject);
             Assert.IsType<WeaponMoveToPoint>(shot);
             Vector3 from = shot.transform.position;
-            Run("wait 0.5");
+            Run("wait 0.6");
             Assert.True(shot.transform.position.z > from.z + 2f);
             Assert.Equal(3, enemy.HitCount);
             Assert.True(shot.isFinished);
@@ -532,7 +532,7 @@ namespace Game.Tests
             EnemyControl boss = gm.m_StageManager.m_BossEmitter.ListEnemy[0];
             boss.transform.position = saltoo.transform.position + new Vector3(2, 0, 1);
 
-            Run("button Skill1\nevent Saltoo(Clone)/Model OnCharacterAttack\nwait 0.1");
+            Run("button Skill1\nwait 0.6");
             Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "FX_106(Clone)"));
         }
 
@@ -590,7 +590,7 @@ namespace Game.Tests
             Assert.False(gm.IsGamePause);
             Run("pad A");
             Assert.Equal(1, saltoo.animCharacter.curComboCount);
-            Run("pad X");
+            Run("wait 1\npad X");
             Assert.True(ui.m_SkillBtn5.IsCD);
             Run("pad RB\nwait 0.6");
             Assert.False(World.Shown("CanvasSystemUI"));

@@ -15,7 +15,7 @@ namespace Game.Tests
             return go == null ? null : go.GetComponent<Text>().text;
         }
 
-        /// <summary>The hero takes a deadly hit (the code's TestDamage); its state machine's death state then calls OnDie.</summary>
+        /// <summary>The hero's HP brought to 0 by the code's TestDamage, which sends his graph no "is hit": OnDie called as its death state would.</summary>
         static void Die(GameManagerControl gm)
         {
             gm.m_StageManager.TestDamage();

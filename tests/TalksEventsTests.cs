@@ -128,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ABossIntroZoneTalksThenItsLineEventShowsTheAngerButtonAndTheBossCamera()
+        public void ABossIntroZoneTalksThenItsLineEventShowsTheAngerButtonAndTheBossCameraWhoseClipLeadsToTheFight()
         {
             GameManagerControl gm = World.Playing(120001, skipStory: true);
             Assert.False(gm.m_MainUI.m_SuperModeBtn.gameObject.activeSelf);
@@ -143,6 +143,14 @@ namespace Game.Tests
             Assert.False(gm.m_CharacterManager.player.gameObject.activeSelf);
             Assert.Equal(gm.m_StageManager.m_trNearBossPos.position, gm.m_CharacterManager.player.transform.position);
             Assert.False(gm.IsGameActive());
+
+            // The camera's intro clip ends (3 s) with its event OnBossAnimEvent: through the black fade, to the fight.
+            World.Wait(3.5f);
+            Assert.True(gm.m_StageManager.m_gShowBossCamera.activeSelf);
+            World.Wait(0.5f);
+            Assert.False(gm.m_StageManager.m_gShowBossCamera.activeSelf);
+            Assert.True(gm.m_CharacterManager.player.gameObject.activeSelf);
+            Assert.True(gm.IsGameActive());
         }
 
         // ---- drama chains and events -------------------------------------------------------

@@ -1,8 +1,10 @@
 // Stand-in for Unity's UnityEngine.Animator, AnimatorStateInfo, StateMachineBehaviour and the legacy
 // Animation component (animation module): parameters by name and hash, a current state per layer
 // set by Play whose normalized time runs with game time times speed (a state lasts 1 s), with the tag
-// the controller gives it (SetStateTag, the host's part: the controller asset); no state machine, no
-// transitions, no root motion.
+// the controller gives it (SetStateTag, the host's part: the controller asset); the events of the
+// state's clip (AddStateEvent, also the controller asset's) are sent to the animator's object as the
+// state's time passes them, as Unity sends AnimationEvents; no state machine, no transitions, no root
+// motion.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -73,6 +75,14 @@ namespace UnityEngine
         private List<string> m_Names = new List<string>();
         private Dictionary<int, Layer> m_Layers = new Dictionary<int, Layer>();
         private Dictionary<string, string> m_Tags = new Dictionary<string, string>();
+        private Dictionary<string, List<ClipEvent>> m_Events = new Dictionary<string, List<ClipEvent>>();
+
+        private class ClipEvent
+        {
+            public float Time;
+            public string Method;
+            public object Argument;
+        }
 
         public float speed = 1f;
 
@@ -249,6 +259,39 @@ namespace UnityEngine
             m_Tags[stateName] = tag;
         }
 
+        // Not Unity API: an event of the clip the controller asset gives a state (by name): when the
+        // state's time passes `time` (seconds; a state lasts 1 s), the method is called with the
+        // argument, if any, on the components of the animator's object.
+        public void AddStateEvent(string stateName, float time, string method, object argument = null)
+        {
+            List<ClipEvent> events;
+            if (!m_Events.TryGetValue(stateName, out events))
+            {
+                events = new List<ClipEvent>();
+                m_Events[stateName] = events;
+            }
+            events.Add(new ClipEvent { Time = time, Method = method, Argument = argument });
+        }
+
+        // Sends the events of the layer's state whose time lies in [from, the layer's time); an event
+        // that leaves the state ends the rest.
+        private void SendEvents(Layer l, float from)
+        {
+            List<ClipEvent> events;
+            string state = l.Name;
+            if (!m_Events.TryGetValue(state, out events))
+            {
+                return;
+            }
+            foreach (ClipEvent e in events)
+            {
+                if (e.Time >= from && e.Time < l.Time && l.Name == state && isActiveAndEnabled)
+                {
+                    gameObject.SendMessage(e.Method, e.Argument);
+                }
+            }
+        }
+
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             Layer l = GetLayer(layer);
@@ -291,9 +334,11 @@ namespace UnityEngine
                 }
                 // Layers nobody asked about yet start with the base layer.
                 a.GetLayer(0);
-                foreach (Layer l in a.m_Layers.Values)
+                foreach (Layer l in new List<Layer>(a.m_Layers.Values))
                 {
+                    float from = l.Time;
                     l.Time += deltaTime * a.speed;
+                    a.SendEvents(l, from);
                 }
             }
         }
