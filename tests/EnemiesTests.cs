@@ -159,6 +159,8 @@ namespace Game.Tests
             Logged(() =>
             {
                 CharacterControl hero = Hero(World.Playing(120001));
+                // Moon's graph stopped, so he does not kill the goblin on its way.
+                GameObject.Find("Moon(Clone)").GetComponent<PlayMakerFSM>().enabled = false;
                 EnemyControl goblin = Goblin(hero);
                 Vector3 home = goblin.transform.position;
                 goblin.OnHit(hero);

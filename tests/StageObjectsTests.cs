@@ -29,13 +29,15 @@ namespace Game.Tests
             GameObject fake = stage.m_StageSetting.m_gFakeBoss;
             Assert.Equal(900, fake.GetComponentInChildren<EnemyControl>().EnemyStatus.fightAbi.max_hp);
             gm.m_CharacterManager.player.transform.position = GameObject.Find("BossZone").transform.position;
-            World.Wait(10);
+            for (int i = 0; i < 100 && !stage.m_gShowBossCamera.activeSelf; i++)
+            {
+                World.Wait(0.1f);
+            }
             Assert.True(stage.m_gShowBossCamera.activeSelf);
             Assert.False(fake.activeSelf);
 
-            // The boss camera clip's event.
-            Host.Commands.Run("event StageManager OnBossAnimEvent", TextWriter.Null);
-            World.Wait(2);
+            // The boss camera clip's event ends the intro.
+            World.Wait(5);
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
             Assert.Same(saltoo, gm.m_CharacterManager.player);
             Assert.Equal(90005, saltoo.AbilityID);
