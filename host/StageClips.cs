@@ -65,14 +65,17 @@ namespace Host
 
         /// <summary>
         /// The boss camera (inactive until the intro): its intro clip plays when it is shown; at its
-        /// end (3 s) the clip's event OnBossAnimEvent hands back to the fight.
+        /// end (3 s) the clip's event hands back to the fight. Scene01's BossZone intro leaves the
+        /// switch to the boss fight to this clip: it ends with OnResumeBossCamera
+        /// (StageManagerControl.OnBossCameraAnimEvent: the boss camera, the boss's music, the boss
+        /// shown); the other scenes' clips with OnBossAnimEvent.
         /// </summary>
-        public static void BossCamera(GameObject camera)
+        public static void BossCamera(GameObject camera, string scene)
         {
             camera.AddComponent<AnimEventFuctions>();
             Animator anim = camera.AddComponent<Animator>();
             anim.Play("BossIntro", 0);
-            anim.AddStateEvent("BossIntro", 3f, "OnBossAnimEvent");
+            anim.AddStateEvent("BossIntro", 3f, scene == "scene01" ? "OnResumeBossCamera" : "OnBossAnimEvent");
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class EffectsRestTests
     {
-        static bool Playing(string prefab)
+        internal static bool Playing(string prefab)
         {
             return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.name.StartsWith(prefab + "(", StringComparison.Ordinal));
         }

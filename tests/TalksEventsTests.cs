@@ -144,13 +144,15 @@ namespace Game.Tests
             Assert.Equal(gm.m_StageManager.m_trNearBossPos.position, gm.m_CharacterManager.player.transform.position);
             Assert.False(gm.IsGameActive());
 
-            // The camera's intro clip ends (3 s) with its event OnBossAnimEvent: through the black fade, to the fight.
+            // The camera's intro clip ends (3 s) with its event OnResumeBossCamera: through the black
+            // fade, to the fight with the boss's music.
             World.Wait(3.5f);
             Assert.True(gm.m_StageManager.m_gShowBossCamera.activeSelf);
             World.Wait(0.5f);
             Assert.False(gm.m_StageManager.m_gShowBossCamera.activeSelf);
             Assert.True(gm.m_CharacterManager.player.gameObject.activeSelf);
             Assert.True(gm.IsGameActive());
+            Assert.True(EffectsRestTests.Playing("Destiny_Boss_BGM"));
         }
 
         // ---- drama chains and events -------------------------------------------------------
