@@ -10,7 +10,7 @@ namespace Game.Tests
         /// A returning player's menu at that chapter, the chapter marked paid by this test (the item
         /// a paid order adds; billing itself answers unpaid), then loaded from the chapter's page.
         /// </summary>
-        static GameManagerControl PaidStage(int chapter)
+        internal static GameManagerControl PaidStage(int chapter)
         {
             int stage = 120000 + chapter;
             World.ToMenu(stage);
