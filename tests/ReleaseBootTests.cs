@@ -1,18 +1,9 @@
 using System.Globalization;
-using System.Runtime.CompilerServices;
 
 namespace Game.Tests
 {
     public class ReleaseBootTests
     {
-        // The game takes its language from the machine's UI culture: every test runs as on a
-        // machine without one (English), unless it sets its own.
-        [ModuleInitializer]
-        internal static void NoMachineLanguage()
-        {
-            CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.InvariantCulture;
-        }
-
         // J1: a first start takes the device's language (the machine's UI culture) and shows its texts.
         [Fact]
         public void AFirstStartPicksTheMachinesLanguage()

@@ -17,6 +17,14 @@ namespace Game.Tests
     {
         static GameServer.Server s_Server;
 
+        // The game takes its language from the machine's UI culture: every test runs as on a
+        // machine without one (English), unless it sets its own.
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void NoMachineLanguage()
+        {
+            System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = System.Globalization.CultureInfo.InvariantCulture;
+        }
+
         /// <summary>The stand-in server, started once for the test run.</summary>
         public static GameServer.Server Server
         {
