@@ -712,9 +712,9 @@ public class GameManagerControl : MonoBehaviour {
     }
 
     public void OnResumeGame() {
-        // Once the free trial has run past its time, resuming opens the complete menu and the game
-        // stays paused.
-        if (m_SceneManager.IsFreeTrialStage && totalTime > FreeTrialTime) {
+        // Once the free trial has run past its time or ended at its zone, resuming opens the
+        // complete menu and the game stays paused.
+        if (m_SceneManager.IsFreeTrialStage && (totalTime > FreeTrialTime || isWaitFreeTrial)) {
             m_MenuUI.OpenMenuGameComplete();
         } else {
             isGamePause = false;
