@@ -570,6 +570,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void InTvModeAGamepadButtonStartsTheStage()
+        {
+            GameManagerControl gm = World.ToStage(120001, tv: true);
+            World.Click("BtnSkipStory");
+            Assert.True(World.Shown("BtnClickToStart"));
+            Run("pad A");
+            Assert.True(gm.IsGameStart);
+            Assert.False(World.Shown("BtnClickToStart"));
+        }
+
+        [Fact]
         public void InTvModeTheGamepadDrivesTheHeroThroughTheVirtualButtonsAndItsTestPageShowsTheSignals()
         {
             GameManagerControl gm = World.Started(World.ToStage(120001, tv: true));

@@ -36,6 +36,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpiritBoltWithNoEnemyInReachFliesOnAndEndsWithoutAnException()
+        {
+            GameManagerControl gm = World.ToStage(120003);
+            World.Click("StartRoleShiya");
+            World.Click("StartRoleOKBtn");
+            World.Wait(1.5f);
+            WeaponMoveToPoint bolt = null;
+            string log = EffectsTests.Logged(() =>
+            {
+                Host.Commands.Run("button NmlAttack", TextWriter.Null);
+                for (int i = 0; i < 30 && bolt == null; i++)
+                {
+                    World.Wait(Host.Commands.Frame);
+                    bolt = UnityEngine.Object.FindObjectsOfType<WeaponMoveToPoint>().FirstOrDefault(w => w.name == "Weapon_85010");
+                }
+                World.Wait(1.5f);
+            });
+            Assert.IsType<WeaponMoveModeDefault>(bolt.m_moveMode);
+            Assert.True(bolt.isFinished);
+            Assert.DoesNotContain("Exception", log);
+        }
+
+        [Fact]
         public void AnEnemysBoltWhoseCasterDiesInFlightHurtsNoOne()
         {
             GameManagerControl gm = World.Playing(120003);

@@ -20,6 +20,10 @@ namespace UnityEngine
         // Raised once per frame after MonoBehaviour.FixedUpdate, with the frame's (scaled) delta time.
         public static event Action<float> FrameStep;
 
+        // Raised once per frame after Update, the coroutines and the invokes, before LateUpdate (where
+        // Unity plays the animators), with the frame's (scaled) delta time.
+        public static event Action<float> AnimationStep;
+
         // Raised by Reset after the core has cleared its state, so modules can drop theirs.
         public static event Action ResetDone;
 
@@ -35,24 +39,12 @@ namespace UnityEngine
                 RunStarts();
                 SendToAll("FixedUpdate");
                 Coroutines.Resume(Coroutines.Phase.Fixed);
-                if (FrameStep != null)
-                {
-                    foreach (Action<float> h in FrameStep.GetInvocationList())
-                    {
-                        try
-                        {
-                            h(Time.deltaTime);
-                        }
-                        catch (Exception e)
-                        {
-                            Debug.LogException(e);
-                        }
-                    }
-                }
+                Raise(FrameStep);
                 RunStarts();
                 SendToAll("Update");
                 Coroutines.Resume(Coroutines.Phase.Update);
                 Coroutines.RunInvokes();
+                Raise(AnimationStep);
                 SendToAll("LateUpdate");
                 Coroutines.Resume(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
@@ -60,6 +52,22 @@ namespace UnityEngine
             finally
             {
                 s_InFrame = false;
+            }
+        }
+
+        static void Raise(Action<float> step)
+        {
+            if (step == null) return;
+            foreach (Action<float> h in step.GetInvocationList())
+            {
+                try
+                {
+                    h(Time.deltaTime);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 

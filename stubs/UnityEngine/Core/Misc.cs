@@ -322,6 +322,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return PressedAt(key, Time.frameCount); }
         public static bool GetKeyUp(KeyCode key) { return PressedAt(key, Time.frameCount - 1); }
 
+        // A key pressed this frame, or a gamepad button held: a joystick's buttons are keys.
         public static bool anyKey
         {
             get
@@ -329,6 +330,10 @@ namespace UnityEngine
                 foreach (KeyValuePair<KeyCode, int> kv in s_PressFrame)
                 {
                     if (kv.Value == Time.frameCount) return true;
+                }
+                foreach (KeyValuePair<string, int> kv in s_ButtonDown)
+                {
+                    if (kv.Value <= Time.frameCount) return true;
                 }
                 return false;
             }

@@ -1,6 +1,6 @@
 // Stand-in for the engine's per-frame work of Unity's modules (physics, navigation, animation, audio):
-// one handler on Engine.FrameStep that moves rigidbodies and agents, advances animators and sounds,
-// then reports trigger overlaps.
+// one handler on Engine.FrameStep that moves rigidbodies and agents, advances sounds, then reports
+// trigger overlaps; the animators advance on Engine.AnimationStep, after Update.
 namespace UnityEngine
 {
     internal static class ModuleClock
@@ -11,6 +11,8 @@ namespace UnityEngine
         {
             Engine.FrameStep -= Step;
             Engine.FrameStep += Step;
+            Engine.AnimationStep -= Animator.StepAll;
+            Engine.AnimationStep += Animator.StepAll;
             Engine.ResetDone -= Forget;
             Engine.ResetDone += Forget;
         }
@@ -25,7 +27,6 @@ namespace UnityEngine
         {
             Rigidbody.StepAll(deltaTime);
             UnityEngine.AI.NavMeshAgent.StepAll(deltaTime);
-            Animator.StepAll(deltaTime);
             AudioSource.StepAll(deltaTime);
             PhysicsWorld.StepTriggers();
         }
