@@ -60,6 +60,7 @@ namespace Host
             Set(sound, "m_BGM", Add<AudioSource>("BGM", sound.transform));
             Add<MyPoolGameObjectManage>("MyPoolGameObjectManage", r);
             Add<MyGameItemManager>("MyGameItemManager", r);
+            Add<MyTaskManagerControl>("MyTaskManagerControl", r);
 
             MsgControlUI msg = Add<MsgControlUI>("CanvasMsgUI", r);
             msg.m_Panel = Obj("MsgPanel", msg.transform);

@@ -1,6 +1,5 @@
 // The "Menu" scene as the host builds it: the chapter map (CanvasMenuUI with MenuUI), its stage
-// info panel (MenuStageInfoUI with one StageInfo per chapter), the book and the UI manager, and the
-// task manager the panel reads.
+// info panel (MenuStageInfoUI with one StageInfo per chapter), the book and the UI manager.
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Build;
@@ -27,7 +26,6 @@ namespace Host
             root.SetActive(false);
             Transform r = root.transform;
 
-            Add<MyTaskManagerControl>("MyTaskManagerControl", r);
             MenuUI menu = Canvas(r);
             BookUI book = Add<BookUI>("CanvasBookUI", r);
             book.m_thisUI = book.gameObject.AddComponent<CanvasGroup>();

@@ -3,7 +3,8 @@
 // its tag, the idle state it returns to) with their clips' events, which AnimatorStates and the
 // Animator stand-in play; the heroes' and Moon's PlayMaker graphs (which event leads to which state,
 // and which of the character's methods that state calls), which the PlayMakerFSM stand-in runs; the
-// boss camera's clip, whose last event ends the boss intro. No game logic lives here.
+// boss camera's clip, whose last event ends the boss intro; scene06's boss talk drama's clip, whose
+// last event ends the talk. No game logic lives here.
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
 using UnityEngine;
@@ -76,6 +77,18 @@ namespace Host
             Animator anim = camera.AddComponent<Animator>();
             anim.Play("BossIntro", 0);
             anim.AddStateEvent("BossIntro", 3f, scene == "scene01" ? "OnResumeBossCamera" : "OnBossAnimEvent");
+        }
+
+        /// <summary>
+        /// A drama's animator (inactive until played): its clip plays when it is shown and ends (3 s)
+        /// with DramaAnimatorEnd, which ends the stage's boss talk (StageManagerControl.OnDramaAnimatorEnd).
+        /// </summary>
+        public static void Drama(GameObject drama)
+        {
+            drama.AddComponent<AnimEventFuctions>();
+            Animator anim = drama.AddComponent<Animator>();
+            anim.Play("Drama", 0);
+            anim.AddStateEvent("Drama", 3f, "DramaAnimatorEnd");
         }
 
         /// <summary>

@@ -3,7 +3,8 @@
 // UIs and the portrait talk UI of MyFungusManager, the heroes' fire-time lights, and the trigger
 // zones (MyGameEventTirgger, MyFunctionTrigger, FogControl, LightControl, FallControl,
 // TriggerDelay, CreateBuff) in the managers prefab (they refer to its objects), in rows to the left
-// of and behind the stage's start, off the main path, but for the trial end across it.
+// of and behind the stage's start, off the main path, but for the trial end and Shiya's arrival
+// across it.
 using System;
 using Fungus;
 using UnityEngine;
@@ -150,6 +151,20 @@ namespace Host
             GameObject function = Zone(root, "FunctionZone", -58, MyTriggerEventType.CallFunction, p => p.TirggerNumber = 2);
             MyFunctionTrigger call = function.AddComponent<MyFunctionTrigger>();
             call.m_StartEvent.AddListener(stage.OnTriggerPlayMainBGM);
+            if (scene == "scene06")
+            {
+                // The boss talk (the stage's m_BossTalkEvent, which the Ancient Book starts): its start
+                // pauses and plays the drama's clip, whose end event ends it, and play resumes.
+                GameObject drama = Obj("BossTalkDrama", root);
+                StageClips.Drama(drama);
+                drama.SetActive(false);
+                MyFunctionTrigger talk = Obj("BossTalkEvent", root).AddComponent<MyFunctionTrigger>();
+                talk.m_StartEvent.AddListener(stage.OnTriggerPauseGame);
+                talk.m_StartEvent.AddPersistentListener(drama, "SetActive", true);
+                talk.m_EndEvent.AddPersistentListener(drama, "SetActive", false);
+                talk.m_EndEvent.AddListener(stage.OnTriggerResumeGame);
+                stage.m_BossTalkEvent = talk;
+            }
             // The free trial's end spans the road before the boss (z 48), so no trial reaches it.
             Zone(root, "TrialEndZone", 0, MyTriggerEventType.FreeTrialEnd, p => { }, 48).GetComponent<BoxCollider>().size = new Vector3(20, 4, 2);
             Zone(root, "To2ndZone", -70, MyTriggerEventType.To2ndScene, p => { p.DelayTime = 0.5f; p.MoonIsTo2nd = true; });
@@ -159,8 +174,8 @@ namespace Host
             }
             Zone(root, "BossZone", -82, MyTriggerEventType.BossAnimEvent, p => { p.Talkid = scene == "scene04" ? 110401 : 110111; p.IsPause = true; });
 
-            // The camera, animation, hero-switch, boss-camera, name, Shiya's arrival and phantom
-            // zones, a row further back (z -40).
+            // The camera, animation, hero-switch, boss-camera, name and phantom zones, a row further
+            // back (z -40).
             Zone(root, "CameraZone", -10, MyTriggerEventType.SetCameraOffsetAndRot, p => { p.cameraOffset = new Vector3(0, 2, -2); p.eulerAngles = new Vector3(50, 0, 0); }, -40);
             Animator gate = Obj("Gate", root).AddComponent<Animator>();
             GameObject gateDust = Obj("GateDust", gate.transform);
@@ -172,9 +187,16 @@ namespace Host
             Zone(root, "NameZone", -40, MyTriggerEventType.SetUserName, p => { }, -40);
             if (scene == "scene02")
             {
+                // Shiya's arrival on the road past the first wall (z 37): her appearance zone shows
+                // her effect and her talk's zone, across the road up to the second wall (z 36-49), so
+                // the hero stands in it or meets it; the talk (110201) shows the switch button, then
+                // Moon leaves and Shiya plays.
                 GameObject shiyaFx = Obj("ShiyaArrivalFX", root);
                 shiyaFx.SetActive(false);
-                Zone(root, "ShiyaZone", -46, MyTriggerEventType.ShiyaAppearance, p => { p.BlackTime = 1f; p.ObjectList = new[] { shiyaFx }; }, -40);
+                GameObject shiyaTalk = Zone(root, "ShiyaTalkZone", 0, MyTriggerEventType.HeadPortraitTalk, p => { p.Talkid = 110201; p.IsPause = true; }, 42.5f);
+                shiyaTalk.GetComponent<BoxCollider>().size = new Vector3(20, 4, 13);
+                shiyaTalk.SetActive(false);
+                Zone(root, "ShiyaZone", 0, MyTriggerEventType.ShiyaAppearance, p => { p.BlackTime = 1f; p.ObjectList = new[] { shiyaFx, shiyaTalk }; }, 37).GetComponent<BoxCollider>().size = new Vector3(20, 4, 2);
             }
             if (scene == "scene04")
             {

@@ -2,7 +2,7 @@ using UnityStandardAssets.CrossPlatformInput;
 
 namespace Game.Tests
 {
-    /// <summary>Chapter 1 by play: enemies that hurt, the section wall (issue 14).</summary>
+    /// <summary>Chapter 1 by play: enemies that hurt, the section walls (issues 14, 21).</summary>
     public class Chapter1Tests
     {
         [Fact]
@@ -39,6 +39,32 @@ namespace Game.Tests
             World.Wait(1f);
             CrossPlatformInputManager.SetAxis("Vertical", 0);
             Assert.True(hero.position.z > 36f);
+        }
+
+        [Fact]
+        public void TheSecondWallHoldsTheHeroShortOfTheBossIntroUntilTheSavePointsQuest()
+        {
+            GameManagerControl gm = World.Playing(120001);
+            Transform hero = gm.m_CharacterManager.player.transform;
+            MyTaskManagerControl quests = MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl;
+            quests.TaskUpdate(90011, 1);
+            quests.TaskUpdate(90011, 1);
+            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem(10016, 1, false);
+            Assert.Equal(100003, quests.UnfinishedTasks[0].TaskID);
+            hero.position = new Vector3(0, 0, 46);
+            CrossPlatformInputManager.SetAxis("Vertical", 1);
+            World.Wait(1.5f);
+            Assert.InRange(hero.position.z, 47f, 49f);
+            Assert.False(gm.m_StageManager.m_gShowBossCamera.activeSelf);
+
+            foreach (int id in new[] { 90012, 90011, 90012, 90011, 90012, 90011 })
+            {
+                quests.TaskUpdate(id, 1);
+            }
+            Assert.Equal(100028, quests.UnfinishedTasks[0].TaskID);
+            World.Wait(1f);
+            CrossPlatformInputManager.SetAxis("Vertical", 0);
+            Assert.True(hero.position.z > 49.5f);
         }
     }
 }

@@ -157,12 +157,15 @@ namespace Game.Tests
             Kill(gm, enemy);
             Assert.Equal(100001, Quests.UnfinishedTasks[0].TaskID);
             Assert.Equal("1/2", Rows()[0].m_Progress.text);
-            BoxCollider wall = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.m_listSection.Single().GetComponentInChildren<BoxCollider>();
-            Assert.True(wall.enabled);
+            SectionControl[] sections = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.m_listSection.OrderBy(s => s.m_number).ToArray();
+            Func<int, bool> holds = i => sections[i].gameObject.activeInHierarchy && sections[i].GetComponentInChildren<BoxCollider>().enabled;
+            Assert.True(holds(0));
+            Assert.False(holds(1));
 
             MyGameEventManager.s_MyGameEventManager.NotifyGameEvent(MyGameEventType.EnemyDead, enemy.gameObject);
             Assert.Equal(new[] { 100001 }, Quests.FinishedTasks);
-            Assert.False(wall.enabled);
+            Assert.False(holds(0));
+            Assert.True(holds(1));
             Assert.True(World.Shown("gDirectionL"));
             World.Wait(0.1f);
             Assert.True(Rows()[0].m_Finished.activeSelf && !Rows()[1].m_Finished.activeSelf);
@@ -179,6 +182,7 @@ namespace Game.Tests
                 Quests.TaskUpdate(id, 1);
             }
             Assert.Equal(new[] { 100028 }, Quests.UnfinishedTasks.Select(t => t.TaskID));
+            Assert.False(holds(1));
             Assert.False(gm.IsGameComplete);
             Quests.TaskUpdate(90019, 1);
             Assert.Empty(Quests.UnfinishedTasks);

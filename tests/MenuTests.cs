@@ -96,7 +96,7 @@ namespace Game.Tests
                 GameManagerControl gm = scenes.m_GameManager;
                 Assert.Equal("scene01", SceneManager.GetActiveScene().name);
                 Assert.False(scenes.IsFreeTrialStage);
-                Assert.Single(scenes.m_listSection);
+                Assert.Equal(2, scenes.m_listSection.Count);
                 Assert.Equal(9, MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.UnfinishedTasks.Count);
                 Assert.Single(GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy);
                 Assert.NotNull(gm.m_CharacterManager.Saltoo);

@@ -138,7 +138,17 @@ namespace Game.Tests
             Assert.False(again.IsGameStart);
             Assert.True(World.Shown("BtnClickToStart"));
 
+            // The one task manager kept across scenes counts the retried stage's kills and pickups once.
             World.Click("BtnClickToStart");
+            GameObject goblin = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy[0].gameObject;
+            string log = EffectsTests.Logged(() =>
+            {
+                MyGameEventManager.s_MyGameEventManager.NotifyGameEvent(MyGameEventType.EnemyDead, goblin);
+                MyGameEventManager.s_MyGameEventManager.NotifyGameEvent(MyGameEventType.EnemyDead, goblin);
+                MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem(10016, 1, false);
+            });
+            Assert.Single(log.Split('\n'), l => l.StartsWith("任務完成 ID: 100001"));
+            Assert.Single(log.Split('\n'), l => l.StartsWith("任務完成 ID: 100002"));
             GameOver(again);
             World.Click("BtnToMenu");
             World.Wait(3);

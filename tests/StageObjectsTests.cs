@@ -1,5 +1,6 @@
-// The stage objects the managers prefab holds (issue 17: J4, J15): chapter 4's boss intro with the
-// stage setting's fake boss and dead heroes, and chapter 6's end with the story end page.
+// The stage objects the managers prefab holds (issues 17, 21: J4, J15, J21): chapter 4's boss intro
+// with the stage setting's fake boss and dead heroes, chapter 6's boss talk and its end with the
+// story end page.
 namespace Game.Tests
 {
     public class StageObjectsTests
@@ -45,6 +46,27 @@ namespace Game.Tests
             Assert.False(stage.m_StageSetting.m_gDeadSaltoo.activeSelf || stage.m_StageSetting.m_gDeadShiya.activeSelf);
             Assert.True(stage.m_IsBossShown);
             Assert.Same(stage.m_BossEmitter.transform, stage.GetBoss().transform.parent);
+            Assert.True(gm.IsGameActive());
+        }
+
+        [Fact]
+        public void TheAncientBookUsedAtItsPointPlaysTheBossTalkThenPlayGoesOn()
+        {
+            GameManagerControl gm = PaidStage(6);
+            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem(10002, 1, false);
+            gm.m_CharacterManager.player.transform.position = GameObject.Find("KeyItemPoint").transform.position;
+            World.Wait(0.5f);
+            string log = EffectsTests.Logged(() =>
+            {
+                Assert.True(World.Click("gBtnKeyItem"));
+                World.Wait(2.5f);
+                Assert.True(gm.m_StageManager.isInDrama);
+                Assert.False(gm.IsGameActive());
+                World.Wait(3.5f);
+            });
+            Assert.Contains("FunctionTrigger end: BossTalkEvent", log);
+            Assert.DoesNotContain("Exception", log);
+            Assert.False(gm.m_StageManager.isInDrama);
             Assert.True(gm.IsGameActive());
         }
 

@@ -225,14 +225,6 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("FunctionZone"));
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.name.StartsWith("Destiny_Main_BGM"));
 
-            // Shiya's arrival: the black screen, then the arrival objects.
-            Enter("ShiyaZone");
-            World.Wait(2.1f);
-            Assert.True(World.Shown("ShiyaAppearanceBlack"));
-            Assert.False(World.Shown("ShiyaArrivalFX"));
-            World.Wait(1.1f);
-            Assert.True(World.Shown("ShiyaArrivalFX"));
-
             // A bubble talk zone is never used up: it plays again.
             Enter("TalkZone");
             BubbleLines(20f);
@@ -240,6 +232,38 @@ namespace Game.Tests
             Enter("TalkZone");
             World.Wait(0.2f);
             Assert.True(Talk.IsTalk);
+        }
+
+        /// <summary>
+        /// Chapter 2 (paid by the test's own call): past the first wall the hero walks into Shiya's
+        /// arrival, the black screen and her effect, then her talk, whose line events hand over from
+        /// Moon to Shiya.
+        /// </summary>
+        [Fact]
+        public void OnChapterTwosRoadShiyaArrivesTalksAndTakesOverFromMoon()
+        {
+            GameManagerControl gm = StageObjectsTests.PaidStage(2);
+            CharacterManagerControl cm = gm.m_CharacterManager;
+            MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.CompleteTask(100004);
+            Go(new Vector3(0, 0, 33));
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetAxis("Vertical", 1);
+            World.Wait(0.5f);
+            UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetAxis("Vertical", 0);
+            World.Wait(2.1f);
+            Assert.True(World.Shown("ShiyaAppearanceBlack"));
+            Assert.False(World.Shown("ShiyaArrivalFX"));
+            World.Wait(1.1f);
+            Assert.True(World.Shown("ShiyaArrivalFX"));
+            Assert.True(World.Shown("HeadPortraitTalkUI"));
+            Assert.False(gm.IsGameActive());
+            for (int i = 0; i < 300 && cm.player != cm.Shiya; i++)
+            {
+                World.Wait(0.1f);
+            }
+            Assert.Same(cm.Shiya, cm.player);
+            Assert.False(cm.Moon.gameObject.activeSelf);
+            World.Wait(2);
+            Assert.True(gm.IsGameActive());
         }
 
         [Fact]
