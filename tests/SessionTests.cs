@@ -317,6 +317,12 @@ namespace Game.Tests
             World.Wait(0.6f);
             Assert.True(gm.IsGamePause);
             Assert.Equal("The trial has ended.", World.MessageText());
+            ACancelledPurchaseEndsTheTrial(gm);
+        }
+
+        /// <summary>At the trial's end: Buy, which billing cancels, then the trial's complete menu (the map), the game paused.</summary>
+        internal static void ACancelledPurchaseEndsTheTrial(GameManagerControl gm)
+        {
             World.Click("MsgOK");
             Assert.Equal("Buy the full chapter to keep playing?", World.MessageText());
             World.Click("MsgOK");

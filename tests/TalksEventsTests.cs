@@ -393,14 +393,7 @@ namespace Game.Tests
             Enter("TrialEndZone");
             Assert.False(gm.IsGameActive());
             Assert.Equal(MyLocalization.Get(77547), World.MessageText());
-            World.Click("MsgOK");
-            World.Click("MsgOK");
-            Assert.Equal("Purchase cancelled.", World.MessageText());
-            World.Click("MsgOK");
-            World.Wait(2);
-            Assert.Equal(1f, gm.m_MenuUI.m_thisCanvasGroup.alpha);
-            Assert.True(World.Shown("BtnChapter2"));
-            Assert.True(gm.IsGamePause);
+            SessionTests.ACancelledPurchaseEndsTheTrial(gm);
         }
 
         [Fact]
