@@ -38,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void ASpiritBoltWithNoEnemyInReachFliesOnAndEndsWithoutAnException()
         {
-            GameManagerControl gm = World.ToStage(120003);
+            World.ToStage(120003);
             World.Click("StartRoleShiya");
             World.Click("StartRoleOKBtn");
             World.Wait(1.5f);
