@@ -50,6 +50,24 @@ namespace Game.Tests
             Assert.True(GameObject.Find("BtnLoadStage").GetComponent<Button>().interactable);
         }
 
+        /// <summary>The map a stage opens at its end (a chapter 2 trial that ran out, Back to Menu): a chapter button opens its info.</summary>
+        [Fact]
+        public void TheMapAStageOpensAtItsEndOpensTheInfoOfAChapterClicked()
+        {
+            GameManagerControl gm = World.Playing(120002, skipStory: true, trial: true);
+            Host.Build.Set(gm, "totalTime", 60f);
+            World.Wait(0.5f);
+            World.Click("MsgOK");
+            World.Click("MsgCancel");
+            World.Wait(5);
+            Assert.Equal("Chapter 2: The Old Bridge", GameObject.Find("StageName").GetComponent<Text>().text);
+            World.Click("BtnCloseStageInfo");
+            World.Wait(1);
+            World.Click("BtnChapter1");
+            World.Wait(0.6f);
+            Assert.Equal("Chapter 1: The Forest Road", GameObject.Find("StageName").GetComponent<Text>().text);
+        }
+
         [Fact]
         public void ALockedStageAsksToBuyIsRefusedByBillingThenLoadsAsAFreeTrial()
         {
