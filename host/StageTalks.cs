@@ -187,16 +187,18 @@ namespace Host
             Zone(root, "NameZone", -40, MyTriggerEventType.SetUserName, p => { }, -40);
             if (scene == "scene02")
             {
-                // Shiya's arrival on the road past the first wall (z 37): her appearance zone shows
-                // her effect and her talk's zone, across the road up to the second wall (z 36-49), so
-                // the hero stands in it or meets it; the talk (110201) shows the switch button, then
-                // Moon leaves and Shiya plays.
+                // Shiya's arrival on the first quest's ground (z 20-34, from where its first bandit
+                // comes up to the first wall, which holds the hero until the bandits are down): her
+                // appearance zone shows her effect and her talk's zone, across the road from there up
+                // to the second wall (z 20-49), so the hero stands in it when it shows, before he can
+                // reach the trial end; the talk (110201) shows the switch button, then Moon leaves and
+                // Shiya plays.
                 GameObject shiyaFx = Obj("ShiyaArrivalFX", root);
                 shiyaFx.SetActive(false);
-                GameObject shiyaTalk = Zone(root, "ShiyaTalkZone", 0, MyTriggerEventType.HeadPortraitTalk, p => { p.Talkid = 110201; p.IsPause = true; }, 42.5f);
-                shiyaTalk.GetComponent<BoxCollider>().size = new Vector3(20, 4, 13);
+                GameObject shiyaTalk = Zone(root, "ShiyaTalkZone", 0, MyTriggerEventType.HeadPortraitTalk, p => { p.Talkid = 110201; p.IsPause = true; }, 34.5f);
+                shiyaTalk.GetComponent<BoxCollider>().size = new Vector3(20, 4, 29);
                 shiyaTalk.SetActive(false);
-                Zone(root, "ShiyaZone", 0, MyTriggerEventType.ShiyaAppearance, p => { p.BlackTime = 1f; p.ObjectList = new[] { shiyaFx, shiyaTalk }; }, 37).GetComponent<BoxCollider>().size = new Vector3(20, 4, 2);
+                Zone(root, "ShiyaZone", 0, MyTriggerEventType.ShiyaAppearance, p => { p.BlackTime = 1f; p.ObjectList = new[] { shiyaFx, shiyaTalk }; }, 27).GetComponent<BoxCollider>().size = new Vector3(20, 4, 14);
             }
             if (scene == "scene04")
             {

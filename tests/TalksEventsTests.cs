@@ -235,24 +235,27 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Chapter 2 (paid by the test's own call): past the first wall the hero walks into Shiya's
-        /// arrival, the black screen and her effect, then her talk, whose line events hand over from
-        /// Moon to Shiya.
+        /// Chapter 2's trial walked straight up the road, each enemy downed as it comes: on the first
+        /// quest's ground the hero walks into Shiya's arrival, her effect, then her talk, whose line
+        /// events hand over from Moon to Shiya, and play goes on, all before the trial's end.
         /// </summary>
         [Fact]
-        public void OnChapterTwosRoadShiyaArrivesTalksAndTakesOverFromMoon()
+        public void OnChapterTwosTrialWalkedStraightShiyaArrivesTalksAndTakesOverBeforeTheTrialEnds()
         {
-            GameManagerControl gm = StageObjectsTests.PaidStage(2);
+            GameManagerControl gm = World.Playing(120002, skipStory: true, trial: true);
             CharacterManagerControl cm = gm.m_CharacterManager;
-            MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.CompleteTask(100004);
-            Go(new Vector3(0, 0, 33));
+            MonsterEmitter[] road = gm.m_StageManager.GetComponentsInChildren<MonsterEmitter>();
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetAxis("Vertical", 1);
-            World.Wait(0.5f);
+            for (int i = 0; i < 200 && !World.Shown("HeadPortraitTalkUI"); i++)
+            {
+                foreach (EnemyControl enemy in road.SelectMany(e => e.ListEnemy).Where(e => e != null && e.gameObject.activeInHierarchy && e.IsAlive).ToArray())
+                {
+                    enemy.OnHit((CharacterControl)cm.player, 1000);
+                }
+                World.Wait(0.1f);
+            }
             UnityStandardAssets.CrossPlatformInput.CrossPlatformInputManager.SetAxis("Vertical", 0);
-            World.Wait(2.1f);
-            Assert.True(World.Shown("ShiyaAppearanceBlack"));
-            Assert.False(World.Shown("ShiyaArrivalFX"));
-            World.Wait(1.1f);
+            Assert.Null(World.MessageText());
             Assert.True(World.Shown("ShiyaArrivalFX"));
             Assert.True(World.Shown("HeadPortraitTalkUI"));
             Assert.False(gm.IsGameActive());
@@ -264,6 +267,7 @@ namespace Game.Tests
             Assert.False(cm.Moon.gameObject.activeSelf);
             World.Wait(2);
             Assert.True(gm.IsGameActive());
+            Assert.Null(World.MessageText());
         }
 
         [Fact]
