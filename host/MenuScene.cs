@@ -54,12 +54,9 @@ namespace Host
             menu.m_StageClearText = Obj("StageClearText", m);
             menu.m_StageClearEnd = Btn("BtnEnding", m, menu.OnBtnLoadEndingScene).gameObject;
             menu.m_StageClearEnd.SetActive(false);
-            menu.m_ToStory1Btn = Btn("BtnStory1", m).gameObject;
-            menu.m_ToStory1Btn.GetComponent<Button>().onClick.AddPersistentListener(menu, "OnBtnOpenStroy", 1);
-            menu.m_ToStory2Btn = Btn("BtnStory2", m).gameObject;
-            menu.m_ToStory2Btn.GetComponent<Button>().onClick.AddPersistentListener(menu, "OnBtnOpenStroy", 2);
-            menu.m_ToStory3Btn = Btn("BtnStory3", m).gameObject;
-            menu.m_ToStory3Btn.GetComponent<Button>().onClick.AddPersistentListener(menu, "OnBtnOpenStroy", 3);
+            menu.m_ToStory1Btn = Btn("BtnStory1", m, menu, "OnBtnOpenStroy", 1).gameObject;
+            menu.m_ToStory2Btn = Btn("BtnStory2", m, menu, "OnBtnOpenStroy", 2).gameObject;
+            menu.m_ToStory3Btn = Btn("BtnStory3", m, menu, "OnBtnOpenStroy", 3).gameObject;
             Set(menu, "m_storyScroll", Add<Scrollbar>("StoryScroll", m));
             Set(menu, "isTraitorAvailable", true);
             Set(menu, "isRevengeAvailable", true);
@@ -73,8 +70,7 @@ namespace Host
             for (int i = 0; i < n; i++)
             {
                 int stage = Chapters[i, 0];
-                menu.m_StageButtonArray[i] = Btn("BtnChapter" + (i + 1), m);
-                menu.m_StageButtonArray[i].onClick.AddPersistentListener(info, "OpenStageInfo", stage);
+                menu.m_StageButtonArray[i] = Btn("BtnChapter" + (i + 1), m, info, "OpenStageInfo", stage);
                 menu.m_StageButtonArray[i].gameObject.SetActive(false);
                 menu.m_StageClearArray[i] = Obj("Clear" + (i + 1), m);
                 menu.m_StageClearArray[i].SetActive(false);
