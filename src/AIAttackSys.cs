@@ -148,7 +148,14 @@ public class AIAttackSys : MonoBehaviour
 		else if (atksk != null)
 		{
 			MyGameTools.ShowLog(m_master.name + ">>AI Attack Sys：攻擊決策 - 施放技能 " + atksk.name);
-			OnSkillAttack(atksk);
+			if (m_isEnemy)
+			{
+				OnSkillAttack(atksk, false);
+			}
+			else
+			{
+				OnSkillAttack(atksk);
+			}
 		}
 	}
 
@@ -190,12 +197,16 @@ public class AIAttackSys : MonoBehaviour
 
 
 	/// <summary>
-	/// The three listed types have their own OnNmlAttack, reached through an exact type check;
-	/// subclasses of them take the general call.
+	/// An enemy swings its normal attack skill. The three listed types have their own OnNmlAttack,
+	/// reached through an exact type check; subclasses of them take the general call.
 	/// </summary>
 	private void OnNmlAttack()
 	{
-		if (character.GetType().Equals(typeof(SaltooCharacterControl)))
+		if (m_isEnemy)
+		{
+			OnSkillAttack(enemy.NmlSkill, true);
+		}
+		else if (character.GetType().Equals(typeof(SaltooCharacterControl)))
 		{
 			(character as SaltooCharacterControl).OnNmlAttack();
 		}

@@ -1433,7 +1433,14 @@ public class AISystem : MonoBehaviour
         }
         else if (m_NowState == AIstate.Chase)
         {
-            if (m_navAgent.pathPending || !m_AttackObject.IsAlive)
+            // A dead target ends the chase, so the decision timer runs again in Idle.
+            if (!m_AttackObject.IsAlive)
+            {
+                OnStopWalk();
+                OnSetNowState(AIstate.Idle);
+                return;
+            }
+            if (m_navAgent.pathPending)
             {
                 return;
             }

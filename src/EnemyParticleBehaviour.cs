@@ -77,11 +77,16 @@ public class EnemyParticleBehaviour : StateMachineBehaviour
                     {
                         //產生物件
                         Transform go = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObjectForName(ParParameter[m_Count].ParticleName, PosList[i]);
-                        // If the pool has no object, this returns without advancing. The same
-                        // entry is tried again next frame.
+                        // If the pool has no object for the first position, this returns without
+                        // advancing and the same entry is tried again next frame; a later position
+                        // is skipped, so positions already filled get no second effect.
                         if (go == null)
                         {
-                            return;
+                            if (i == 0)
+                            {
+                                return;
+                            }
+                            continue;
                         }
 
                         //設定參數

@@ -106,8 +106,8 @@ public class MonsterEmitter : MonoBehaviour {
     /// <param name="type">Type.</param>
     private void OnAddEnemy(MonsterSetting setting, BirthType type) {
         m_listEnemy.RemoveAll(MyGameTools.IsScriptEmpty);
-        // Uses > rather than >=, so the pool can reach iMaxNum + 1 entries.
-        if (m_listEnemy.Count > iMaxNum) return;
+        // The pool holds at most iMaxNum entries.
+        if (m_listEnemy.Count >= iMaxNum) return;
         // MonsterID 0 falls back to a fixed model name.
         string name = setting.MonsterID.ToString() != "0" ? AbilityStaticData.s_AbilityMap[setting.MonsterID].Mod : "Mob_001";
         m_listEnemy.Add(NewEnemy(setting, name));
@@ -313,7 +313,7 @@ public class MonsterEmitter : MonoBehaviour {
         }
         if (m_isClear) {
             if (m_SummonEmitters.Length > 0)
-                foreach (MonsterEmitter emitter in m_SummonEmitters) emitter.OnSummon();
+                foreach (MonsterEmitter emitter in m_SummonEmitters) if (emitter != null) emitter.OnSummon();
         }
         if (m_MyGameEvent.Count >= 1) {
             CheckOtherEmitter();
@@ -333,8 +333,8 @@ public class MonsterEmitter : MonoBehaviour {
 
     private void CheckOtherEmitter() {
         for (int i = 0; i < m_MyGameEvent.Count; i++) {
-            // A null event ends the whole check, so later events are not tested.
-            if (m_MyGameEvent[i] == null) return;
+            // A destroyed event is skipped; later events are still tested.
+            if (m_MyGameEvent[i] == null) continue;
             MonsterEmitter[] monsterEmitter = m_MyGameEvent[i].m_MyGameEventParameter.EmitterList;
             bool isClear = true;
             for (int j = 0; j < monsterEmitter.Length; j++)

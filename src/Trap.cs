@@ -226,8 +226,8 @@ public class Trap : EnemyControl
 		m_Move = true;
 		if (moveLt != null)
 		{
-			// The tween is paused, not cancelled, so the trap stays where it was when closed.
-			moveLt.pause();
+			// The tween is cancelled, so the trap stays where it was when closed and frees its slot.
+			LeanTween.cancel(moveLt.id);
 			moveLt = null;
 		}
 		m_thisModel.SetActive(false);

@@ -466,6 +466,48 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemysAiAttackSwingsItsNormalAttackOrCastsItsUsableSkill()
+        {
+            Logged(() =>
+            {
+                CharacterControl hero = Hero(World.Playing(120001));
+                EnemyControl goblin = Goblin(hero);
+                typeof(AISystem).GetField("m_AttackObject", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(goblin.GetAISys, hero);
+                AIAttackSys nml = new GameObject("AI").AddComponent<AIAttackSys>();
+                nml.Init(goblin, new Skill[0], goblin.NmlSkill);
+                nml.OnAIAttack();
+                Assert.Contains(goblin.NmlSkill.WeaponList, w => w.name == "Weapon_" + goblin.NmlSkill.SkillID);
+
+                Skill far = NewSkill(goblin, 80003);
+                AIAttackSys cast = new GameObject("AI2").AddComponent<AIAttackSys>();
+                cast.Init(goblin, new[] { far }, goblin.NmlSkill);
+                cast.OnAIAttack();
+                Assert.Contains(far.WeaponList, w => w.name == "Weapon_80003");
+            });
+        }
+
+        [Fact]
+        public void APassiveGoblinWhoseChasedTargetDiesStopsChasing()
+        {
+            Logged(() =>
+            {
+                CharacterControl hero = Hero(World.Playing(120001));
+                GameObject.Find("Moon(Clone)").GetComponent<PlayMakerFSM>().enabled = false;
+                EnemyControl goblin = Goblin(hero);
+                goblin.OnHit(hero);
+                hero.transform.position = new Vector3(0, 0, 17);
+                for (int i = 0; i < 50 && goblin.GetAISys.m_NowState != AIstate.Chase; i++)
+                {
+                    World.Wait(0.1f);
+                }
+                Assert.Equal(AIstate.Chase, goblin.GetAISys.m_NowState);
+                hero.CharacterStatus.fightAbi.hp = 0;
+                World.Wait(2f);
+                Assert.Equal(AIstate.Idle, goblin.GetAISys.m_NowState);
+            });
+        }
+
+        [Fact]
         public void TheDistanceCheckAnswersAttackChaseBackOffOrBadRange()
         {
             CharacterControl hero = Hero(World.Playing(120001));

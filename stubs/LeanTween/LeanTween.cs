@@ -34,6 +34,12 @@ public class LeanTween
         return false;
     }
 
+    // Ends the tween without its completion callbacks; an id not tweening does nothing.
+    public static void cancel(int id)
+    {
+        tweens.RemoveAll(d => d.id == id);
+    }
+
     public static LTDescr value(GameObject gameObject, float from, float to, float time)
     {
         LTDescr d = Create(gameObject, time);
