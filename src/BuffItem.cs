@@ -69,7 +69,7 @@ public class BuffItem : MonoBehaviour
     void Start()
     {
         // If SetBuff rejects the type (unknown, or blocked by an immunity), the item takes itself
-        // out of the list and is destroyed without ever starting a timer.
+        // out of the list, tells the buff strip, and is destroyed without ever starting a timer.
         if (SetBuff())
         {
             StartCoroutine(Itimer());
@@ -80,6 +80,10 @@ public class BuffItem : MonoBehaviour
             if (m_BuffContinue != null)
             {
                 m_BuffContinue.BuffItemList.Remove(this);
+                if (m_BuffContinue.OnBuffChange != null)
+                {
+                    m_BuffContinue.OnBuffChange(m_BuffContinue.BuffItemList);
+                }
             }
             Destroy(gameObject);
         }

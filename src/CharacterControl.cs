@@ -427,13 +427,14 @@ public class CharacterControl : IGameCharacter
         }
         else
         {
+            // Clearing this first makes GetAttackID, and so the range below, stop using the
+            // enhanced skill.
+            CharacterStatus.fightAbi.isSpExtraDmg = false;
             CharacterStatus.fightAbi.OnModifyAtkRng(0);
             OnSetAttackRange();
             // Speed is undone by the negative of the same percent, so on and off calls must
             // alternate or speed drifts.
             CharacterStatus.fightAbi.OnModifySpeed(-m_CharacterManager.AngerBuffSpeedPercent);
-            // Clearing this also makes GetAttackID stop returning the enhanced skill.
-            CharacterStatus.fightAbi.isSpExtraDmg = false;
         }
     }
 

@@ -86,8 +86,8 @@ public class CharacterManagerControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Shifts the remaining rage time by value, e.g. -1 per tick. Once it drops below zero it is
-    /// clamped to 0 and rage mode is switched off on the current hero.
+    /// Shifts the remaining rage time by value, e.g. -1 per tick. Once it reaches zero or below it
+    /// is clamped to 0 and rage mode is switched off on the current hero.
     /// </summary>
     public void OnModifySpTime(float value)
     {
@@ -95,7 +95,7 @@ public class CharacterManagerControl : MonoBehaviour
             return;
 
         this.ch_spTime += value;
-        if (this.ch_spTime < 0)
+        if (this.ch_spTime <= 0)
         {
             this.ch_spTime = 0;
             this.OnActiveSuperMode(false);

@@ -421,8 +421,8 @@ public class AbilityStatus
     /// <param name="value"></param>
     public void OnRecoverIn2ndHp(int value)
     {
-        // Recovery is applied only while is2ndHp is false, and is capped at max_hp_2nd.
-        if (is2ndHp)
+        // Recovery is applied only while is2ndHp is true, and is capped at max_hp_2nd.
+        if (!is2ndHp)
             return;
 
         hp_2nd += value;

@@ -57,6 +57,7 @@ public class GameChracterAnim : MonoBehaviour
     /// colliders are ignored.
     /// </summary>
     float m_FallTimer = 0.025f;                     // 掉落計時
+    Coroutine m_AnimSpeedTimer;                     // 動畫速度計時
 
     /// <summary>
     /// 動畫事件
@@ -476,7 +477,11 @@ public class GameChracterAnim : MonoBehaviour
     {
         this.IsBreakPoint = true;
         anim.speed = AnimSpeed;
-        StartCoroutine(MyGameTools.IDelay(Time, () => 
+        if (m_AnimSpeedTimer != null)
+        {
+            StopCoroutine(m_AnimSpeedTimer);
+        }
+        m_AnimSpeedTimer = StartCoroutine(MyGameTools.IDelay(Time, () => 
         {
             this.IsBreakPoint = false;
         }));
@@ -504,11 +509,11 @@ public class GameChracterAnim : MonoBehaviour
         }
         else
         {
+            m_FallTimer = 0.025f;
             // Drag is compared exactly with the stored value; it differs only after DieFall has
             // set it to zero.
             if (this.playerRigidbody.drag != OriginDrag)
             {
-                m_FallTimer = 0.025f;
                 this.playerRigidbody.drag = OriginDrag;
                 animRelive();
                 MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnFreezeChangeRole(false, 0);

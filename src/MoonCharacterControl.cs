@@ -81,11 +81,12 @@ public class MoonCharacterControl : CharacterControl
         OnSetFollowTarget(pos);
         isLeaveTeam = true;
         // The coroutine runs on the scene manager, not on this object, so it keeps going after
-        // this object is deactivated. After 6 seconds it hides the character even if OnJoinTeam
+        // this object is deactivated. After 6 seconds it hides the character unless OnJoinTeam
         // has been called in the meantime.
         MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.StartCoroutine(MyGameTools.IDelay(6.0f, delegate ()
         {
-            gameObject.SetActive(false);
+            if (isLeaveTeam)
+                gameObject.SetActive(false);
         }));
     }
     /// <summary>

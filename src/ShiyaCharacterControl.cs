@@ -89,7 +89,8 @@ public class ShiyaCharacterControl : CharacterControl {
     {
         m_CharacterManager.m_GameManager.m_MainUI.OnSetActive(false,true);
         // The controls stay locked until the Invoke fires after time seconds; calling this again
-        // before then queues a second unlock, so the earlier call's timer can unlock early.
+        // before then replaces the earlier call's pending unlock.
+        CancelInvoke("EnableWalkable");
         Invoke("EnableWalkable", time);
 
 

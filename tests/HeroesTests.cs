@@ -278,6 +278,82 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void RageEndsWhenItsTimeFallsExactlyToZero()
+        {
+            GameManagerControl gm = World.Started(World.ToStage(120002));
+            CharacterManagerControl cm = gm.m_CharacterManager;
+            cm.OnUseSuperMode();
+            Assert.Equal(-25f, cm.Saltoo.m_BuffContinue.SlowPercent);
+
+            // Eight seconds less leaves exactly none.
+            cm.OnResetSpTime();
+            Assert.Equal(0f, cm.SuperTime);
+            Assert.False(cm.Saltoo.CharacterStatus.fightAbi.isSpExtraDmg);
+            Assert.Equal(0f, cm.Saltoo.m_BuffContinue.SlowPercent);
+        }
+
+        [Fact]
+        public void ABuffRefusedByAnImmunityLeavesNoLabelOnTheBuffStrip()
+        {
+            GameManagerControl gm = World.Started(World.ToStage(120001));
+            BuffContinue buffs = gm.m_CharacterManager.Saltoo.m_BuffContinue;
+            BuffItemUI[] labels = gm.m_CharacterManager.Saltoo.GetComponentsInChildren<BuffItemUI>(true);
+            Run("wait 3");                                  // past the start's invincibility
+            buffs.BIDizzy = true;
+            buffs.OnCreateBuffItem(80005, 3);
+            Run("wait 0.1");
+            Assert.Empty(buffs.BuffItemList);
+            Assert.DoesNotContain(labels, l => l.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ASecondLifeTakesAHitAndRecoversWhileItLasts()
+        {
+            GameManagerControl gm = World.Started(World.ToStage(120001));
+            SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
+            AbilityStatus abi = saltoo.CharacterStatus.fightAbi;
+            abi.addSpAbiblty(SpAbilityType.Hp2ndDeffence);
+            EnemyControl enemy = MeetEnemy(saltoo);
+            saltoo.OnHit(enemy, 0);
+            Assert.Equal(abi.max_hp, abi.hp);
+            Assert.True(abi.hp_2nd < 800);
+
+            abi.OnRecoverIn2ndHp(800);
+            Assert.Equal(800, abi.hp_2nd);
+            Assert.True(abi.is2ndHp);
+        }
+
+        [Fact]
+        public void OnChapterFiveTheHeroCrossesShortGapsInTheFloorWithoutFalling()
+        {
+            // The stage's floor and the hero's drag, as the scene and the model would give them.
+            World.ToMenu(120005);
+            GameObject floor = new GameObject("Floor");
+            floor.layer = LayerMask.NameToLayer("Floor");
+            floor.transform.parent = Resources.Load<GameObject>("AssetBundle/scene05/scene05_Stage01").transform;
+            floor.transform.localPosition = new Vector3(0, -0.5f, 0);
+            floor.AddComponent<BoxCollider>().size = new Vector3(100, 1, 400);
+            Resources.Load<GameObject>("AssetBundle/Model/Saltoo").GetComponent<Rigidbody>().drag = 5f;
+            MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.OnLoadScene(120005, false);
+            GameManagerControl gm = World.Started(World.Loaded());
+            Run("wait 1.5");
+            Rigidbody body = gm.m_CharacterManager.Saltoo.GetComponent<Rigidbody>();
+            Assert.Equal(5f, body.drag);
+
+            // Three gaps of one frame each, a second apart.
+            BoxCollider ground = GameObject.Find("Floor").GetComponent<BoxCollider>();
+            for (int i = 0; i < 3; i++)
+            {
+                ground.enabled = false;
+                World.Wait(Host.Commands.Frame);
+                ground.enabled = true;
+                Assert.Equal(5f, body.drag);
+                Run("wait 1");
+            }
+            Assert.Equal(3f, gm.GameLife);
+        }
+
+        [Fact]
         public void AHeroSwitchIsRefusedWithoutShiyaBeforeChapterThreeAndByAFightUnlessForced()
         {
             GameManagerControl gm = World.Started(World.ToStage(120001));
