@@ -169,7 +169,7 @@ public class MyAPIManager : MonoBehaviour {
         headers.Add("Content-Encoding", "UTF-8");
         if (Application.platform != RuntimePlatform.Android)
         {
-            headers.Add("Content-Length", rawData.Length.ToString());
+            headers.Add("Content-Length", Encoding.UTF8.GetByteCount(rawData).ToString());
         }
 
         UTF8Encoding utf8 = new UTF8Encoding();

@@ -247,6 +247,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
             if(!PlayerSaveData.s_PlayerData.IsSetUDID)
             {
                 OnGuestRegistByPremium();
+                return;
             }
     	}
     	if(m_isLogin)
@@ -293,7 +294,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
             for(int i = 0; i < versionSever.Length; i++)
             {
                 int sNum = Convert.ToInt32(versionSever[i].Trim());
-                int lNum = Convert.ToInt32(versionLocal[i].Trim());
+                int lNum = i < versionLocal.Length ? Convert.ToInt32(versionLocal[i].Trim()) : 0;
                 if(lNum == sNum)
                 {
                     continue;
@@ -434,6 +435,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                             m_FB.Logout();
                         }
                     },false,true);
+                    return;
                 }
             }
             if(obj.b)
@@ -459,6 +461,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                 {
                     MsgControlUI.s_MsgControlUI.setMsg("75029",false,null,false,true);
                     m_FB.Logout();
+                    return;
                 }
             }
             if(obj.b)
@@ -590,15 +593,15 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                         else if(chapterID == 0)
                         {
                             int cID = 120001;
-                            if(Application.buildGUID.Contains("faith"))
+                            if(m_isFullVerFaith)
                             {
                                 cID = 120001;
                             }
-                            else if(Application.buildGUID.Contains("traitor"))
+                            else if(m_isFullVerTraitor)
                             {
                                 cID = 120007;
                             }
-                            else if(Application.buildGUID.Contains("revenge"))
+                            else if(m_isFullVerRevenge)
                             {
                                 cID = 120013;
                             }
@@ -678,6 +681,14 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                 m_MyAPIManager.SetIDandAuthkey();
                 OnSetUDID();
                 Debug.Log("regist premium account and set device idendifer::: done");
+            }
+            if(m_isLogin)
+            {
+                CheckAccount();
+            }
+            else
+            {
+                CheckOpening();
             }
         },type, Application.identifier);
     }

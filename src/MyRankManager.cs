@@ -212,7 +212,7 @@ public class MyRankManager : MonoBehaviour
             }
 
             if (m_ChapterStatistics.ContainsKey(m_ChapterTab))
-                m_CompleteCountText.text = m_ChapterStatistics[m_ChapterTab].ToString("###,###,###");
+                m_CompleteCountText.text = m_ChapterStatistics[m_ChapterTab].ToString("###,###,##0");
         });
     }
 
@@ -321,8 +321,8 @@ public class MyRankManager : MonoBehaviour
         if (PlayerSaveData.s_PlayerData.IsLinkInternet == false)
             return;
 
-        // Stage ID is turned into a chapter number before upload; only chapter, total time and
-        // boss time are sent.
+        // Stage ID is turned into a chapter number before upload; chapter, total time, boss time,
+        // highest damage and energy used are sent.
         int chapter = StageStaticData.s_StageMap[gameRecord.ChapterID].Chapter;
         float t = gameRecord.TotalTime;
         int d = gameRecord.HighestDamage;
@@ -342,7 +342,7 @@ public class MyRankManager : MonoBehaviour
             {
                 MyGameTools.ShowLog("API Success: 上傳紀錄");
             }
-        }, chapter, t, bT);
+        }, chapter, t, bT, d, e);
     }
 
     public void OnDisplayRanks(int chapter, RankType type, RonRank[] ranks, RonRank[] top3, RonMyRank myRankInfo)
@@ -411,7 +411,7 @@ public class MyRankManager : MonoBehaviour
     
         if (m_ChapterStatistics.ContainsKey(m_ChapterTab))
         {
-            m_CompleteCountText.text = m_ChapterStatistics[m_ChapterTab].ToString("###,###,###");
+            m_CompleteCountText.text = m_ChapterStatistics[m_ChapterTab].ToString("###,###,##0");
         }
         else
         {

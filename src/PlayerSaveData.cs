@@ -1070,15 +1070,12 @@ public class PlayerSaveData
 	#region Player Score
 
 	/// <summary>
-	/// Saves newRecordID as ProgressChapterID before comparing, so a lower or equal ID still
-	/// overwrites the stored progress; only a higher ID uploads the record and updates the
-	/// per-story progress.
+	/// Only a higher ID than the stored progress is saved as ProgressChapterID, uploads the record
+	/// and updates the per-story progress; a lower or equal ID (a replayed chapter) changes nothing.
 	/// </summary>
 	public void OnUpdateRecord( int newRecordID, bool isFirst = false )
 	{
 		int lastProgress = ProgressChapterID;
-
-		ProgressChapterID = newRecordID;
 
 		MyGameTools.ShowLog( "舊進度："+ lastProgress );
 		MyGameTools.ShowLog( "new進度:"+ newRecordID );

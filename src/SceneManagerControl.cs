@@ -621,9 +621,10 @@ public class SceneManagerControl : MonoBehaviour
         m_StartPageText.text = "0%";
         m_CanvasStartPageUI.gameObject.SetActive(true);
         themeBGM.volume = 0;
-        // Volume is set to 0 and then lerped by a single frame's step, so it ends close to 0
-        // rather than fading in.
-        themeBGM.volume = Mathf.Lerp(themeBGM.volume, 1f,Time.deltaTime * themeBGMFadeSpeed);
+        LeanTween.value(gameObject, 0, 1, 1f / themeBGMFadeSpeed).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
+        {
+            themeBGM.volume = obj;
+        });
         LeanTween.value(gameObject, 0, 1, 0.7f).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
         {
             m_CanvasStartPageUI.alpha = obj;

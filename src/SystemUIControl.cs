@@ -409,6 +409,7 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 					OnBindingFinished(false);
 				}, false, true);	
 				m_FB.Logout ();
+				return;
 			}
 			if(obj.b){
 				PlayerSaveData.s_PlayerData.IsBindFB = true;

@@ -86,7 +86,6 @@ public class UserNameUI : MonoBehaviour {
 				{
 					MsgControlUI.s_MsgControlUI.setMsg("77632", false, null, true, true);
 				}
-				OnSetNameCallBack();
 			}
 		}, name);
 	}

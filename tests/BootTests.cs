@@ -62,5 +62,53 @@ namespace Game.Tests
             Assert.Equal(120002, (int)PlayerSaveData.s_PlayerData.ProgressChapterID);
             Assert.Equal("English", PlayerSaveData.s_PlayerData.Language);
         }
+
+        [Fact]
+        public void TheThemeMusicFadesInWithTheStartPage()
+        {
+            World.Boot();
+            World.Wait(2);
+            Assert.Equal(1f, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.themeBGM.volume, 2);
+        }
+
+        // A premium build registers its own account on a fresh install, then logs in with it.
+        [Fact]
+        public void AFreshPremiumInstallRegistersAndLogsInWithoutTheRegisterPage()
+        {
+            MyGameLogin login = World.Boot();
+            Host.Build.Set(login, "m_isFullVerFaith", true);
+            World.Wait(3);
+            Assert.False(World.Shown("BtnGuest"));
+            Assert.NotEqual("", (string)PlayerSaveData.s_PlayerData.UserAccount);
+            Assert.Equal("OPMV", SceneManager.GetActiveScene().name);
+        }
+
+        // An account with no chapter on the server starts at the first chapter of the build's story.
+        [Fact]
+        public void ANewAccountOnTheSecondStorysBuildStartsAtItsFirstChapter()
+        {
+            string prefs = World.NewPrefsFile();
+            World.Boot(prefs);
+            World.Wait(2);
+            World.Click("BtnGuest");
+            World.Wait(2);
+            MyGameLogin login = World.Boot(prefs);
+            Host.Build.Set(login, "m_isFullVerTraitor", true);
+            Host.Build.Set(login, "m_isLoadChapter", true);
+            World.Wait(3);
+            Assert.Equal(120007, (int)PlayerSaveData.s_PlayerData.ProgressChapterID);
+        }
+
+        // A replayed earlier chapter keeps the furthest progress; a later clear still moves it on.
+        [Fact]
+        public void AReplayedChapterKeepsTheFurthestProgress()
+        {
+            World.ToMenu(120003);
+            PlayerSaveData.s_PlayerData.OnUpdateRecord(120002, true);
+            Assert.Equal(120003, (int)PlayerSaveData.s_PlayerData.ProgressChapterID);
+            PlayerSaveData.s_PlayerData.OnUpdateRecord(120004, true);
+            Assert.Equal(120004, (int)PlayerSaveData.s_PlayerData.ProgressChapterID);
+            Assert.Equal(120004, (int)PlayerSaveData.s_PlayerData.Story1ProgressID);
+        }
     }
 }

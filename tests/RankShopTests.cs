@@ -155,6 +155,31 @@ namespace Game.Tests
             Assert.Equal("00:47", Text("RankBestTime"));
         }
 
+        [Fact]
+        public void AFinishedRunsDamageAndEnergyReachTheirBoards()
+        {
+            World.NewServer();
+            World.ToLoginPage();
+            World.Click("BtnGuest");
+            World.Wait(1);
+            string[] other = OtherPlayer();
+            Post("update_rank_data", other[0], other[1], "3", "20", "10", "100", "40");
+            SceneManager.LoadScene("scene03");
+            World.Wait(0.1f);
+            MyRankManager rank = GameObject.Find("CanvasRankUI").GetComponent<MyRankManager>();
+            rank.OnSetRank(new GameManagerControl.GameLog { ChapterID = 120003, TotalTime = 30, BossTime = 12, HighestDamage = 250, UseEnergy = 30 });
+            World.Wait(0.3f);
+            rank.m_gRankUI.SetActive(true);
+            Color mine = (Color)Host.Build.Get(rank, "m_color_mine");
+            foreach (MyRankManager.RankType type in new[] { MyRankManager.RankType.Damage, MyRankManager.RankType.UseEnergy })
+            {
+                rank.OnGetRank(3, type);
+                World.Wait(0.3f);
+                Assert.Equal(mine, rank.m_RankTOP1.m_Image.color);
+                Assert.Equal("2", rank.m_RankTOP2.m_TextRank.text);
+            }
+        }
+
         // ---- J17 -------------------------------------------------------------------------
 
         [Fact]
@@ -236,6 +261,38 @@ namespace Game.Tests
             World.Wait(3);
             Assert.Equal(account, (string)PlayerSaveData.s_PlayerData.UserAccount);
             Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void AFacebookUserBoundElsewhereWhileTheLoginPageRegistersAsksBeforeTakingIt()
+        {
+            World.NewServer();
+            World.ToLoginPage();
+            FB.SetSignedInUser("fb-3003");
+            StringWriter log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                World.Click("BtnFacebook");
+                // Another device binds the same Facebook user while this one registers.
+                for (int i = 0; i < 300 && !log.ToString().Contains("methodName: register"); i++)
+                {
+                    World.Wait(Host.Commands.Frame);
+                }
+                string[] other = OtherPlayer();
+                Post("save_fb_user_id", other[0], other[1], "fb-3003");
+                World.Wait(1);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.Equal("This Facebook account is linked to another player. Use it anyway?", World.MessageText());
+            World.Click("MsgOK");
+            World.Wait(1);
+            Assert.Equal("Facebook account linked.", World.MessageText());
+            Assert.True(PlayerSaveData.s_PlayerData.IsBindFB);
         }
 
         [Fact]

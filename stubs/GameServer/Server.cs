@@ -56,6 +56,8 @@ namespace GameServer
             public int Chapter;
             public int TotalTime;
             public int BossTime;
+            public int Damage;
+            public int Energy;
         }
 
         // product id, price, items "id,n;id,n": in-play items (energy, rage, time) and the
@@ -261,7 +263,9 @@ namespace GameServer
                         UserId = user.Id,
                         Chapter = ParseInt(Param(parameters, 2)),
                         TotalTime = ParseInt(Param(parameters, 3)),
-                        BossTime = ParseInt(Param(parameters, 4))
+                        BossTime = ParseInt(Param(parameters, 4)),
+                        Damage = ParseInt(Param(parameters, 5)),
+                        Energy = ParseInt(Param(parameters, 6))
                     });
                     return true;
                 case "get_min_time_rank":
@@ -269,9 +273,9 @@ namespace GameServer
                 case "get_min_time_boss_rank":
                     return Rank(user, ParseInt(Param(parameters, 2)), r => r.BossTime);
                 case "get_max_hurt_rank":
+                    return Rank(user, ParseInt(Param(parameters, 2)), r => r.Damage, true);
                 case "get_use_energy_rank":
-                    // The client uploads neither damage nor energy: nothing to rank.
-                    return Rank(user, ParseInt(Param(parameters, 2)), null);
+                    return Rank(user, ParseInt(Param(parameters, 2)), r => r.Energy);
                 case "add_user_nick_name":
                 case "update_rank_user_name":
                     return SetNickName(user, Param(parameters, 2));
@@ -415,18 +419,20 @@ namespace GameServer
             return reply;
         }
 
-        // Best value (lowest) per user in the chapter, ranked 1..n; ties keep the earlier run.
-        JsonNode Rank(Account user, int chapter, Func<Run, int> value)
+        // Best value (lowest, or highest when highest) per user in the chapter, ranked 1..n; ties
+        // keep the earlier run.
+        JsonNode Rank(Account user, int chapter, Func<Run, int> value, bool highest = false)
         {
             string field = "min_time_" + chapter;
             List<JsonObject> rows = new List<JsonObject>();
             if (value != null)
             {
+                Func<Run, int> key = highest ? (Func<Run, int>)(r => -value(r)) : value;
                 var best = m_Runs
                     .Where(r => r.Chapter == chapter && value(r) > 0)
                     .GroupBy(r => r.UserId)
-                    .Select(g => new { UserId = g.Key, Value = g.Min(value), First = m_Runs.IndexOf(g.OrderBy(value).First()) })
-                    .OrderBy(x => x.Value)
+                    .Select(g => new { UserId = g.Key, Value = value(g.OrderBy(key).First()), First = m_Runs.IndexOf(g.OrderBy(key).First()) })
+                    .OrderBy(x => highest ? -x.Value : x.Value)
                     .ThenBy(x => x.First)
                     .ToList();
                 for (int i = 0; i < best.Count; i++)
