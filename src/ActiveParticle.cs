@@ -147,6 +147,9 @@ public class ActiveParticle : MonoBehaviour
 
     public void OnActivate()
     {
+        // Switched on again within a switch-off's fade: its pending turn-off and fade tweens end here.
+        CancelInvoke("OnTurnOffTimed");
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(true);
 
         if (!isInit)
@@ -156,7 +159,7 @@ public class ActiveParticle : MonoBehaviour
 
         foreach (var item in oldParticles)
         {
-            if (isIgnoreEmit)
+            if (isIgnoreEmit && item != null)
             {
                 item.gameObject.SetActive(true);
             }
@@ -168,7 +171,7 @@ public class ActiveParticle : MonoBehaviour
 
         foreach (var item in oldMeshParticles)
         {
-            if (isIgnoreEmit)
+            if (isIgnoreEmit && item != null)
             {
                 item.gameObject.SetActive(true);
             }
@@ -224,7 +227,7 @@ public class ActiveParticle : MonoBehaviour
 
         foreach (var item in oldParticles)
         {
-            if (isIgnoreEmit)
+            if (isIgnoreEmit && item != null)
             {
                 item.gameObject.SetActive(false);
             }
@@ -236,7 +239,7 @@ public class ActiveParticle : MonoBehaviour
 
         foreach (var item in oldMeshParticles)
         {
-            if (isIgnoreEmit)
+            if (isIgnoreEmit && item != null)
             {
                 item.gameObject.SetActive(false);
             }

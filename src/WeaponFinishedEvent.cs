@@ -96,8 +96,7 @@ public class WeaponFinishedEvent : MonoBehaviour
             {
                 ap.SetActive(true);
             }
-            // Effects made without the pool must be destroyed here; a DestroyTime of 0 disables
-            // them at once.
+            // Effects made without the pool must be destroyed here; a DestroyTime of 0 keeps them.
             StartCoroutine(OnDestroyParticle(Particle, parameter.DestroyTime));
         }
     }
@@ -106,6 +105,8 @@ public class WeaponFinishedEvent : MonoBehaviour
     {
         if (time != 0)
             yield return Yielders.GetWaitForSeconds(time);
+        else
+            yield break;
 
         ActiveParticle ap = tr.GetComponent<ActiveParticle>();
         if (ap != null)

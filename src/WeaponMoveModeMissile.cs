@@ -64,12 +64,13 @@ public class WeaponMoveModeMissile : MonoBehaviour , IWeeponMoveMode
 	
 	/// <summary>
 	/// Pauses the tween rather than cancelling it; m_ltDescr is only set once OnMove has run, so
-	/// calling this before the delay ends would hit a null descriptor.
+	/// before the delay ends there is no tween yet, and none starts afterwards.
 	/// </summary>
 	public void EndMove()
 	{
 		isMove = false;
-		m_ltDescr.pause();
+		if(m_ltDescr != null)
+			m_ltDescr.pause();
 	}
 	
 	#endregion
@@ -79,7 +80,8 @@ public class WeaponMoveModeMissile : MonoBehaviour , IWeeponMoveMode
 		// Shots are staggered by index, e.g. DelayTime 0.1 and index 3 waits 0.3 seconds; index 0
 		// fires at once.
 		yield return Yielders.GetWaitForSeconds(m_Parameter.DelayTime*MasterWeapon.m_index);
-		OnMove();
+		if(isMove)
+			OnMove();
 	}
 
 	void OnMove()

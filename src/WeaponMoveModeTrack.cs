@@ -107,10 +107,16 @@ public class WeaponMoveModeTrack : MonoBehaviour , IWeeponMoveMode
 	}
 
 	/// <summary>
-	/// Aims at the hurt FX point of an enemy or character, else at the raw target transform.
+	/// Aims at the hurt FX point of an enemy or character, else at the raw target transform; a
+	/// target destroyed in flight leaves the weapon flying straight on.
 	/// </summary>
 	Vector3 GetTargetPos()
 	{
+		if(MasterWeapon.m_Target == null)
+		{
+			return MasterWeapon.transform.position + MasterWeapon.transform.forward;
+		}
+
 		EnemyControl m_enemy = MasterWeapon.m_Target.GetComponent<EnemyControl>();
 		CharacterControl m_player = MasterWeapon.m_Target.GetComponent<CharacterControl>();
 		

@@ -349,11 +349,14 @@ public class WeaponValidEvent : MonoBehaviour
 
     IEnumerator OnDestroyParticle(Transform tr, float time)
     {
-        // The wait is skipped for a time of 0. The effect is still deactivated and destroyed
-        // afterwards, right away.
+        // A time of 0 keeps the effect: it is never deactivated or destroyed.
         if (time != 0)
         {
             yield return Yielders.GetWaitForSeconds(time);      
+        }
+        else
+        {
+            yield break;
         }
         if (tr == null)
         {

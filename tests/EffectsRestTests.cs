@@ -80,6 +80,50 @@ namespace Game.Tests
             Assert.False(rage.transform.parent.gameObject.activeSelf);
         }
 
+        // ActiveParticle switched on again within its switch-off fade: the old turn-off neither
+        // hides the effect nor dims its light after the fade time.
+        [Fact]
+        public void AnEffectSwitchedOnAgainWithinItsFadeStaysOnAndLit()
+        {
+            World.Reset();
+            GameObject fx = new GameObject("FX_Test");
+            Light light = Host.Build.Add<Light>("Light", fx.transform);
+            light.intensity = 2f;
+            ParticleSystem particle = Host.Build.Add<ParticleSystem>("Particle", fx.transform);
+            ActiveParticle ap = fx.AddComponent<ActiveParticle>();
+            ap.SetActive(true);
+            World.Wait(0.5f);
+            ap.SetActive(false);
+            World.Wait(0.5f);
+            ap.SetActive(true);
+            World.Wait(0.8f);
+            Assert.True(fx.activeSelf);
+            Assert.True(particle.isPlaying);
+            Assert.Equal(2f, light.intensity);
+        }
+
+        // A hit effect and an end effect made without the pool with DestroyTime 0 (never destroy)
+        // stay: Hammer Strike's FX_106 on the enemy, and an FX_107 on Saltoo when it ends.
+        [Fact]
+        public void HitAndEndEffectsWithDestroyTime0Stay()
+        {
+            GameManagerControl gm = EffectsTests.BootToStage();
+            GameObject hammer = Resources.Load<GameObject>("Weapon/Weapon_85001");
+            hammer.GetComponent<WeaponValidEvent>().Parameter[1].DestroyTime = 0f;
+            hammer.GetComponent<WeaponFinishedEvent>().Parameter = new[]
+            {
+                new FinishedEventParameter { Type = WeaponValidEventType.CreateParticle, ParticleName = "FX_107", FxPos = FXPosition.Hurt, UsePool = false },
+            };
+            gm.m_CharacterManager.player.transform.position = new Vector3(0, 0, 20.5f);
+            World.Wait(0.5f);
+            Host.Commands.Run("button Skill1", TextWriter.Null);
+            World.Wait(0.7f);
+            Assert.True(Host.Commands.Find("FX_106(Clone)") != null);
+            World.Wait(2f);
+            Assert.True(Host.Commands.Find("FX_106(Clone)") != null);
+            Assert.True(Host.Commands.Find("FX_107(Clone)") != null);
+        }
+
         // J21, the tweens the menu and HUD run: on the map, a cleared chapter's encounter image
         // rests while an uncleared one blinks (AlphaTween); on the hero choice the OK button starts
         // pulsing (MyTweenScale) once a hero is picked.

@@ -36,6 +36,57 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpiritBoltWhoseTargetIsDestroyedInFlightFliesOnAndEnds()
+        {
+            GameManagerControl gm = World.ToStage(120003);
+            World.Click("StartRoleShiya");
+            World.Click("StartRoleOKBtn");
+            World.Wait(1.5f);
+            gm.m_CharacterManager.Shiya.transform.position = new Vector3(0, 0, 19.8f);
+            World.Wait(0.5f);
+            Host.Commands.Run("button NmlAttack", TextWriter.Null);
+            Host.Commands.Run("event Shiya(Clone)/Model OnCharacterAttack", TextWriter.Null);
+            WeaponMoveToPoint bolt = UnityEngine.Object.FindObjectsOfType<WeaponMoveToPoint>().First(w => w.name == "Weapon_85010");
+            World.Wait(0.1f);
+            UnityEngine.Object.Destroy(bolt.m_Target.gameObject);
+            string log = EffectsTests.Logged(() => World.Wait(1.5f));
+            Assert.DoesNotContain("Exception", log);
+            Assert.True(bolt.isFinished);
+            Assert.Equal(0, bolt.ValidCount);
+        }
+
+        // Thunder Bind (85022) fires its missiles 0.3 s apart; cast colliding (Collision 1) with
+        // Shiya's weapon point inside a wall, both end their move at once and stay there.
+        [Fact]
+        public void StaggeredMissilesThatEndTheirMoveBeforeTheirDelayStayWhereTheyEnded()
+        {
+            GameManagerControl gm = World.ToStage(120003);
+            World.Click("StartRoleShiya");
+            World.Click("StartRoleOKBtn");
+            World.Wait(1.5f);
+            ShiyaCharacterControl shiya = gm.m_CharacterManager.Shiya;
+            shiya.transform.position = new Vector3(0, 0, 19.8f);
+            World.Wait(0.5f);
+            EnemyControl hound = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy[0];
+            Resources.Load<GameObject>("WeaponMoveMode/WeaponMoveMode_85022").GetComponent<WeaponMoveModeMissile>().m_Parameter.DelayTime = 0.3f;
+            SkillStaticData.s_SkillMap[85022].Collision = 1;
+            GameObject wall = new GameObject("TestWall");
+            wall.layer = LayerMask.NameToLayer("Wall");
+            wall.transform.position = shiya.transform.position;
+            wall.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+
+            List<Weapon> missiles = Weapon.CreateWeapon(85022, shiya, hound.gameObject, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.gameObject, false, null, 2);
+            string log = EffectsTests.Logged(() =>
+            {
+                missiles.ForEach(m => m.StartWeapon());
+                World.Wait(1f);
+            });
+            Assert.DoesNotContain("Exception", log);
+            Vector3 start = shiya.GetFXPos(FXPosition.Weapon).position;
+            Assert.All(missiles, m => Assert.True(Vector3.Distance(start, m.transform.position) < 0.1f));
+        }
+
+        [Fact]
         public void ASpiritBoltWithNoEnemyInReachFliesOnAndEndsWithoutAnException()
         {
             World.ToStage(120003);

@@ -1,7 +1,8 @@
 // Stand-in for the LeanTween plugin (global namespace): tweens a float, Vector3 or Color over game
 // time (Time.deltaTime, stepped on UnityEngine.Engine.FrameStep), with delay, easing and loops,
 // writing the animated property (position, scale, rotation, UI color/alpha) when there is one and
-// calling the update and completion callbacks. A tween whose GameObject is destroyed stops silently.
+// calling the update and completion callbacks. A tween whose GameObject is destroyed, or that is
+// cancelled, stops silently.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,6 +33,12 @@ public class LeanTween
             }
         }
         return false;
+    }
+
+    // Stops every tween on the object, without its completion callbacks.
+    public static void cancel(GameObject gameObject)
+    {
+        tweens.RemoveAll(d => ReferenceEquals(d.target, gameObject));
     }
 
     public static LTDescr value(GameObject gameObject, float from, float to, float time)
@@ -273,7 +280,7 @@ public class LTDescr
         Color
     }
 
-    private readonly GameObject target;
+    internal readonly GameObject target;
     private readonly bool hasTarget;
     private readonly float time;
     private Kind kind;

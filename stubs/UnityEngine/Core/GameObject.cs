@@ -408,9 +408,9 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return m_GameObject.tag == t; }
 
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(string type) { return m_GameObject.GetComponent(type); }
+        public Component GetComponent(Type type) { return Live().GetComponent(type); }
+        public T GetComponent<T>() { return Live().GetComponent<T>(); }
+        public Component GetComponent(string type) { return Live().GetComponent(type); }
         public Component[] GetComponents(Type type) { return m_GameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public void GetComponents<T>(List<T> results) { m_GameObject.GetComponents(results); }
@@ -442,6 +442,13 @@ namespace UnityEngine
         public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
+
+        // As in Unity, a destroyed component still referenced from script throws when asked for its components.
+        GameObject Live()
+        {
+            if (m_Destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+            return m_GameObject;
+        }
 
         // Removes this component (OnDisable, then OnDestroy for behaviours).
         internal void DestroyComponent()

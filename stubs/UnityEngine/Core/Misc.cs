@@ -1,4 +1,4 @@
-// Stand-in for Unity's small engine-core services (engine core): Debug (to standard output), Gizmos (inert), Random, LayerMask, Application, Caching, Screen, SystemInfo, QualitySettings, Cursor, Input (+KeyCode), AndroidJava* (inert).
+// Stand-in for Unity's small engine-core services (engine core): MissingReferenceException, Debug (to standard output), Gizmos (inert), Random, LayerMask, Application, Caching, Screen, SystemInfo, QualitySettings, Cursor, Input (+KeyCode), AndroidJava* (inert).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,6 +7,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public static class Debug
     {
         public static bool isDebugBuild { get { return true; } }
