@@ -27,7 +27,7 @@ public class AlphaTween : MonoBehaviour
     private float timer;
 
 
-    private void Start()
+    private void Awake()
     {
         m_img = GetComponent<Image>();
         m_cvgroup = GetComponent<CanvasGroup>();
@@ -97,7 +97,7 @@ public class AlphaTween : MonoBehaviour
 
     public void OnReset()
     {
-        // Before Start the CanvasGroup is not yet fetched, so the first OnEnable skips the reset.
+        // Before Awake the CanvasGroup is not yet fetched, so a call then skips the reset.
         if (!isInit) return;
 
         m_cvgroup.alpha = fromAlpha;

@@ -17,6 +17,7 @@ public class CameraFollow : MonoBehaviour
     [SerializeField] public Vector3 PositiveOffset, NegativeOffset, HeightOffset;
     Vector3 Z_Offset = new Vector3(0,0,-3);
     public Vector3 ShakeOffset;
+    Vector3 appliedShake;
     bool isBossCamera, isSetNewTransfer;
 	//位移平滑
 	public bool IsFollow = true;
@@ -66,7 +67,7 @@ public class CameraFollow : MonoBehaviour
 			}
 			else
 			{
-				if (QualitySettings.GetQualityLevel() <= 2 && PlayerPrefs.GetFloat("NativeWidth") <= 720)
+				if (QualitySettings.GetQualityLevel() <= 2 && PlayerPrefs.GetFloat("NativeHeight") <= 720)
 				{
 					Camera.aspect = PlayerPrefs.GetFloat("NativeWidth") / PlayerPrefs.GetFloat("NativeHeight");
 				}
@@ -146,11 +147,12 @@ public class CameraFollow : MonoBehaviour
     }
     void Update()
     {
-        if(ShakeOffset != Vector3.zero)
+        if(ShakeOffset != appliedShake)
         {
             // Moves the first child, not this transform, so the shake adds on top of the follow
-            // position.
-            transform.GetChild(0).Translate(ShakeOffset);
+            // position; the offset already applied is taken back, so the child returns to rest.
+            transform.GetChild(0).Translate(ShakeOffset - appliedShake);
+            appliedShake = ShakeOffset;
         }        
     }
     #region 鏡頭視角轉換

@@ -213,7 +213,7 @@ public class LightControl : MonoBehaviour {
 	}
 
 	void UpdateColorAndIntensity(){
-		if(MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player == null)
+		if(Parameter.MainLight == null || MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player == null)
 			return;
 		Vector3 pp = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
 		Vector3 mp = this.transform.position;

@@ -9,7 +9,7 @@ public class LoadingUI : MonoBehaviour {
 
     void Start () {
         // One full turn every 2 seconds, repeating forever; the sign picks the direction.
-        m_LTDescr = LeanTween.rotate(m_loading, !isClockDir?-360:360,2).setEase(LeanTweenType.linear).setLoopClamp();
+        m_LTDescr = LeanTween.rotate(m_loading, isClockDir?-360:360,2).setEase(LeanTweenType.linear).setLoopClamp();
 	}
 
     /// <summary>

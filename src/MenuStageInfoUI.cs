@@ -342,7 +342,7 @@ public class MenuStageInfoUI : MonoBehaviour
 
 
     Coroutine switchWeaponAuto;
-    LTDescr weaponAlpha1, weaponAlpha2;
+    int weaponAlpha1 = -1, weaponAlpha2 = -1;
 
     /// <summary>
     /// With a second weapon, fades out whichever image is fully opaque, swaps the name labels,
@@ -379,14 +379,14 @@ public class MenuStageInfoUI : MonoBehaviour
                     // StartCoroutine fails on an inactive object, so the loop stops quietly once
                     // the panel is closed.
                     if (isActiveAndEnabled) { switchWeaponAuto = StartCoroutine(MyGameTools.IDelay(2.5f, OnSwitchWeaponAuto)); }//只在有啟動的情況下使用！！
-                });
-            });
+                }).id;
+            }).id;
 
         }
     }
 
     /// <summary>
-    /// The tweens are paused and dropped rather than completed, so their completion callbacks never
+    /// The tweens are cancelled by id rather than completed, so their completion callbacks never
     /// run and the loop cannot restart.
     /// </summary>
     void OnStopSwitchWeapon(bool isReset = false)
@@ -400,16 +400,16 @@ public class MenuStageInfoUI : MonoBehaviour
         m_Weapon1Name.gameObject.SetActive(false);
         m_Weapon2Name.gameObject.SetActive(false);
 
-        if (weaponAlpha1 != null)
+        if (weaponAlpha1 != -1)
         {
-            weaponAlpha1.pause();
-            weaponAlpha1 = null;
+            LeanTween.cancel(weaponAlpha1);
+            weaponAlpha1 = -1;
         }
 
-        if (weaponAlpha2 != null)
+        if (weaponAlpha2 != -1)
         {
-            weaponAlpha2.pause();
-            weaponAlpha2 = null;
+            LeanTween.cancel(weaponAlpha2);
+            weaponAlpha2 = -1;
         }
 
         if (switchWeaponAuto != null) { StopCoroutine(switchWeaponAuto); }

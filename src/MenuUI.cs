@@ -50,7 +50,7 @@ public class MenuUI : MonoBehaviour
     private SceneManagerControl m_SceneManager;
     ScrollRect m_stroyScrollview;
     [SerializeField] private Scrollbar m_storyScroll;
-    LTDescr m_scrollAction;
+    int m_scrollAction = -1;
 
     public void Start()
     {
@@ -234,9 +234,9 @@ public class MenuUI : MonoBehaviour
 
 
         // Stops any running scroll tween so two tweens never write the scrollbar at once.
-        if (m_scrollAction != null) { m_scrollAction.pause(); m_scrollAction = null; }
+        if (m_scrollAction != -1) { LeanTween.cancel(m_scrollAction); m_scrollAction = -1; }
 
-        m_scrollAction = LeanTween.value(gameObject, from, to, 0.35f).setLoopOnce().setOnUpdate((f) => { m_storyScroll.value = f; });
+        m_scrollAction = LeanTween.value(gameObject, from, to, 0.35f).setLoopOnce().setOnUpdate((f) => { m_storyScroll.value = f; }).id;
 
     }
 

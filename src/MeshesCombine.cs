@@ -35,7 +35,7 @@ public class MeshesCombine : MonoBehaviour
 			CombineInstance item = new CombineInstance();
 			
 			// 如果一个物体有多个材质，给item的Mesh会会报错。
-			item.mesh = filters[i].mesh;
+			item.mesh = filters[i].sharedMesh;
 
             // Vertices are baked in world space. "Combine" stays at the world origin because
             // SetParent keeps its world position.

@@ -29,6 +29,11 @@ public class MyCharacterShowcaseManager : MonoBehaviour
             m_Camera.transform.localPosition = Vector3.zero;
             m_Camera.transform.rotation = Quaternion.identity;
         }
+        else
+        {
+            // Hiding stops the play timer, so it no longer refuses taps once shown again.
+            m_isPlay = false;
+        }
     }
 
     public void OnRotateCamera(float aX, float aY)

@@ -21,7 +21,7 @@ public class MyTweenPosition : MonoBehaviour {
 	
 	private bool isInit = false;
 	
-	void Start () {
+	void Awake () {
 		origin = transform.localPosition;
 		isInit = true;
 	}
@@ -42,9 +42,10 @@ public class MyTweenPosition : MonoBehaviour {
 			if(transform.localPosition.AlmostEquals(toPos,speed * Time.deltaTime * 5)){
 				isChangeSize = false;
 			}	
-			// Outside ping-pong mode, all three axes move equally. Movement stops once within
-			// speed*dt*5 of toPos, and the direction comes from OnEnable.
-			transform.localPosition += speed * sign * Time.deltaTime * Vector3.one;
+			// Outside ping-pong mode, each axis moves toward its part of toPos at speed units a
+			// second. Movement stops once within speed*dt*5 of toPos.
+			Vector3 p = transform.localPosition;
+			transform.localPosition = new Vector3(Mathf.MoveTowards(p.x, toPos.x, speed * Time.deltaTime), Mathf.MoveTowards(p.y, toPos.y, speed * Time.deltaTime), Mathf.MoveTowards(p.z, toPos.z, speed * Time.deltaTime));
 		}
 	}
 	
@@ -53,7 +54,6 @@ public class MyTweenPosition : MonoBehaviour {
 	public float speed;
 	
 	void OnEnable(){
-		// Skipped before Start has run, so the first enable neither resets nor starts the move.
 		if(isInit){
 			if(isOnce){
 				value = 0;

@@ -21,7 +21,7 @@ public class MyTweenScale : MonoBehaviour {
 	
 	private bool isInit = false;
 	
-	void Start () {
+	void Awake () {
 		origin = transform.localScale;
 		isInit = true;
 	}
@@ -41,9 +41,10 @@ public class MyTweenScale : MonoBehaviour {
 			if(transform.localScale.AlmostEquals(toSize,speed * Time.deltaTime * 5)){
 				isChangeSize = false;
 			}	
-			// Outside ping-pong mode, all three axes grow or shrink equally. Change stops once
-			// within speed*dt*5 of toSize, and the direction comes from OnEnable.
-			transform.localScale += speed * sign * Time.deltaTime * Vector3.one;
+			// Outside ping-pong mode, each axis grows or shrinks toward its part of toSize at speed
+			// units a second. Change stops once within speed*dt*5 of toSize.
+			Vector3 s = transform.localScale;
+			transform.localScale = new Vector3(Mathf.MoveTowards(s.x, toSize.x, speed * Time.deltaTime), Mathf.MoveTowards(s.y, toSize.y, speed * Time.deltaTime), Mathf.MoveTowards(s.z, toSize.z, speed * Time.deltaTime));
 		}
 	}
 	
@@ -52,7 +53,6 @@ public class MyTweenScale : MonoBehaviour {
 	public float speed;
 	
 	void OnEnable(){
-		// Skipped before Start has run, so the first enable neither resets nor starts the change.
 		if(isInit){
 			if(isOnce){
 				value = 0;

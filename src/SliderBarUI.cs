@@ -62,6 +62,8 @@ public class SliderBarUI : MonoBehaviour
 				// The shown value follows the clamp; SetValue with the same number changes nothing.
 				if(m_CurValueText != null)
 					m_CurValueText.text = m_CurValue.ToString();
+				if(m_OnChange != null)
+					m_OnChange.Invoke();
 			}
 
 			// update UI

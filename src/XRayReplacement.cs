@@ -10,4 +10,9 @@ public class XRayReplacement : MonoBehaviour
         // Needs a Camera on this object; objects whose shader lacks an XRay tag are not drawn.
         GetComponent<Camera>().SetReplacementShader(XRayShader, "XRay");
     }
+
+    void OnDisable()
+    {
+        GetComponent<Camera>().ResetReplacementShader();
+    }
 }

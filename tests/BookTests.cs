@@ -114,6 +114,23 @@ namespace Game.Tests
             Assert.NotEqual(0, anim.GetInteger("Number"));
         }
 
+        // Rule of the showcase animation: a book closed within 2 s of a tap does not block taps
+        // after it opens again.
+        [Fact]
+        public void ShowcaseTapsPlayAfterTheBookClosedInsideTheTwoSeconds()
+        {
+            EffectsTests.BootToMenu();
+            World.Click("BtnBook");
+            Animator anim = Showcase.m_Anim;
+            Run("tap CharacterImage");
+            World.Click("BtnCloseBook");
+            World.Click("BtnBook");
+            anim.SetInteger("Number", 0);
+            World.Wait(2.5f);
+            Run("tap CharacterImage");
+            Assert.NotEqual(0, anim.GetInteger("Number"));
+        }
+
         // J22, CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
         // its trigger on the model and the camera; the menu button goes back.
         [Fact]

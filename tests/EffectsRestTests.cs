@@ -166,5 +166,39 @@ namespace Game.Tests
             World.Wait(1.1f);
             Assert.False(swing.gameObject.activeSelf);
         }
+
+        // Rules of the one-way tweens (not ping-pong) on an object that starts active: the fade runs
+        // from fromAlpha toward toAlpha from the first enable; a move or a scale along one axis
+        // reaches its target and stays there.
+        [Fact]
+        public void OneWayTweensRunFromTheFirstEnableAndStopAtTheirTarget()
+        {
+            World.Reset();
+            GameObject root = new GameObject("Tweens");
+            root.SetActive(false);
+            AlphaTween fade = Host.Build.Add<AlphaTween>("Fade", root.transform);
+            fade.speed = 1f;
+            Host.Build.Set(fade, "fromAlpha", 1f);
+            Host.Build.Set(fade, "toAlpha", 0f);
+            MyTweenPosition move = Host.Build.Add<MyTweenPosition>("Move", root.transform);
+            move.speed = 1f;
+            Host.Build.Set(move, "toPos", new Vector3(0, 0, 1));
+            MyTweenScale grow = Host.Build.Add<MyTweenScale>("Grow", root.transform);
+            grow.speed = 1f;
+            Host.Build.Set(grow, "toSize", new Vector3(1.5f, 1, 1));
+            root.SetActive(true);
+
+            float near = 5 * Host.Commands.Frame;
+            World.Wait(0.5f);
+            Assert.InRange(fade.GetComponent<CanvasGroup>().alpha, 0.45f, 0.55f);
+            World.Wait(1.5f);
+            Assert.InRange(fade.GetComponent<CanvasGroup>().alpha, 0f, near);
+            Assert.True(Vector3.Distance(new Vector3(0, 0, 1), move.transform.localPosition) < near);
+            Assert.True(Vector3.Distance(new Vector3(1.5f, 1, 1), grow.transform.localScale) < near);
+            Vector3 moved = move.transform.localPosition, grown = grow.transform.localScale;
+            World.Wait(1);
+            Assert.Equal(moved, move.transform.localPosition);
+            Assert.Equal(grown, grow.transform.localScale);
+        }
     }
 }

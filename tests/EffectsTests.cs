@@ -111,7 +111,7 @@ namespace Game.Tests
         }
 
         // J21, CameraFollow on the stage: follows the hero at its offset; a shake moves the camera's
-        // child for its time, then clears it.
+        // child for its time, then clears it and puts the child back where it was.
         [Fact]
         public void StageCameraFollowsTheHeroAndShakes()
         {
@@ -124,10 +124,15 @@ namespace Game.Tests
             World.Wait(3);
             Assert.True(Vector3.Distance(hero.position + offset, cam.transform.position) < 0.1f);
 
+            Transform shake = cam.transform.GetChild(0);
+            Vector3 rest = shake.localPosition;
             cam.OnShakeCamera(new Vector3(0.5f, 0.5f, 0), 0.2f);
             Assert.NotEqual(Vector3.zero, cam.ShakeOffset);
+            World.Wait(Host.Commands.Frame);
+            Assert.NotEqual(rest, shake.localPosition);
             Assert.DoesNotContain("Exception", Logged(() => World.Wait(0.5f)));
             Assert.Equal(Vector3.zero, cam.ShakeOffset);
+            Assert.True(Vector3.Distance(rest, shake.localPosition) < 1e-4f);
         }
 
         // Rules of the effect sounds: a name is dropped while its cooldown runs, other names play,

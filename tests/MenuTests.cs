@@ -50,6 +50,33 @@ namespace Game.Tests
             Assert.True(GameObject.Find("BtnLoadStage").GetComponent<Button>().interactable);
         }
 
+        /// <summary>
+        /// A story press during the scroll and a chapter press during the weapon fade (a stage with
+        /// two weapons) end the tween they cut short: none is left behind once the new one is over.
+        /// </summary>
+        [Fact]
+        public void TweensCutShortByAnotherPressAreNotLeftBehind()
+        {
+            MenuUI menu = World.ToMenu(120003);
+            World.Wait(2);
+            int idle = LeanTween.tweensRunning;
+            menu.OnBtnOpenStroy(2);
+            World.Wait(0.1f);
+            menu.OnBtnOpenStroy(1);
+            World.Wait(0.5f);
+            Assert.Equal(0f, GameObject.Find("StoryScroll").GetComponent<Scrollbar>().value, 3);
+            Assert.Equal(idle, LeanTween.tweensRunning);
+
+            StageInfo chapter1 = ((StageInfo[])Host.Build.Get(menu.m_StageInfo, "m_infos"))[0];
+            chapter1.weapon2White = chapter1.weapon2Black = new Sprite();
+            World.Click("BtnChapter1");
+            World.Wait(0.1f);
+            World.Click("BtnChapter1");
+            World.Wait(1);
+            Assert.Equal(Color.white, menu.m_StageInfo.m_Weapon.color);
+            Assert.Equal(idle, LeanTween.tweensRunning);
+        }
+
         /// <summary>The map a stage opens at its end (a chapter 2 trial that ran out, Back to Menu): a chapter button opens its info.</summary>
         [Fact]
         public void TheMapAStageOpensAtItsEndOpensTheInfoOfAChapterClicked()

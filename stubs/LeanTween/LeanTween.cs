@@ -34,6 +34,18 @@ public class LeanTween
         return false;
     }
 
+    // Tweens not yet finished or cancelled, paused ones included.
+    public static int tweensRunning
+    {
+        get { return tweens.Count; }
+    }
+
+    // Ends the tween with that id without its completion callbacks; an id that is over does nothing.
+    public static void cancel(int uniqueId)
+    {
+        tweens.RemoveAll(d => d.id == uniqueId);
+    }
+
     public static LTDescr value(GameObject gameObject, float from, float to, float time)
     {
         LTDescr d = Create(gameObject, time);

@@ -60,6 +60,10 @@ namespace UnityEngine
         {
         }
 
+        public void ResetReplacementShader()
+        {
+        }
+
         private float TanHalf()
         {
             return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);

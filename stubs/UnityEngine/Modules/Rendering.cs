@@ -220,6 +220,8 @@ namespace UnityEngine
     {
         public Mesh mesh;
 
+        public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+
         public MeshFilter()
         {
         }
