@@ -35,10 +35,16 @@ public class LeanTween
         return false;
     }
 
-    // Ends the tween without its completion callbacks; an id not tweening does nothing.
-    public static void cancel(int id)
+    // Tweens not yet finished or cancelled, paused ones included.
+    public static int tweensRunning
     {
-        tweens.RemoveAll(d => d.id == id);
+        get { return tweens.Count; }
+    }
+
+    // Ends the tween with that id without its completion callbacks; an id that is over does nothing.
+    public static void cancel(int uniqueId)
+    {
+        tweens.RemoveAll(d => d.id == uniqueId);
     }
 
     // Stops every tween on the object, without its completion callbacks.
