@@ -120,8 +120,9 @@ public class SaltooCharacterControl : CharacterControl
     public override void OnPauseWalkable(float time)
     {
         // Pausing this character disables the main UI input, not a navigation agent, and it is
-        // turned back on after the given time.
+        // turned back on after the given time; a later call replaces the earlier pending unlock.
         m_CharacterManager.m_GameManager.m_MainUI.OnSetActive(false, true);
+        CancelInvoke("EnableWalkable");
         Invoke("EnableWalkable", time);
     }
     /// <summary>
