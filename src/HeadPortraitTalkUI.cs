@@ -113,8 +113,8 @@ public class HeadPortraitTalkUI : MonoBehaviour {
     }
     private void SetText(string language)
     {
-        // A language string that starts with "Chinese" returns index 0 and gets the smaller size.
-        if (language.IndexOf("Chinese") > 0)
+        // Any language string containing "Chinese" gets the larger size.
+        if (language.IndexOf("Chinese") >= 0)
         {
             m_TalkContent.fontSize = 34;
         }

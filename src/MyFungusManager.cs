@@ -416,16 +416,16 @@ public class MyFungusManager : MonoBehaviour
         }
 
         // Waits one more frame after m_isTalk turns false, so the previous IBubble finishes its
-        // cleanup before the next one starts.
+        // cleanup before the next one starts; a talk begun in that frame keeps the queue waiting.
         yield return null;
 
-        if (m_BubbleList.Count > 0)
+        if (!m_isTalk && m_BubbleList.Count > 0)
         {
             int talkid = m_BubbleList[0];
             m_BubbleList.RemoveAt(0);
             StartCoroutine(IBubble(talkid));
         }
-        // If more ids are still queued, a new waiter is started; it waits for the IBubble just
+        // If more ids are still queued, a new waiter is started; it waits for the talk just
         // started.
         if (m_BubbleList.Count > 0)
         {
@@ -450,6 +450,7 @@ public class MyFungusManager : MonoBehaviour
             // OnTalkEvent would call into a null reference.
             if (MyGameEventManager.s_MyGameEventManager.m_GameManagerControl == null)
             {
+                m_BubbleTalkCamera.gameObject.SetActive(false);
                 BubbleReset();
                 m_isTalk = false;
                 yield break;
@@ -588,7 +589,8 @@ public class MyFungusManager : MonoBehaviour
     /// <summary>
     /// A portrait talk stops whatever talk is running, including queued bubble waiters and delayed
     /// Call* actions, because StopAllCoroutines stops every coroutine on this object; the queued
-    /// bubble ids are dropped with their waiter, so later bubbles queue afresh.
+    /// bubble ids are dropped with their waiter, so later bubbles queue afresh, and the bubble
+    /// camera is switched off as the stopped bubble talk would have done.
     /// </summary>
     void PlayHeadPortrait(int talkid)
     {
@@ -600,6 +602,7 @@ public class MyFungusManager : MonoBehaviour
         {
             StopAllCoroutines();
             m_BubbleList.Clear();
+            m_BubbleTalkCamera.gameObject.SetActive(false);
             BubbleReset();
             if (m_HeadPortraitUI.gameObject.activeInHierarchy)
             {

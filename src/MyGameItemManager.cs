@@ -300,8 +300,8 @@ public class MyGameItemManager : MonoBehaviour
     }
 
 	/// <summary>
-	/// The first call sets the flag and waits 1 s; later calls wait until the flag clears, so the
-	/// weapon pickup scenes play one after another.
+	/// The first call sets the flag and waits 1 s; later calls wait until the flag clears and set it
+	/// again, so the weapon pickup scenes play one after another.
 	/// </summary>
 	IEnumerator IWaitGetWeapon(int character)
 	{
@@ -311,6 +311,7 @@ public class MyGameItemManager : MonoBehaviour
 			{ 
 				yield return null; 
 			} 
+			m_waitGetWeapon = true;
 		}
 		else
 		{

@@ -103,11 +103,11 @@ public class MyInputSetup : MonoBehaviour {
         isDPAD_D = DPAD_U2D < -0.5f;
 
         // A trigger above 0.5 counts as a press, and a value in (0, 0.5] counts as a release. At
-        // exactly 0 neither flag is set.
+        // exactly 0 only a still-held press counts as a release, for a trigger let go in one frame.
         isPressLT = LT > 0.5f;
-        isReleaseLT = LT > 0 && LT <= 0.5f;
+        isReleaseLT = LT > 0 && LT <= 0.5f || LT <= 0 && CrossPlatformInputManager.GetButton("ChangeRole");
         isPressRT = RT > 0.5f;
-        isReleaseRT = RT > 0 && RT <= 0.5f;
+        isReleaseRT = RT > 0 && RT <= 0.5f || RT <= 0 && CrossPlatformInputManager.GetButton("LimitBreak");
 
         isKeyLeft = Input.GetKey(KeyCode.LeftArrow);
         isKeyRight = Input.GetKey(KeyCode.RightArrow);
@@ -119,26 +119,27 @@ public class MyInputSetup : MonoBehaviour {
             return;
 
         // In the editor the arrow keys drive AxisLeft. Otherwise the stick below -0.5 presses it
-        // once, guarded by isAxisLeft. It is lifted only while the stick sits in [-0.5, 0).
+        // once, guarded by isAxisLeft. It is lifted once the stick is back at -0.5 or above, centre
+        // included, unless the arrow key holds it.
         if (Input.GetKeyDown(KeyCode.LeftArrow) && isEditor ) {
             CrossPlatformInputManager.SetButtonDown("AxisLeft");
         } else if (Input.GetKeyUp(KeyCode.LeftArrow) && isEditor) {
                 CrossPlatformInputManager.SetButtonUp("AxisLeft");
         } else if (horizontal_L < -0.5f && !isAxisLeft) {
             CrossPlatformInputManager.SetButtonDown("AxisLeft");
-        } else if (horizontal_L >= -0.5f && horizontal_L < 0 && isAxisLeft) {
+        } else if (horizontal_L >= -0.5f && !isKeyLeft && isAxisLeft) {
             CrossPlatformInputManager.SetButtonUp("AxisLeft");
         }
 
-        // Mirror of the left case: the press fires above 0.5, and the lift fires only while the
-        // stick is in (0, 0.5].
+        // Mirror of the left case: the press fires above 0.5, and the lift fires once the stick is
+        // at 0.5 or below.
         if (Input.GetKeyDown(KeyCode.RightArrow) && isEditor) {
             CrossPlatformInputManager.SetButtonDown("AxisRight");
         } else if (Input.GetKeyUp(KeyCode.RightArrow) && isEditor) {
             CrossPlatformInputManager.SetButtonUp("AxisRight");
         } else if (horizontal_L > 0.5f && !isAxisRight) {
             CrossPlatformInputManager.SetButtonDown("AxisRight");
-        } else if (horizontal_L <= 0.5f && horizontal_L > 0 && isAxisRight) {
+        } else if (horizontal_L <= 0.5f && !isKeyRight && isAxisRight) {
             CrossPlatformInputManager.SetButtonUp("AxisRight");
         }
         // Read back after the writes, so the next frame's edge checks see this frame's state.

@@ -107,8 +107,8 @@ public class MyPoolSoundManage : MonoBehaviour
         AsyncOperation Asy;
         MyGameTools.GetAssetAsyncRequest(prefabname, m_audioPath, true, out IsLoad, out OutputIsAssetBund, out Asy);
 
-        // Skips names that failed to start loading or already have a pool, so a clip played on
-        // demand before preload finishes is not pooled twice.
+        // Skips names that failed to start loading or already have a pool, before and again after
+        // the wait, so a clip played on demand before preload finishes is not pooled twice.
         if (IsLoad == false || m_soundMap.Contains(prefabname) == true)
             yield break;
 
@@ -118,6 +118,8 @@ public class MyPoolSoundManage : MonoBehaviour
             while (Arequest.isDone == false)
                 yield return null;
 
+            if (m_soundMap.Contains(prefabname) == true)
+                yield break;
             m_soundMap.Add(prefabname);
             if (isBGM == true)
                 m_PoolBMGSource.OnCreatePrefabPool((Arequest.asset as GameObject).transform);
@@ -130,6 +132,8 @@ public class MyPoolSoundManage : MonoBehaviour
             while (Rrequest.isDone == false)
                 yield return null;
 
+            if (m_soundMap.Contains(prefabname) == true)
+                yield break;
             m_soundMap.Add(prefabname);
             
             if (isBGM == true)

@@ -126,15 +126,19 @@ public class SelectSkillUI : MonoBehaviour {
             return;
         }
 
-        // The first call only builds the list; later calls play the swap-out and swap-in
-        // animation.
+        // The first call only builds the list, setting the skills at once on a character change;
+        // later calls play the swap-out and swap-in animation, which sets them only on a character
+        // change, since otherwise they were set above. A wheel hidden for fewer skills shows again.
+        gameObject.SetActive(true);
         if (m_SkillBtnRT.Count == 0)
         {
             SetSkillBtnList(AbilityID);
+            if (isChangeCharacter)
+                callback(AbilityID);
         }
         else
         {
-            StartCoroutine(Rest(AbilityID, callback));
+            StartCoroutine(Rest(AbilityID, isChangeCharacter ? callback : delegate { }));
         }
     }
 

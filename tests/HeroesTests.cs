@@ -570,6 +570,41 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SwitchingBackFromAHeroWithThreeSkillsShowsTheWheelWithTheFirstHerosSkills()
+        {
+            GameManagerControl gm = World.Started(World.ToStage(120003));
+            AbilityStaticData.s_AbilityMap[90008].Skilllist = "85019#85020#85021";
+            Run("wait 1\nclick ChangeAvatarBtn\nwait 1.5\nclick ChangeAvatarBtn\nwait 1.5");
+            Assert.Same(gm.m_CharacterManager.Saltoo, gm.m_CharacterManager.player);
+            Assert.True(gm.m_MainUI.m_SelectSkillUI.gameObject.activeSelf);
+            Assert.Equal(85001, gm.m_MainUI.m_SkillBtn1.SkillID);
+        }
+
+        [Fact]
+        public void AFirstHeroWithThreeSkillsThenAHeroWithFivePutsHerSkillsOnTheWheel()
+        {
+            World.ToMenu(120003);
+            AbilityStaticData.s_AbilityMap[90003].Skilllist = "85001#85002#85003";
+            MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.OnLoadScene(120003, false);
+            GameManagerControl gm = World.Started(World.Loaded());
+            Assert.False(gm.m_MainUI.m_SelectSkillUI.gameObject.activeSelf);
+            Run("wait 1\nclick ChangeAvatarBtn\nwait 1.5");
+            Assert.Same(gm.m_CharacterManager.Shiya, gm.m_CharacterManager.player);
+            Assert.True(gm.m_MainUI.m_SelectSkillUI.gameObject.activeSelf);
+            Assert.Equal(85019, gm.m_MainUI.m_SkillBtn1.SkillID);
+        }
+
+        [Fact]
+        public void SaltoosUpgradeSetsHisSkillsOnceSoACooldownStartedAfterItRuns()
+        {
+            GameManagerControl gm = World.Started(World.ToStage(120004));
+            gm.m_CharacterManager.OnSaltooUpgrade();
+            ButtonCDManager.OnActiveBtnCD("Skill1", 4f);
+            Run("wait 1.5");
+            Assert.True(gm.m_MainUI.m_SkillBtn1.m_BtnCdDisplay.IsCD);
+        }
+
+        [Fact]
         public void InTvModeAGamepadButtonStartsTheStage()
         {
             GameManagerControl gm = World.ToStage(120001, tv: true);
@@ -621,6 +656,29 @@ namespace Game.Tests
             // D-pad down opens the settings.
             Run("pad DPAD_U2D -1\npad DPAD_U2D 0\nwait 0.1");
             Assert.True(World.Shown("CanvasSystemUI"));
+        }
+
+        [Fact]
+        public void InTvModeSticksAndTriggersLetGoInOneFramePressAgainOnTheNextFlick()
+        {
+            GameManagerControl gm = World.ToStage(120003, tv: true);
+            World.Click("BtnSkipStory");
+            Toggle saltoo = GameObject.Find("StartRoleSaltoo").GetComponent<Toggle>();
+            Toggle shiya = GameObject.Find("StartRoleShiya").GetComponent<Toggle>();
+            Run("pad AxisX 1\npad AxisX 0\nwait 0.1");
+            Assert.True(shiya.isOn);
+            Run("pad AxisX -1\npad AxisX 0\nwait 0.1");
+            Assert.True(saltoo.isOn);
+            Run("pad AxisX 1\npad AxisX 0\nwait 0.1");
+            Assert.True(shiya.isOn);
+            Run("pad AxisX -1\npad AxisX 0\nwait 0.1");
+            Assert.True(saltoo.isOn);
+
+            Run("pad A\nwait 1.5");
+            Assert.True(gm.IsGameStart);
+            Run("pad RT 1\npad RT 0\npad LT 1\npad LT 0\nwait 0.1");
+            Assert.False(CrossPlatformInputManager.GetButton("LimitBreak"));
+            Assert.False(CrossPlatformInputManager.GetButton("ChangeRole"));
         }
     }
 }
