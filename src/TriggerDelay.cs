@@ -56,6 +56,7 @@ public class TriggerDelay : MonoBehaviour {
     {
         enabled = true;
         gameObject.SetActive(true);
+        fDelay = time;
         // isOpen must be set before OnSetTrigger, or the collider is not switched off and the
         // timer is not reset.
         isOpen = true;

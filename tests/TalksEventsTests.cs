@@ -373,6 +373,20 @@ namespace Game.Tests
             Assert.NotEmpty(gm.m_CharacterManager.player.m_BuffContinue.BuffItemList);
         }
 
+        // A zone armed again by its event with its own delay (5 s) opens after that delay, not
+        // after the delay it was set with (3 s).
+        [Fact]
+        public void AZoneArmedWithADelayOpensAfterThatDelay()
+        {
+            World.Playing(120001, skipStory: true);
+            BoxCollider zone = GameObject.Find("OpenZone").GetComponent<BoxCollider>();
+            Host.Commands.Run("event OpenZone OnOpenTriggerDelay 5", TextWriter.Null);
+            World.Wait(4f);
+            Assert.False(zone.enabled);
+            World.Wait(1.2f);
+            Assert.True(zone.enabled);
+        }
+
         [Fact]
         public void MoonLeavesAtHisZoneAndTheSecondPointLoadsTheBossStage()
         {
