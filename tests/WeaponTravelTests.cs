@@ -3,17 +3,23 @@ namespace Game.Tests
     /// <summary>Skills that travel: the table's ranged skills and their move modes in play (issue 16: J9).</summary>
     public class WeaponTravelTests
     {
-        [Fact]
-        public void ShiyasSpiritBoltHomesOnTheEnemyShePicksFliesToItAndHitsIt()
+        /// <summary>Chapter 3's stage with Shiya picked at the start, standing before the first hounds.</summary>
+        static GameManagerControl ShiyaBeforeTheHounds()
         {
             GameManagerControl gm = World.ToStage(120003);
             World.Click("StartRoleShiya");
             World.Click("StartRoleOKBtn");
             World.Wait(1.5f);
-            ShiyaCharacterControl shiya = gm.m_CharacterManager.Shiya;
-            Assert.Same(shiya, gm.m_CharacterManager.player);
-            shiya.transform.position = new Vector3(0, 0, 19.8f);
+            gm.m_CharacterManager.Shiya.transform.position = new Vector3(0, 0, 19.8f);
             World.Wait(0.5f);
+            return gm;
+        }
+
+        [Fact]
+        public void ShiyasSpiritBoltHomesOnTheEnemyShePicksFliesToItAndHitsIt()
+        {
+            GameManagerControl gm = ShiyaBeforeTheHounds();
+            Assert.Same(gm.m_CharacterManager.Shiya, gm.m_CharacterManager.player);
             List<EnemyControl> hounds = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy;
             Func<int> hp = () => hounds.Sum(h => h.EnemyStatus.fightAbi.hp);
             int before = hp();
@@ -38,12 +44,7 @@ namespace Game.Tests
         [Fact]
         public void ASpiritBoltWhoseTargetIsDestroyedInFlightFliesOnAndEnds()
         {
-            GameManagerControl gm = World.ToStage(120003);
-            World.Click("StartRoleShiya");
-            World.Click("StartRoleOKBtn");
-            World.Wait(1.5f);
-            gm.m_CharacterManager.Shiya.transform.position = new Vector3(0, 0, 19.8f);
-            World.Wait(0.5f);
+            ShiyaBeforeTheHounds();
             Host.Commands.Run("button NmlAttack", TextWriter.Null);
             Host.Commands.Run("event Shiya(Clone)/Model OnCharacterAttack", TextWriter.Null);
             WeaponMoveToPoint bolt = UnityEngine.Object.FindObjectsOfType<WeaponMoveToPoint>().First(w => w.name == "Weapon_85010");
@@ -60,13 +61,7 @@ namespace Game.Tests
         [Fact]
         public void StaggeredMissilesThatEndTheirMoveBeforeTheirDelayStayWhereTheyEnded()
         {
-            GameManagerControl gm = World.ToStage(120003);
-            World.Click("StartRoleShiya");
-            World.Click("StartRoleOKBtn");
-            World.Wait(1.5f);
-            ShiyaCharacterControl shiya = gm.m_CharacterManager.Shiya;
-            shiya.transform.position = new Vector3(0, 0, 19.8f);
-            World.Wait(0.5f);
+            ShiyaCharacterControl shiya = ShiyaBeforeTheHounds().m_CharacterManager.Shiya;
             EnemyControl hound = GameObject.Find("Emitter01").GetComponent<MonsterEmitter>().ListEnemy[0];
             Resources.Load<GameObject>("WeaponMoveMode/WeaponMoveMode_85022").GetComponent<WeaponMoveModeMissile>().m_Parameter.DelayTime = 0.3f;
             SkillStaticData.s_SkillMap[85022].Collision = 1;
