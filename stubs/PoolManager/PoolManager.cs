@@ -270,7 +270,7 @@ namespace PathologicalGames
 
         private Transform NewCopy(PrefabPool pp)
         {
-            GameObject copy = (GameObject)Instantiate(pp.prefab.gameObject, group);
+            GameObject copy = Instantiate(pp.prefab.gameObject, group);
             copyCount++;
             copy.name = pp.prefabName + "(Clone)" + copyCount.ToString("000");
             return copy.transform;
