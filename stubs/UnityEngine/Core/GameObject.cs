@@ -123,19 +123,19 @@ namespace UnityEngine
             return c;
         }
 
-        void ReplaceTransform(Transform nt)
+        void ReplaceTransform(Transform newTransform)
         {
             Transform old = m_Transform;
-            nt.m_GameObject = this;
-            nt.m_LocalPosition = old.m_LocalPosition;
-            nt.m_LocalRotation = old.m_LocalRotation;
-            nt.m_LocalScale = old.m_LocalScale;
-            nt.m_Parent = old.m_Parent;
-            nt.m_Children.AddRange(old.m_Children);
-            foreach (Transform ch in nt.m_Children) ch.m_Parent = nt;
-            if ((object)old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = nt;
-            m_Components[0] = nt;
-            m_Transform = nt;
+            newTransform.m_GameObject = this;
+            newTransform.m_LocalPosition = old.m_LocalPosition;
+            newTransform.m_LocalRotation = old.m_LocalRotation;
+            newTransform.m_LocalScale = old.m_LocalScale;
+            newTransform.m_Parent = old.m_Parent;
+            newTransform.m_Children.AddRange(old.m_Children);
+            foreach (Transform ch in newTransform.m_Children) ch.m_Parent = newTransform;
+            if ((object)old.m_Parent != null) old.m_Parent.m_Children[old.m_Parent.m_Children.IndexOf(old)] = newTransform;
+            m_Components[0] = newTransform;
+            m_Transform = newTransform;
             old.m_Destroyed = true;
         }
 

@@ -82,12 +82,12 @@ namespace UnityEngine
             foreach (Component c in src.m_Components.ToArray())
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                Component n = (Component)Activator.CreateInstance(c.GetType(), true);
-                n.m_GameObject = dst;
-                dst.m_Components.Add(n);
-                if (n is MonoBehaviour mb) Engine.s_Behaviours.Add(mb);
-                map[c] = n;
-                pairs.Add(new KeyValuePair<Component, Component>(c, n));
+                Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.m_GameObject = dst;
+                dst.m_Components.Add(copy);
+                if (copy is MonoBehaviour mb) Engine.s_Behaviours.Add(mb);
+                map[c] = copy;
+                pairs.Add(new KeyValuePair<Component, Component>(c, copy));
             }
             foreach (Transform ch in st.m_Children.ToArray()) CopyObject(ch.gameObject, dt, map, pairs);
             return dst;
@@ -154,9 +154,9 @@ namespace UnityEngine
             if (depth > MaxDepth) return type.IsValueType ? v : null;
             if (v is Delegate d)
             {
-                if (d.Target is Object to && map.TryGetValue(to, out Object mt) && d.GetInvocationList().Length == 1)
+                if (d.Target is Object target && map.TryGetValue(target, out Object mappedTarget) && d.GetInvocationList().Length == 1)
                 {
-                    return Delegate.CreateDelegate(type, mt, d.Method, false) ?? d;
+                    return Delegate.CreateDelegate(type, mappedTarget, d.Method, false) ?? d;
                 }
                 return d;
             }

@@ -45,8 +45,8 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool an = IsDead(a), bn = IsDead(b);
-            if (an || bn) return an && bn;
+            bool aDead = IsDead(a), bDead = IsDead(b);
+            if (aDead || bDead) return aDead && bDead;
             return ReferenceEquals(a, b);
         }
 
