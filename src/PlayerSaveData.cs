@@ -279,8 +279,7 @@ public class PlayerSaveData
         {
 
             // value is used as is; a null list throws at items.Count.
-            List<MyGameItem> items = new List<MyGameItem>();
-            items = value;
+            List<MyGameItem> items = value;
             string data = string.Empty;
 
             StringBuilder item_sb = new StringBuilder();
@@ -1206,14 +1205,14 @@ public class PlayerSaveData
 		}
 
 		MyAPIManager api = MyAPIManager.s_MyAPIManager;
-		bool isPassJson = false;
+		bool isShowLoading = false;
 		string method = "set_user_chapter";
 
 		// The callback is built once and kept in a static field, so every upload shares the same
 		// handler.
-		if ( aha == null )
+		if ( s_SendRecordCallback == null )
 		{
-			aha = ( JSONObject obj ) =>
+			s_SendRecordCallback = ( JSONObject obj ) =>
 			{
 				if ( obj.HasField ( "error" ) )
 				{
@@ -1229,14 +1228,14 @@ public class PlayerSaveData
 			};
 		}
 
-		api.Call (isPassJson, method, aha, stageID);
+		api.Call (isShowLoading, method, s_SendRecordCallback, stageID);
 
 	}
 
 	/// <summary>
 	/// Static, so the handler outlives any one instance.
 	/// </summary>
-	private static Action< JSONObject > aha;
+	private static Action< JSONObject > s_SendRecordCallback;
 		#endregion
 
 	#region UDID record
