@@ -220,7 +220,7 @@ public class MyRankManager : MonoBehaviour
     /// Whatever the sort type, the reply fields are read under the min_time names with
     /// min_time_&lt;chapter&gt;, and one layout is parsed for all four types.
     /// </summary>
-    public void OnGetRank(int chpater, RankType type)
+    public void OnGetRank(int chapter, RankType type)
     {
         string str_api = "get_min_time_rank";
         if (type == RankType.Time)
@@ -252,7 +252,7 @@ public class MyRankManager : MonoBehaviour
                     int.Parse(user_info.GetField("Rank").str),
                     int.Parse(user_info.GetField("user_id").str),
                     user_info.GetField("user_name").str,
-                    int.Parse(user_info.GetField("min_time_" + chpater).str));
+                    int.Parse(user_info.GetField("min_time_" + chapter).str));
             }
 
             List<RonRank> rank_list = new List<RonRank>();
@@ -269,7 +269,7 @@ public class MyRankManager : MonoBehaviour
                         int.Parse(item.GetField("Rank").str),
                         int.Parse(item.GetField("user_id").str),
                         item.GetField("user_name").str,
-                        int.Parse(item.GetField("min_time_" + chpater).str)));
+                        int.Parse(item.GetField("min_time_" + chapter).str)));
                 }
             }
 
@@ -281,7 +281,7 @@ public class MyRankManager : MonoBehaviour
                         int.Parse(item.GetField("Rank").str),
                         int.Parse(item.GetField("user_id").str),
                         item.GetField("user_name").str,
-                        int.Parse(item.GetField("min_time_" + chpater).str));
+                        int.Parse(item.GetField("min_time_" + chapter).str));
 
                     // Rows ranked 3 or better go to the podium list and the rest to the scroll
                     // list. A player who is in the top 3 and also in the top 20 or nearby range is
@@ -302,7 +302,7 @@ public class MyRankManager : MonoBehaviour
                         int.Parse(item.GetField("Rank").str),
                         int.Parse(item.GetField("user_id").str),
                         item.GetField("user_name").str,
-                        int.Parse(item.GetField("min_time_" + chpater).str));
+                        int.Parse(item.GetField("min_time_" + chapter).str));
 
                     if (r.rank <= 3)
                         top3_list.Add(r);
@@ -311,9 +311,9 @@ public class MyRankManager : MonoBehaviour
                 }
             }
 
-            OnDisplayRanks(chpater, type, rank_list.ToArray(), top3_list.ToArray(), myRank);
+            OnDisplayRanks(chapter, type, rank_list.ToArray(), top3_list.ToArray(), myRank);
             MyGameTools.ShowLog("API Success: 取得排行-" + type.ToString());
-        }, chpater);
+        }, chapter);
     }
 
     public void OnSetRank(GameManagerControl.GameLog gameRecord)
@@ -324,10 +324,10 @@ public class MyRankManager : MonoBehaviour
         // Stage ID is turned into a chapter number before upload; chapter, total time, boss time,
         // highest damage and energy used are sent.
         int chapter = StageStaticData.s_StageMap[gameRecord.ChapterID].Chapter;
-        float t = gameRecord.TotalTime;
-        int d = gameRecord.HighestDamage;
-        int e = gameRecord.UseEnergy;
-        int bT = gameRecord.BossTime;
+        float totalTime = gameRecord.TotalTime;
+        int highestDamage = gameRecord.HighestDamage;
+        int useEnergy = gameRecord.UseEnergy;
+        int bossTime = gameRecord.BossTime;
 
         MyAPIManager.s_MyAPIManager.Call(false, "update_rank_data", (obj) =>
         {
@@ -342,7 +342,7 @@ public class MyRankManager : MonoBehaviour
             {
                 MyGameTools.ShowLog("API Success: 上傳紀錄");
             }
-        }, chapter, t, bT, d, e);
+        }, chapter, totalTime, bossTime, highestDamage, useEnergy);
     }
 
     public void OnDisplayRanks(int chapter, RankType type, RonRank[] ranks, RonRank[] top3, RonMyRank myRankInfo)
@@ -371,10 +371,8 @@ public class MyRankManager : MonoBehaviour
             m_RankTOP3.SetContent(top3[2], ValueToTime(top3[2].value), GetColor(top3[2], m_RankTOP3.m_DefaultBG));
         }
 
-        foreach (var r in ranks)
+        foreach (var rank in ranks)
         {
-            RonRank rank = r;
-
             RankObject rankObj = Instantiate(m_RankPrefab);
 
             rankObj.gameObject.SetActive(true);
