@@ -343,20 +343,19 @@ public class SceneManagerControl : MonoBehaviour
 
         yield return null;
 
-        float time = 0;
-        MonsterEmitter[] Emitters = m_GameManager.GetComponentsInChildren<MonsterEmitter>() as MonsterEmitter[];
+        MonsterEmitter[] Emitters = m_GameManager.GetComponentsInChildren<MonsterEmitter>();
 
         // Each emitter is worth an equal share of the second half. With 4 emitters the share is
         // 12.5, so the text reads 63%, 75%, 88%, 100%. With no emitters the share is infinite but
         // the loop never runs.
-        float progress = 50f / Emitters.Length;
+        float progressPerEmitter = 50f / Emitters.Length;
         for (int i = 0; i < Emitters.Length; i++)
         {
             Emitters[i].Init();
             // The pause between emitters spreads their setup over frames, so the percentage
             // visibly advances.
             yield return Yielders.GetWaitForSeconds(0.075F);
-            m_LoadingPageText.text = (((i + 1) * progress + 50).ToString("#0") + "%");
+            m_LoadingPageText.text = (((i + 1) * progressPerEmitter + 50).ToString("#0") + "%");
         }
 
         yield return null;
