@@ -74,7 +74,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
     bool m_isFullVerRevenge;
 
     void Awake(){
-    	Screen.sleepTimeout = -1;
+    	Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		PlayerSaveData.s_PlayerData.IsTV = m_isVersionTV;
 		PlayerSaveData.s_PlayerData.IsDemo = m_isVersionTV_Demo;
@@ -284,16 +284,16 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
 		}
     }
 
-    void CheckVersionNum(string SVersion)
+    void CheckVersionNum(string serverVersion)
     {
         if(m_serverMode == ServerMode.ReleaseServer)
         {
-            string[] versionSever = SVersion.Split('.');
+            string[] versionServer = serverVersion.Split('.');
             string[] versionLocal = PlayerSaveData.s_PlayerData.Version.Split('.');
 
-            for(int i = 0; i < versionSever.Length; i++)
+            for(int i = 0; i < versionServer.Length; i++)
             {
-                int sNum = Convert.ToInt32(versionSever[i].Trim());
+                int sNum = Convert.ToInt32(versionServer[i].Trim());
                 int lNum = i < versionLocal.Length ? Convert.ToInt32(versionLocal[i].Trim()) : 0;
                 if(lNum == sNum)
                 {
@@ -635,7 +635,7 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                         }
                     },false,true);
                 }
-        },((string)PlayerSaveData.s_PlayerData.UserAccount).ToString(), ((string)PlayerSaveData.s_PlayerData.UserPassword).ToString());
+        },(string)PlayerSaveData.s_PlayerData.UserAccount, (string)PlayerSaveData.s_PlayerData.UserPassword);
     }
 
     void OnPatchChapterIAP()
