@@ -131,14 +131,14 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 			DemoOptions [i].SetActive (PlayerSaveData.s_PlayerData.IsDemo);
 		}
 
-		bool b1 = ((Application.platform==RuntimePlatform.OSXEditor || Application.platform==RuntimePlatform.WindowsEditor));
+		bool isDesktopEditor = ((Application.platform==RuntimePlatform.OSXEditor || Application.platform==RuntimePlatform.WindowsEditor));
 		// The keyboard option row appears only in the Windows or macOS editor on a test version.
-		m_KeyboardToggle.transform.parent.gameObject.SetActive(b1 && PlayerSaveData.s_PlayerData.IsTestVersion);
+		m_KeyboardToggle.transform.parent.gameObject.SetActive(isDesktopEditor && PlayerSaveData.s_PlayerData.IsTestVersion);
 
-		bool b2 = PlayerSaveData.s_PlayerData.IsChineseVer;
+		bool isChineseVer = PlayerSaveData.s_PlayerData.IsChineseVer;
 		// The second argument is the default passed to ToEnum: Traditional Chinese on Chinese
 		// versions, otherwise English.
-		m_lang = PlayerSaveData.s_PlayerData.Language.ToEnum(b2 ? MyLanguage.TraditionalChinese : MyLanguage.English);
+		m_lang = PlayerSaveData.s_PlayerData.Language.ToEnum(isChineseVer ? MyLanguage.TraditionalChinese : MyLanguage.English);
 		
 		// Slots 1 and 2 (Traditional and Simplified Chinese) show only on Chinese versions, and
 		// all other slots only on the rest. The slot order must match the indices in
@@ -146,11 +146,11 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 		for (int i = 0; i < LangOptions.Length; i++) {
 			if(i == 1 || i == 2)
 			{
-				LangOptions[i].transform.parent.gameObject.SetActive (b2);
+				LangOptions[i].transform.parent.gameObject.SetActive (isChineseVer);
 			}
 			else
 			{
-				LangOptions[i].transform.parent.gameObject.SetActive (!b2);
+				LangOptions[i].transform.parent.gameObject.SetActive (!isChineseVer);
 			}
 		}
 		//初始化選項，勾選
@@ -213,14 +213,14 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 		bool isOpen = m_LogToggle.isOn;
 		PlayerPrefs.SetInt("IsShowLog", (isOpen)?1:0);
 		MyGameEventManager.s_MyGameEventManager.m_Reporter.SetActive(isOpen);
-		GameObject t_obj = GameObject.Find("CanvesTestUse");
-		if(t_obj != null)
+		GameObject testCanvas = GameObject.Find("CanvesTestUse");
+		if(testCanvas != null)
 		{
-			ShowFPS t_text = t_obj.transform.GetChild(0).GetComponent<ShowFPS>();
-			t_text.isOpen = isOpen;
+			ShowFPS showFPS = testCanvas.transform.GetChild(0).GetComponent<ShowFPS>();
+			showFPS.isOpen = isOpen;
 			if(!isOpen)
 			{
-				t_text.m_Text.text = null;
+				showFPS.m_Text.text = null;
 			}
 		}
 	}
@@ -228,9 +228,9 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 	public void OnModifySound() {
 		// The toggle means "sound on", so its inverse is the mute flag. AudioListener.volume 0
 		// silences all audio.
-		bool isOpen = !m_SoundToggle.isOn;
-		PlayerSaveData.s_PlayerData.IsMute = isOpen;
-		AudioListener.volume = (isOpen) ? 0f : 1f;
+		bool isMute = !m_SoundToggle.isOn;
+		PlayerSaveData.s_PlayerData.IsMute = isMute;
+		AudioListener.volume = (isMute) ? 0f : 1f;
 	}
 
 	public void OnModifyKeyboard() {
