@@ -363,8 +363,8 @@ public class MenuStageInfoUI : MonoBehaviour
         {
             OnStopSwitchWeapon();
 
-            var isWeapon1 = m_Weapon.color;
-            bool isShowWeapon2 = (isWeapon1.a.Equals(1)) ? true : false;
+            var weapon1Color = m_Weapon.color;
+            bool isShowWeapon2 = (weapon1Color.a.Equals(1)) ? true : false;
 
             Image showImage = isShowWeapon2 ? m_Weapon : m_Weapon2;
             Image enableImage = isShowWeapon2 ? m_Weapon2 : m_Weapon;

@@ -61,10 +61,10 @@ public class MenuUI : MonoBehaviour
         if (SceneManager.GetActiveScene().name == "Menu")
         {
             m_CloseButton.SetActive(false);
-            float t = 0.9f;
+            float delay = 0.9f;
             // Fades the menu in over 0.7 s after a 0.9 s delay, then opens the page without
             // showing the stage detail panel.
-            LeanTween.value(this.gameObject, 0.0f, 1f, 0.7f).setLoopOnce().setEase(LeanTweenType.linear).setDelay(t).setOnUpdate(
+            LeanTween.value(this.gameObject, 0.0f, 1f, 0.7f).setLoopOnce().setEase(LeanTweenType.linear).setDelay(delay).setOnUpdate(
                 (float obj) => {
                     m_thisCanvasGroup.alpha = obj;
                 }
@@ -87,8 +87,8 @@ public class MenuUI : MonoBehaviour
     public void OpenMenuGameComplete()
     {
         m_CloseButton.SetActive(false);
-        float t = 1f;
-        LeanTween.value(this.gameObject, 0.0f, 1f, 0.7f).setLoopOnce().setEase(LeanTweenType.linear).setDelay(t).setOnUpdate(
+        float delay = 1f;
+        LeanTween.value(this.gameObject, 0.0f, 1f, 0.7f).setLoopOnce().setEase(LeanTweenType.linear).setDelay(delay).setOnUpdate(
             (float obj) => {
                 m_thisCanvasGroup.alpha = obj;
             }
@@ -125,9 +125,9 @@ public class MenuUI : MonoBehaviour
             bool isMenu = SceneManager.GetActiveScene().name == "Menu";
             // A longer delay outside the Menu scene, giving the scene time to settle before the
             // current stage's detail opens; the page stays non-interactable until then.
-            float t = isMenu ? 0.5f : 2.5f;
+            float delay = isMenu ? 0.5f : 2.5f;
             
-            StartCoroutine(MyGameTools.IDelay(t, () => {
+            StartCoroutine(MyGameTools.IDelay(delay, () => {
 
                 m_StageInfo.OpenStageInfo(PlayerSaveData.s_PlayerData.Story1ProgressID);
                 m_thisCanvasGroup.interactable = true;
