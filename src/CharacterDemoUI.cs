@@ -5,7 +5,7 @@ public class CharacterDemoUI : MonoBehaviour {
     public Animator m_AnimatorCharacter;
     public Animator m_AnimatorCamera;
 
-    private AnimatorStateInfo m_AS;
+    private AnimatorStateInfo m_StateInfo;
 
     public GameObject m_arrow1;
     public GameObject m_arrow2;
@@ -23,28 +23,28 @@ public class CharacterDemoUI : MonoBehaviour {
 
     public void OnBtnShowAnim(int i)
     {
-        m_AS = m_AnimatorCharacter.GetCurrentAnimatorStateInfo(0);
+        m_StateInfo = m_AnimatorCharacter.GetCurrentAnimatorStateInfo(0);
         // Attack taps are ignored during the first half of an "atk" tagged state, so combos cannot
         // restart the animation too early.
-        if (m_AS.IsTag("atk") && m_AS.normalizedTime < 0.5f)
+        if (m_StateInfo.IsTag("atk") && m_StateInfo.normalizedTime < 0.5f)
         {
             return;
         }
 
-        string _str = "Attack01";
+        string triggerName = "Attack01";
 
         // Button 2 plays Attack03 and 3 plays Attack04; any other index does nothing.
         if (i == 1)
         {
-            _str = "Attack01";
+            triggerName = "Attack01";
         }
         else if (i == 2)
         {
-            _str = "Attack03";
+            triggerName = "Attack03";
         }
         else if (i == 3)
         {
-            _str = "Attack04";
+            triggerName = "Attack04";
         }
         else
         {
@@ -52,8 +52,8 @@ public class CharacterDemoUI : MonoBehaviour {
         }
         // Character and camera share trigger names so the camera motion stays in step with the
         // attack.
-        m_AnimatorCharacter.SetTrigger(_str);
-        m_AnimatorCamera.SetTrigger(_str);
+        m_AnimatorCharacter.SetTrigger(triggerName);
+        m_AnimatorCamera.SetTrigger(triggerName);
     }
 
     public void OnShowArrow(int i)

@@ -37,7 +37,6 @@ public class CharacterShowcaseUI : MonoBehaviour
     {
         float valueX = 0;
         float valueY = 0;
-        float length = eventData.delta.sqrMagnitude;
 
         Vector2 direction = eventData.delta.normalized;
         if (direction.x > 0.5f)

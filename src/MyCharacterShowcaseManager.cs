@@ -39,8 +39,8 @@ public class MyCharacterShowcaseManager : MonoBehaviour
     public void OnRotateCamera(float aX, float aY)
     {
         // Refuses a pitch change that would put the camera more than 20 degrees from level.
-        float f = Quaternion.Angle(Quaternion.Euler(m_Camera.transform.localEulerAngles.x +aX, 0f, 0f), Quaternion.identity);
-        if (f > 20.0f)
+        float pitchAngle = Quaternion.Angle(Quaternion.Euler(m_Camera.transform.localEulerAngles.x +aX, 0f, 0f), Quaternion.identity);
+        if (pitchAngle > 20.0f)
         {
             return;
         }

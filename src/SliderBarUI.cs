@@ -127,11 +127,11 @@ public class SliderBarUI : MonoBehaviour
 
 		// Each step closes 5% of the remaining gap, so the bar eases toward the target and snaps
 		// once within 0.001.
-		float stampChange = (toRatio - fromRatio) * fillSpeed;
+		float stepChange = (toRatio - fromRatio) * fillSpeed;
 
 		if (Extensions.AlmostEquals (fromRatio, toRatio, 0.001f)) {
 			m_CurValueBarImage.fillAmount = toRatio;
-		} else {m_CurValueBarImage.fillAmount += stampChange;}
+		} else {m_CurValueBarImage.fillAmount += stepChange;}
 
 
 
