@@ -7,8 +7,8 @@ using System.Linq;
 /// </summary>
 public class CharacterControl : IGameCharacter
 {
-    private Flash m_flesh;
-    private Color m_col = new Color(0.85f, 0.85f, 0.85f);
+    private Flash m_flash;
+    private Color m_flashColor = new Color(0.85f, 0.85f, 0.85f);
     private float m_HurtAnimValue;
 
     private Dictionary<int, int> m_SpSkillTable;
@@ -136,10 +136,10 @@ public class CharacterControl : IGameCharacter
             m_BuffControlUI.Init(m_BuffContinue);
         }
 
-        m_flesh = GetComponent<Flash>();
+        m_flash = GetComponent<Flash>();
         // Init must run after ch_HpInfo and m_BuffContinue are assigned, and the object must carry
         // a Flash component, since OnHit flashes through it.
-        m_flesh.SetMat();
+        m_flash.SetMat();
     }
     #endregion
 
@@ -279,48 +279,48 @@ public class CharacterControl : IGameCharacter
     {
         // The first three default skills fill buttons 1 to 3 in order; buttons 4 and 5 take
         // defaults 4 and 5 if present.
-        int[] _list = AbilityStaticData.s_AbilityMap[abilityID].GetDefaultSkillList.ToArray();
-        if (_list.Length > 0)
+        int[] _defaultSkills = AbilityStaticData.s_AbilityMap[abilityID].GetDefaultSkillList.ToArray();
+        if (_defaultSkills.Length > 0)
         {
-            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn1.Init(this, _list[0]);
+            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn1.Init(this, _defaultSkills[0]);
         }
-        if (_list.Length > 1)
+        if (_defaultSkills.Length > 1)
         {
-            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn2.Init(this, _list[1]);
+            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn2.Init(this, _defaultSkills[1]);
         }
-        if (_list.Length > 2)
+        if (_defaultSkills.Length > 2)
         {
-            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn3.Init(this, _list[2]);
+            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn3.Init(this, _defaultSkills[2]);
         }
-        if (_list.Length > 3)
+        if (_defaultSkills.Length > 3)
         {
-            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn4.Init(this, _list[3]);
-            if (_list.Length > 4)
+            m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn4.Init(this, _defaultSkills[3]);
+            if (_defaultSkills.Length > 4)
             {
-                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn5.Init(this, _list[4]);
+                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn5.Init(this, _defaultSkills[4]);
             }
         }
         else
         {
             // With three or fewer defaults, buttons 4 and 5 take the first skills from the full
-            // list that are not defaults, in list order, despite the _ran name.
-            var _All = AbilityStaticData.s_AbilityMap[abilityID].GetSkillList;
-            List<int> _ran = new List<int>();
-            for (int i = 0; i < _All.Count; ++i)
+            // list that are not defaults, in list order.
+            var _allSkills = AbilityStaticData.s_AbilityMap[abilityID].GetSkillList;
+            List<int> _otherSkills = new List<int>();
+            for (int i = 0; i < _allSkills.Count; ++i)
             {
-                if (!_list.Contains(_All[i]))
+                if (!_defaultSkills.Contains(_allSkills[i]))
                 {
-                    _ran.Add(_All[i]);
+                    _otherSkills.Add(_allSkills[i]);
                 }
             }
 
-            if (_ran.Count > 0)
+            if (_otherSkills.Count > 0)
             {
-                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn4.Init(this, _ran[0]);
+                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn4.Init(this, _otherSkills[0]);
             }
-            if (_ran.Count > 1)
+            if (_otherSkills.Count > 1)
             {
-                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn5.Init(this, _ran[1]);
+                m_CharacterManager.m_GameManager.m_MainUI.m_SkillBtn5.Init(this, _otherSkills[1]);
             }
         }
 
@@ -533,15 +533,15 @@ public class CharacterControl : IGameCharacter
         /// 顯示傷害值
         if (damage > 0)
         {
-            DamageData dmaData = new DamageData(damage, false);
-            m_DamageList.Add(dmaData);
+            DamageData damageData = new DamageData(damage, false);
+            m_DamageList.Add(damageData);
         }
         // Hit count and total grow even for zero damage, but only positive damage is queued for
         // display.
         m_HitCount++;
         totalDamage += damage;
 
-        m_flesh.OnStartFlash(1, m_col);
+        m_flash.OnStartFlash(1, m_flashColor);
     }
 
     /// <summary>
@@ -820,10 +820,9 @@ public class CharacterControl : IGameCharacter
         }
 
         // 力道
-        float _forceValue = force;
         Vector3 ForceDir = enemy.transform.position - transform.position;
         ForceDir.Normalize();
-        ForceDir *= _forceValue;
+        ForceDir *= force;
 
         // Vertical force is removed after scaling, so knockback is weaker when the enemy stands
         // above or below this character.
