@@ -322,22 +322,22 @@ public class CharacterManagerControl : MonoBehaviour
     /// </summary>
     public string GetCharPrefabName(int stageID, CharacterTag t)
     {
-        int AbiliynID = 0;
+        int abilityID = 0;
         if (t == CharacterTag.Saltoo)
         {
-            AbiliynID = StageStaticData.s_StageMap[stageID].Player;
+            abilityID = StageStaticData.s_StageMap[stageID].Player;
         }
         else if (t == CharacterTag.Shiya)
         {
-            AbiliynID = StageStaticData.s_StageMap[stageID].Ally02;
+            abilityID = StageStaticData.s_StageMap[stageID].Ally02;
         }
         else if (t == CharacterTag.Moon)
         {
-            AbiliynID = StageStaticData.s_StageMap[stageID].Ally01;
+            abilityID = StageStaticData.s_StageMap[stageID].Ally01;
         }
 
-        if (AbilityStaticData.s_AbilityMap.ContainsKey(AbiliynID))
-            return AbilityStaticData.s_AbilityMap[AbiliynID].Mod;
+        if (AbilityStaticData.s_AbilityMap.ContainsKey(abilityID))
+            return AbilityStaticData.s_AbilityMap[abilityID].Mod;
         else
             return string.Empty;
     }
@@ -538,8 +538,8 @@ public class CharacterManagerControl : MonoBehaviour
 
         if (MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag.ContainsKey(AngerItemID))
         {
-            MyGameItem mgiEnergy = MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag[AngerItemID];
-            iItemNum = mgiEnergy.itemNumber;
+            MyGameItem mgiAnger = MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag[AngerItemID];
+            iItemNum = mgiAnger.itemNumber;
         }
         else
         {
@@ -723,8 +723,8 @@ public class CharacterManagerControl : MonoBehaviour
         
         if (MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag.ContainsKey(AngerItemID))
         {
-            MyGameItem mgiEnergy = MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag[AngerItemID];
-            nowCount = mgiEnergy.itemNumber;
+            MyGameItem mgiAnger = MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag[AngerItemID];
+            nowCount = mgiAnger.itemNumber;
         }
         else
         {
@@ -738,9 +738,9 @@ public class CharacterManagerControl : MonoBehaviour
     void OnAngerCountDisplay(int itemNum)
     {
         // 依道具庫存來驗證剩餘爆氣能量
-        int nowRefilItemSaved = (int)PlayerSaveData.s_PlayerData.GameAnger + (itemNum * (int)GameItemStaticDate.s_GameItemMap[AngerItemID].ChangeValue);
+        int totalAnger = (int)PlayerSaveData.s_PlayerData.GameAnger + (itemNum * (int)GameItemStaticDate.s_GameItemMap[AngerItemID].ChangeValue);
 
-        int nextCount = Mathf.FloorToInt(nowRefilItemSaved / AngerCost);
+        int nextCount = Mathf.FloorToInt(totalAnger / AngerCost);
 
         // The badge shows only when the count has risen since the last refresh; a fall or no
         // change hides it.
@@ -1015,12 +1015,12 @@ public class CharacterManagerControl : MonoBehaviour
     /// (角色有自己發光裝備)設置角色發光 
     /// </summary>
     /// <param name="nowStageID">目前關卡ID</param>
-    void SetCharacterLight(Transform play, int nowStageID)
+    void SetCharacterLight(Transform character, int nowStageID)
     {
-        if (nowStageID == 120003) //台錢幣不設定
+        if (nowStageID == (int)GameAllStageChapter.Chapter3) //台錢幣不設定
             return;
 
-        Transform tLight = play.Find("Pointlight_" + nowStageID.ToString());
+        Transform tLight = character.Find("Pointlight_" + nowStageID.ToString());
         if (tLight != null)
         {
             tLight.gameObject.SetActive(true);
@@ -1046,10 +1046,10 @@ public class CharacterManagerControl : MonoBehaviour
         {
             GameObject parent = SkillStaticData.s_SkillMap[SkillID].ValidType == 1 ?
             Shiya.gameObject : MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.gameObject;
-            List<Weapon> m_WeaponList = Weapon.CreateWeapon(SkillID, Shiya, null, parent);
-            for (int i = 0; i < m_WeaponList.Count; i++)
+            List<Weapon> weaponList = Weapon.CreateWeapon(SkillID, Shiya, null, parent);
+            for (int i = 0; i < weaponList.Count; i++)
             {
-                m_WeaponList[i].StartWeapon();
+                weaponList[i].StartWeapon();
             }
 
             count--;
