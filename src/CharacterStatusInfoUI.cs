@@ -39,21 +39,20 @@ public class CharacterStatusInfoUI : MonoBehaviour
     }
 
     /// <summary>
-    /// A null status leaves the panel unchanged. Both experience bars use a fixed maximum of 500,
-    /// and values are cut to int before display.
+    /// A null status leaves the panel unchanged. Both experience bars use a fixed maximum of 500.
     /// </summary>
     public void UpdateStatus(CharacterStatus status)
     {
         if (status == null) return;
 
-        uibar_hp.SetMaxValue((int)status.fightAbi.max_hp);
-        uibar_hp.SetValue((int)status.fightAbi.hp);
+        uibar_hp.SetMaxValue(status.fightAbi.max_hp);
+        uibar_hp.SetValue(status.fightAbi.hp);
 
         uibar_exp_fight.SetMaxValue(500);
-        uibar_exp_fight.SetValue((int)status.exp);
+        uibar_exp_fight.SetValue(status.exp);
 
         uibar_exp_job.SetMaxValue(500);
-        uibar_exp_job.SetValue((int)status.jobExp);
+        uibar_exp_job.SetValue(status.jobExp);
 
         uitext_name.text = status.nickname;
 
