@@ -87,7 +87,7 @@ public class GameChracterAnim : MonoBehaviour
     {
         // On this one chapter, fall checking is switched on one second after start; in every other
         // chapter m_IsFall is never set here.
-        if (PlayerSaveData.s_PlayerData.NowChapterID == 120005)
+        if (PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter5)
         {
             StartCoroutine(MyGameTools.IDelay(1f, () => { this.m_IsFall = true; }));
         }
@@ -258,13 +258,12 @@ public class GameChracterAnim : MonoBehaviour
     /// <summary>
     /// 移動方向
     /// </summary>
-    /// <param name="m_Face"></param>
-    protected void Turning(Vector3 m_Face)
+    /// <param name="direction"></param>
+    protected void Turning(Vector3 direction)
     {
         // A zero vector gives no valid facing direction, so callers should pass a nonzero
         // direction.
-        Quaternion tmp_Rotation = Quaternion.LookRotation(m_Face);
-        this.playerRigidbody.MoveRotation(tmp_Rotation);
+        this.playerRigidbody.MoveRotation(Quaternion.LookRotation(direction));
     }
 
     /// <summary>
@@ -530,21 +529,21 @@ public class GameChracterAnim : MonoBehaviour
             playerRigidbody.drag = 0;
             if (MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.IsGameStart)
             {
-                List<FallControl> m_FallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
-                for (int i = 0; i < m_FallControlList.Count; i++)
+                List<FallControl> fallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
+                for (int i = 0; i < fallControlList.Count; i++)
                 {
                     // Every fall zone records this position and rotation as the point to return
                     // to.
-                    m_FallControlList[i].SetFallPos(this.transform);
+                    fallControlList[i].SetFallPos(this.transform);
                 }
                 MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnFreezeChangeRole(true, 0);
                 MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(false);
-                NavMeshHit m_NavCheck = new NavMeshHit();
+                NavMeshHit navHit = new NavMeshHit();
                 // Area mask 1 << 1 selects only the second NavMesh area; when one is found within
                 // 10 units, the character turns toward it.
-                if (NavMesh.SamplePosition(this.transform.position, out m_NavCheck, 10, 1 << 1))
+                if (NavMesh.SamplePosition(this.transform.position, out navHit, 10, 1 << 1))
                 {
-                    Vector3 pos = m_NavCheck.position - this.transform.position;
+                    Vector3 pos = navHit.position - this.transform.position;
                     pos.y = 0;
                     transform.rotation = Quaternion.LookRotation(pos);
                 }
