@@ -111,15 +111,15 @@ public class SaltooAnimControl : GameChracterAnim
             float atk01_mul = 3.5f;
             float atk01_sub = -1.25f;
             float atk01_anim_endtime = 0.35f;
-            float noraml_time = SkillLayer.normalizedTime;
+            float normal_time = SkillLayer.normalizedTime;
             Vector3 jump_dir = forwardDestination - transform.position;
             jump_dir = jump_dir * Time.deltaTime * (1 - m_Character.m_BuffContinue.SlowPercent * .01f);
             //X最後要縮減成0.33
-            if (noraml_time > 0.075f && noraml_time < atk01_anim_endtime)
+            if (normal_time > 0.075f && normal_time < atk01_anim_endtime)
             {
                 // The step speeds up over time. For example, at normalized time 0.2 the step is
                 // multiplied by 1 + 0.2 × 3.5 = 1.7.
-                jump_dir = jump_dir + jump_dir * atk01_acc * noraml_time * atk01_mul;
+                jump_dir = jump_dir + jump_dir * atk01_acc * normal_time * atk01_mul;
                 m_SkillMoveRay.direction = jump_dir;
                 m_SkillMoveRay.origin = this.transform.position + (Vector3.up * m_Character.fModelHigh / 2);
                 if (!Physics.SphereCast(m_SkillMoveRay, m_Character.fModelRadius, m_Character.fModelRadius + 0.25f, LayerMask.GetMask("Wall")))
@@ -127,11 +127,11 @@ public class SaltooAnimControl : GameChracterAnim
                     playerRigidbody.MovePosition(transform.position + jump_dir);
                 }
             }
-            else if (noraml_time >= atk01_anim_endtime && noraml_time < 0.9f)
+            else if (normal_time >= atk01_anim_endtime && normal_time < 0.9f)
             {
                 // The step slows down after the 0.35 peak. For example, at time 0.6 the factor is
                 // 1 + 1.225 − 0.75 = 1.475.
-                jump_dir = jump_dir + jump_dir * (atk01_anim_endtime * atk01_acc * atk01_mul + atk01_acc * noraml_time * atk01_sub);
+                jump_dir = jump_dir + jump_dir * (atk01_anim_endtime * atk01_acc * atk01_mul + atk01_acc * normal_time * atk01_sub);
                 m_SkillMoveRay.direction = jump_dir;
                 m_SkillMoveRay.origin = this.transform.position + (Vector3.up * m_Character.fModelHigh / 2);
                 if (!Physics.SphereCast(m_SkillMoveRay, m_Character.fModelRadius, m_Character.fModelRadius + 0.25f, LayerMask.GetMask("Wall")))
@@ -139,10 +139,10 @@ public class SaltooAnimControl : GameChracterAnim
                     playerRigidbody.MovePosition(transform.position + jump_dir);
                 }
             }
-            else if (noraml_time >= 0.9f)
+            else if (normal_time >= 0.9f)
             {
                 // The step shrinks to (1 − t), which is 0.1 at t 0.9.
-                jump_dir = jump_dir - jump_dir * noraml_time;
+                jump_dir = jump_dir - jump_dir * normal_time;
                 m_SkillMoveRay.direction = jump_dir;
                 m_SkillMoveRay.origin = this.transform.position + (Vector3.up * m_Character.fModelHigh / 2);
                 if (!Physics.SphereCast(m_SkillMoveRay, m_Character.fModelRadius, m_Character.fModelRadius + 0.25f, LayerMask.GetMask("Wall")))

@@ -33,7 +33,7 @@ public class SaltooCharacterControl : CharacterControl
         OnInitStatus(
             StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Player,
             CharacterSpecies.Orcs, CharacterJob.鐵匠師);
-        (animCharacter as SaltooAnimControl).OnChangeEquipment(
+        animCharacter.OnChangeEquipment(
             StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Player);
 
         // Requires m_gFXSpMode to be assigned in the scene. OnActiveSuperMode adds the component
@@ -53,7 +53,7 @@ public class SaltooCharacterControl : CharacterControl
         animCharacter = GetComponent<SaltooAnimControl>();
         // The same ID is used both for stats and for choosing equipment.
         OnInitStatus(abilityID, CharacterSpecies.Orcs, CharacterJob.鐵匠師);
-        (animCharacter as SaltooAnimControl).OnChangeEquipment(abilityID);
+        animCharacter.OnChangeEquipment(abilityID);
         base.Init();
     }
     /// <summary>
