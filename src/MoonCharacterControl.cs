@@ -150,15 +150,15 @@ public class MoonCharacterControl : CharacterControl
             m_AIAttackSys = gameObject.AddComponent<AIAttackSys>();
         }
 
-        System.Collections.Generic.List<Skill> s_list = new System.Collections.Generic.List<Skill>();
+        System.Collections.Generic.List<Skill> skills = new System.Collections.Generic.List<Skill>();
         //初始化技能
         foreach (var item in skillList)
         {
-            Skill s = MyGameTools.AddChild("Skill" + item, transform).AddComponent<Skill>();
-            s.Init(this, item);
-            s_list.Add(s);
+            Skill skill = MyGameTools.AddChild("Skill" + item, transform).AddComponent<Skill>();
+            skill.Init(this, item);
+            skills.Add(skill);
         }
-        m_AIAttackSys.Init(this, s_list.ToArray());
+        m_AIAttackSys.Init(this, skills.ToArray());
     }
     /// <summary>
     /// 移動速度依照buff、debuff調整
@@ -407,14 +407,14 @@ public class MoonCharacterControl : CharacterControl
             return;
         }
 
-        CapsuleCollider cap_m_AttackObj = m_AttackObject.GetComponent<CapsuleCollider>();
+        CapsuleCollider targetCapsule = m_AttackObject.GetComponent<CapsuleCollider>();
         // When the capsule direction is 2 (the Z axis), half its height is used as the radius;
         // otherwise its radius is used.
-        float m_AttackedRadius = cap_m_AttackObj.direction != 2 ? cap_m_AttackObj.radius : cap_m_AttackObj.height / 2;
+        float attackedRadius = targetCapsule.direction != 2 ? targetCapsule.radius : targetCapsule.height / 2;
         // The distance is compared with the attack range plus the target's radius. Beyond that the
         // FSM is told to chase; within it, to attack.
         if (Vector3.Distance(m_AttackObject.transform.position, transform.position) >
-            CharacterStatus.fightAbi.atk_rng + m_AttackedRadius)
+            CharacterStatus.fightAbi.atk_rng + attackedRadius)
         {
             fsmCharacter.SendEvent("go trace enemy");
         }
