@@ -164,8 +164,8 @@ public class Skill : MonoBehaviour {
 		if(m_master.CompareTag("Death")){
 			return;
 		}
-		bool judge = m_master.tag == "Enemy";
-		if(judge){
+		bool isEnemy = m_master.tag == "Enemy";
+		if(isEnemy){
 			EnemyControl possessor = m_master as EnemyControl;
 			possessor.OnAnimSkill(animID);
 		}else{
@@ -179,8 +179,8 @@ public class Skill : MonoBehaviour {
 		if(m_master.CompareTag("Death")){
 			return;
 		}
-		bool judge = m_master.tag == "Enemy";
-		if(judge){
+		bool isEnemy = m_master.tag == "Enemy";
+		if(isEnemy){
 			EnemyControl possessor = m_master as EnemyControl;
 			possessor.m_MecAnimator.GetAnimEvent.OnSetSkillAction(act);
 		}else{
@@ -242,11 +242,11 @@ public class Skill : MonoBehaviour {
 			EnemyControl gc = m_master.GetComponent<EnemyControl>();
 			GameObject target = (SkillStaticData.s_SkillMap[SkillID].ValidType==1||
 				SkillStaticData.s_SkillMap[SkillID].ValidType==7)?null:((gc.GetAISys.GetAttackObject!=null)?gc.GetAISys.GetAttackObject.gameObject:null);
-			List<Weapon> Weaponlist = Weapon.CreateWeapon(SkillID,gc,target,parent,false);
-			for(int i = 0;i<Weaponlist.Count;i++){
-				Weaponlist[i].StartWeapon();
+			List<Weapon> weaponList = Weapon.CreateWeapon(SkillID,gc,target,parent,false);
+			for(int i = 0;i<weaponList.Count;i++){
+				weaponList[i].StartWeapon();
 			}
-			m_WeaponList = Weaponlist;
+			m_WeaponList = weaponList;
 		}
 	}
 	public bool OnChackWeaponStart()
@@ -307,10 +307,10 @@ public class Skill : MonoBehaviour {
 	public void OnCallSkill(GameObject target,GameObject parent)
 	{
 		MyGameTools.ShowLog(m_master.name+">>施放技能 "+name);
-		bool judge = m_master.tag == "Enemy";
+		bool isEnemy = m_master.tag == "Enemy";
 		// Characters already in an attack state skip the whole cast, including cooldown and count
 		// updates; enemies are never blocked here.
-		if(!judge){
+		if(!isEnemy){
 			CharacterControl gc = m_master as CharacterControl;
 			if(gc.animCharacter.isAttackState){
 				return;
@@ -340,9 +340,9 @@ public class Skill : MonoBehaviour {
 	private GameObject GetTarget(int skilltarget,float radius)
 	{
 		GameObject target = null;
-		bool judge = m_master.tag == "Enemy";
+		bool isEnemy = m_master.tag == "Enemy";
 		try{
-		if(judge){
+		if(isEnemy){
 			EnemyControl gc = m_master as EnemyControl;
 			if(skilltarget==1){
 				// For enemies, target type 1 gives no target and type 2 targets the enemy itself.
@@ -381,12 +381,12 @@ public class Skill : MonoBehaviour {
 
 	void OnStartCD()//durarion時間
 	{
-		float cooldiw = SkillStaticData.s_SkillMap[SkillID].CD;
+		float cooldown = SkillStaticData.s_SkillMap[SkillID].CD;
 		// Cooldown is kept in UTC wall-clock time, so it keeps running while Time.timeScale is
 		// paused.
-		m_dtCdEndTime = DateTime.UtcNow.AddSeconds(cooldiw); 
+		m_dtCdEndTime = DateTime.UtcNow.AddSeconds(cooldown); 
 		if(isButton){	//按鈕CD狀態
-			m_BtnCdDisplay.ActiveCDTime(cooldiw);
+			m_BtnCdDisplay.ActiveCDTime(cooldown);
 		}
 	}
 
@@ -429,10 +429,10 @@ public class Skill : MonoBehaviour {
 	}
 	private bool TriggerInAttackerHalfHp()
 	{
-		bool judge = m_master.tag == "Enemy";
+		bool isEnemy = m_master.tag == "Enemy";
 		
 		try{
-		if(judge){
+		if(isEnemy){
 			EnemyControl gc = m_master as EnemyControl;
 			// A max_hp of 0 gives NaN or infinity here, and either compares false or fails as the
 			// code goes.
@@ -450,9 +450,9 @@ public class Skill : MonoBehaviour {
 	}
 	private bool TriggerInDefenderHalfHp()
 	{
-		bool judge = m_master.tag == "Enemy";
+		bool isEnemy = m_master.tag == "Enemy";
 		try{
-		if(!judge){
+		if(!isEnemy){
 			CharacterControl gc = m_master as CharacterControl;//我的類別
 			// Only non-enemy masters check this, and they read the player's HP, not their own.
 			float hpRatio = (float)gc.m_CharacterManager.player.CharacterStatus.fightAbi.hp/(float)gc.m_CharacterManager.player.CharacterStatus.fightAbi.max_hp;
@@ -465,10 +465,10 @@ public class Skill : MonoBehaviour {
 	}
 	private bool TriggerInMyHitCount(int count)
 	{
-		bool judge = m_master.tag == "Enemy";
+		bool isEnemy = m_master.tag == "Enemy";
 		
 		try{
-		if(judge){
+		if(isEnemy){
 			EnemyControl gc = m_master as EnemyControl;  //我的類別
 			// Strictly greater, so the skill triggers only once the hit count exceeds the value.
 			return gc.HitCount>count;
@@ -493,18 +493,18 @@ public class Skill : MonoBehaviour {
 	}
 	private int CheckChapterSkill(int skillID)
 	{
-		int cpt = StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Chapter;
-		if(skillID==85003 && cpt==1){  //莉雅
+		int chapter = StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Chapter;
+		if(skillID==85003 && chapter==1){  //莉雅
 			return 85015;
-		}else if(skillID==85004 && cpt==2){ //米娜
+		}else if(skillID==85004 && chapter==2){ //米娜
 			return 85016;
-		}else if(skillID==85002 && cpt==3){  //娜娜
+		}else if(skillID==85002 && chapter==3){  //娜娜
 			return 85014;
-		}else if(skillID==85001 && cpt==4){  //秋女
+		}else if(skillID==85001 && chapter==4){  //秋女
 			return 85013;
-		}else if(skillID==85001 && cpt==5){  //秋女
+		}else if(skillID==85001 && chapter==5){  //秋女
 			return 85013;
-		}else if(skillID==85005 && cpt==6){  //芽衣
+		}else if(skillID==85005 && chapter==6){  //芽衣
 			return 85017;
 		}
 		return skillID;
