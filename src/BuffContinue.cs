@@ -52,14 +52,14 @@ public class BuffContinue : MonoBehaviour {
 
     // Use this for initialization
 
-    public void Init(CharacterControl m_character)
+    public void Init(CharacterControl character)
     {
-        m_CharacterControl = m_character;
+        m_CharacterControl = character;
     }
 
-	public void Init(EnemyControl m_Enemy)
+	public void Init(EnemyControl enemy)
 	{
-		m_EnemyControl = m_Enemy;
+		m_EnemyControl = enemy;
 	}
 
     /// <summary>

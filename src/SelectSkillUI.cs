@@ -492,10 +492,10 @@ public class SelectSkillUI : MonoBehaviour {
         else
         {
             RectTransform rt = null;
-            int tempNumber = m_SkillBtnRT.Count - 1;//列表最後一個UI
-            for (int i = tempNumber; i >= 0; i--)
+            int lastIndex = m_SkillBtnRT.Count - 1;//列表最後一個UI
+            for (int i = lastIndex; i >= 0; i--)
             {
-                if (i == tempNumber)
+                if (i == lastIndex)
                 {
                     rt = m_SkillBtnRT[i];
                     m_SkillBtnRT[i] = m_SkillBtnRT[0];
