@@ -194,7 +194,7 @@ public class MainUIControl : MonoBehaviour
             return;
 
         //鍵盤
-        string gettag = "";
+        string buttonName = "";
         if (IsUseKeyboard && !m_GameManager.IsGamePause)
         {
             float up = 0;
@@ -243,8 +243,8 @@ public class MainUIControl : MonoBehaviour
 
         m_GameManager.m_StageManager.m_camera.OnMovementOffset (isAxisH, joyStickH, isAxisV, joyStickV);
 
-        gettag = "NmlAttack";
-        if (CrossPlatformInputManager.GetButtonDown(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName = "NmlAttack";
+        if (CrossPlatformInputManager.GetButtonDown(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             if (m_MainPlayer.IsDizzy)
             {
@@ -256,7 +256,7 @@ public class MainUIControl : MonoBehaviour
             }
             else
             {
-                ButtonCDManager.OnActiveBtnCD(gettag);
+                ButtonCDManager.OnActiveBtnCD(buttonName);
                 m_MainPlayer.OnNmlAttack();
 
                 Transform buttonEffect = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject (MyPoolGameObjectManage.ButtonEffect, m_AttackBtn.transform);
@@ -268,40 +268,40 @@ public class MainUIControl : MonoBehaviour
             }
         }
 
-        gettag ="Jump";
-        if (CrossPlatformInputManager.GetButtonDown(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName ="Jump";
+        if (CrossPlatformInputManager.GetButtonDown(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
-            ButtonCDManager.OnActiveBtnCD(gettag);
+            ButtonCDManager.OnActiveBtnCD(buttonName);
             m_MainPlayer.OnAnimJump ();
         }
 
-        gettag = "Skill1";
+        buttonName = "Skill1";
         // Skills fire on button release, unlike attack and jump, which fire on press.
-        if (CrossPlatformInputManager.GetButtonUp(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        if (CrossPlatformInputManager.GetButtonUp(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             OnUseSkill (m_SkillBtn1);
         }
 
-        gettag = "Skill2";
-        if (CrossPlatformInputManager.GetButtonUp(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName = "Skill2";
+        if (CrossPlatformInputManager.GetButtonUp(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             OnUseSkill (m_SkillBtn2);
         }
 
-        gettag = "Skill3";
-        if (CrossPlatformInputManager.GetButtonUp(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName = "Skill3";
+        if (CrossPlatformInputManager.GetButtonUp(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             OnUseSkill (m_SkillBtn3);
         }
 
-        gettag = "Skill4";
-        if (CrossPlatformInputManager.GetButtonUp(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName = "Skill4";
+        if (CrossPlatformInputManager.GetButtonUp(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             OnUseSkill (m_SkillBtn4);
         }
 
-        gettag = "Skill5";
-        if (CrossPlatformInputManager.GetButtonUp(gettag) && !ButtonCDManager.IsBtnCD(gettag))
+        buttonName = "Skill5";
+        if (CrossPlatformInputManager.GetButtonUp(buttonName) && !ButtonCDManager.IsBtnCD(buttonName))
         {
             OnUseSkill (m_SkillBtn5);
         }
@@ -347,11 +347,11 @@ public class MainUIControl : MonoBehaviour
     void OnShowGameTime ()
     {
         //畫面計時
-        int i = (int)(m_GameManager.GameTime) / 60;
-        // Minutes and seconds are split from GameTime, e.g. 125.7 gives i = 2 and j = (int)(125.7
-        // - 120) = 5, shown as "02:05".
-        int j = ( int )( m_GameManager.GameTime - ( 1f * i * 60 ) );
-        m_TimerText.text = string.Format("{0}:{1}", i.ToString("00"), j.ToString("00"));
+        int minutes = (int)(m_GameManager.GameTime) / 60;
+        // Minutes and seconds are split from GameTime, e.g. 125.7 gives minutes = 2 and seconds =
+        // (int)(125.7 - 120) = 5, shown as "02:05".
+        int seconds = ( int )( m_GameManager.GameTime - ( 1f * minutes * 60 ) );
+        m_TimerText.text = string.Format("{0}:{1}", minutes.ToString("00"), seconds.ToString("00"));
 		if(m_GameManager.m_SceneManager.IsFreeTrialStage)
 			OnDisplayTrialCD((int)(m_GameManager.FreeTrialTime - m_GameManager.GameTime));
 		else
@@ -733,7 +733,7 @@ public class MainUIControl : MonoBehaviour
     public void OnChangeAvatar(bool isForce)
     {
         // A tip pause also forces the switch, as the tip itself blocks normal input.
-        bool result = m_GameManager.m_CharacterManager.OnChangeMainCharacter(isForce || isPauseByTip);
+        m_GameManager.m_CharacterManager.OnChangeMainCharacter(isForce || isPauseByTip);
     }
 
     //c1_r4183 add buy
@@ -770,7 +770,7 @@ public class MainUIControl : MonoBehaviour
     Toggle m_SaltooToggle;
     Toggle m_ShiyaToggle;
 
-    int test = 0;
+    int toggleCount = 0;
     bool isToggleSaltoo = false;
     bool isToggleShiya = false;
     MyTweenPosition m_floatSaltoo;
@@ -802,9 +802,9 @@ public class MainUIControl : MonoBehaviour
 
         m_isStartRoleSaltoo = isToggleSaltoo;
 
-        float sacleSize = 1.2f;
-        m_ScaleSaltoo = LeanTween.scale (m_StartRoleSaltoo.rectTransform, Vector3.one * ( isToggleSaltoo ? sacleSize : 1 ), 0.25f).setLoopOnce();
-        m_ScaleShiya = LeanTween.scale (m_StartRoleShiya.rectTransform, Vector3.one * ( isToggleShiya ? sacleSize : 1 ), 0.25f).setLoopOnce();
+        float scaleSize = 1.2f;
+        m_ScaleSaltoo = LeanTween.scale (m_StartRoleSaltoo.rectTransform, Vector3.one * ( isToggleSaltoo ? scaleSize : 1 ), 0.25f).setLoopOnce();
+        m_ScaleShiya = LeanTween.scale (m_StartRoleShiya.rectTransform, Vector3.one * ( isToggleShiya ? scaleSize : 1 ), 0.25f).setLoopOnce();
 
         // The OK button is enabled and starts pulsing only on the first pick.
         if (m_isUnchoosed)
@@ -814,10 +814,10 @@ public class MainUIControl : MonoBehaviour
         }
         m_isUnchoosed = false;
 
-        MyGameTools.ShowLog (( isSaltoo ? "saltoo" : "shiya" ) + ( test++ ));
+        MyGameTools.ShowLog (( isSaltoo ? "saltoo" : "shiya" ) + ( toggleCount++ ));
     }
 
-    void OnStopSacleRole ()
+    void OnStopScaleRole ()
     {
         if (m_ScaleSaltoo != null)
             m_ScaleSaltoo.pause ();
@@ -842,7 +842,7 @@ public class MainUIControl : MonoBehaviour
             return;
         int ItemProperty = GameItemStaticDate.s_GameItemMap[ItemID].ItemProperty;
         // Each widget has its own flag so a new shake waits until the last one finishes plus 1 s.
-        if (ItemProperty == 1)
+        if (ItemProperty == (int)GameItemType.Hp)
         {
             if (m_isShakeHpUI)
             {
