@@ -11,7 +11,7 @@ public class BubbleTalkUI : MonoBehaviour
 
     public int Index;
 
-    private bool OnWriter = false;
+    private bool m_isWriting = false;
     private string m_Text;
     private int m_TextLength;
     private int m_WriterIndex;
@@ -60,7 +60,7 @@ public class BubbleTalkUI : MonoBehaviour
 
     public void StartWriter()
     {
-        OnWriter = true;
+        m_isWriting = true;
         SetText(PlayerSaveData.s_PlayerData.Language);
     }
 
@@ -166,7 +166,7 @@ public class BubbleTalkUI : MonoBehaviour
     /// </summary>
     void FixedUpdate()
     {
-        if (OnWriter)
+        if (m_isWriting)
         {
             Writer();
         }
@@ -180,7 +180,7 @@ public class BubbleTalkUI : MonoBehaviour
     {
         if (m_WriterIndex <= -1)
         {
-            OnWriter = false;
+            m_isWriting = false;
             return;
         }
         m_WriterIndex -= m_WriterCount;

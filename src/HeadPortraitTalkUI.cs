@@ -35,8 +35,8 @@ public class HeadPortraitTalkUI : MonoBehaviour {
     {
         m_TalkContent.text = string.Empty;
         SetText(PlayerSaveData.s_PlayerData.Language);
-        string m_TempText = MyLocalization.Get(DramaStaticData.s_DramaMap[talkid].Content);
-        float nextTime = m_NextDefaultTime + DramaStaticData.s_DramaMap[talkid].AddTime + m_TempText.Length*m_NextWordTime;
+        string text = MyLocalization.Get(DramaStaticData.s_DramaMap[talkid].Content);
+        float nextTime = m_NextDefaultTime + DramaStaticData.s_DramaMap[talkid].AddTime + text.Length*m_NextWordTime;
         int type = DramaStaticData.s_DramaMap[talkid].Type;
         string character = DramaStaticData.s_DramaMap[talkid].Character;
         // Portraits change only when the speaker changes; consecutive lines by one character leave
@@ -101,7 +101,7 @@ public class HeadPortraitTalkUI : MonoBehaviour {
         // against this one.
         m_LastType = type;
         m_LastCharacter = character;
-        m_Text = m_TempText;
+        m_Text = text;
         m_TextLength = m_Text.Length;
         // The closing tag sits at the very end; Writer inserts the opening tag at a moving
         // position so the hidden tail shrinks each step.

@@ -59,9 +59,9 @@ public class MyFungusManager : MonoBehaviour
     }
 
     #region 對話事件
-    public void OpenTalk(TalkType tlaktype, int talkID = 0)
+    public void OpenTalk(TalkType talkType, int talkID = 0)
     {
-        switch (tlaktype)
+        switch (talkType)
         {
             case TalkType.Bubble:
                 PlayBubble(talkID);
@@ -369,14 +369,14 @@ public class MyFungusManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs callbeck after delay seconds; StopAllCoroutines in PlayHeadPortrait also cancels
+    /// Runs callback after delay seconds; StopAllCoroutines in PlayHeadPortrait also cancels
     /// callbacks still waiting here.
     /// </summary>
-    IEnumerator IDelay(float delay, System.Action callbeck)
+    IEnumerator IDelay(float delay, System.Action callback)
     {
         yield return new WaitForSeconds(delay);
 
-        callbeck();
+        callback();
     }
     #endregion
 
@@ -662,9 +662,9 @@ public class MyFungusManager : MonoBehaviour
         for (int i=0;i< m_BubbleUI.Length;++i)
         {
             var target = m_BubbleUI[i].transform.GetChild(0).GetComponent<RectTransform>();
-            var lnew = target.anchoredPosition;
-            lnew.x = newPosX;
-            target.anchoredPosition = lnew;
+            var anchoredPosition = target.anchoredPosition;
+            anchoredPosition.x = newPosX;
+            target.anchoredPosition = anchoredPosition;
         }
     }
 
