@@ -24,7 +24,7 @@ public class CameraFollow : MonoBehaviour
 	[SerializeField] float fSpeed = 1f;
 	float fValue, fValueZ;
 	//視角平滑
-	float temp = 0.7f;
+	float lastCenterOffset = 0.7f;
 	float prevMarkScale = 1f;
 	public float markScale = 1f;
 
@@ -51,8 +51,8 @@ public class CameraFollow : MonoBehaviour
 			PlayerPrefs.SetFloat("NativeHeight", Screen.height);
 		}
 
-		var Camera =GetComponent<Camera>();
-		if(Camera != null)
+		var cam =GetComponent<Camera>();
+		if(cam != null)
 		{
 			if (gameObject.CompareTag("MainCamera"))
 			{
@@ -62,14 +62,14 @@ public class CameraFollow : MonoBehaviour
 				{
 					Debug.Log("降低解析度---------------------------------------------------------------------");
 					Screen.SetResolution(960 , 540, true);
-					Camera.aspect = PlayerPrefs.GetFloat("NativeWidth") / PlayerPrefs.GetFloat("NativeHeight");
+					cam.aspect = PlayerPrefs.GetFloat("NativeWidth") / PlayerPrefs.GetFloat("NativeHeight");
 				}
 			}
 			else
 			{
 				if (QualitySettings.GetQualityLevel() <= 2 && PlayerPrefs.GetFloat("NativeHeight") <= 720)
 				{
-					Camera.aspect = PlayerPrefs.GetFloat("NativeWidth") / PlayerPrefs.GetFloat("NativeHeight");
+					cam.aspect = PlayerPrefs.GetFloat("NativeWidth") / PlayerPrefs.GetFloat("NativeHeight");
 				}
 			}
 		}
@@ -122,14 +122,14 @@ public class CameraFollow : MonoBehaviour
 
 			if (isInfinity)
 			{
-				centerOffset = temp;
+				centerOffset = lastCenterOffset;
 			}
 			else
 			{
 				// Clamped to 0.6–1. For example, 20/50 = 0.4 becomes 0.6.
 				centerOffset = centerOffset < 0.6f ? 0.6f : centerOffset;
 				centerOffset = centerOffset > 1f ? 1f : centerOffset;		
-				temp = centerOffset;
+				lastCenterOffset = centerOffset;
 			}			
             // Eases markScale toward the ratio. From 1 toward 0.6 with dt 0.02 it gives 0.992.
             markScale += (centerOffset - prevMarkScale) * Time.deltaTime;
@@ -138,10 +138,7 @@ public class CameraFollow : MonoBehaviour
             //中心位置
             Vector3 centerPos = Vector3.Lerp(lookat.position, target.position, markScale);
 
-            Vector3 CameraHeight = HeightOffset;
-
-
-            transform.LookAt(centerPos + CameraHeight, Vector3.up);
+            transform.LookAt(centerPos + HeightOffset, Vector3.up);
         }
 
     }
@@ -168,7 +165,7 @@ public class CameraFollow : MonoBehaviour
         }
         isBossCamera = true;
 
-        if ((int)PlayerSaveData.s_PlayerData.NowChapterID == 120005)
+        if ((int)PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter5)
         {
             transform.Rotate(-9.5322f, -5.464f, 2.4564f);
         }

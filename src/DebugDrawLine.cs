@@ -19,7 +19,7 @@ public class DebugDrawLine : MonoBehaviour
 
     [SerializeField] public Transform follow, lookat;
     [SerializeField] public float angle1, angle2, mark;
-    float temp = 0.7f;
+    float lastMark = 0.7f;
     float prevMarkScale = 1f;
     public float markScale = 1f;
 
@@ -107,14 +107,14 @@ public class DebugDrawLine : MonoBehaviour
 
             if (isInfinity)
             {
-                mark = temp;
+                mark = lastMark;
             }
             else
             {
                 mark = mark < 0.6f ? 0.6f : mark;
                 mark = mark > 1f ? 1f : mark;
 
-                temp = mark;
+                lastMark = mark;
             }
 
             markScale += (mark - prevMarkScale) * Time.deltaTime;
@@ -127,7 +127,7 @@ public class DebugDrawLine : MonoBehaviour
         else
         {
             // Resets the preview state so it starts again from markScale 1 when turned back on.
-            temp = 0.7f;
+            lastMark = 0.7f;
             angle1 = 0;
             angle2 = 0;
             mark = 1;
