@@ -259,7 +259,7 @@ public class MyPoolSoundManage : MonoBehaviour
     /// Spawns a pooled instance and plays it, creating the pool on first use. Returns null when
     /// pooling is turned off, the name is empty or a single space, or the pool cannot spawn.
     /// </summary>
-    AudioSource OnSound(string inSoundName, Transform parent ,bool isBGN = false)
+    AudioSource OnSound(string inSoundName, Transform parent ,bool isBGM = false)
     {        
         if (PoolEnabled == false)
         {
@@ -273,7 +273,7 @@ public class MyPoolSoundManage : MonoBehaviour
         if (m_soundMap.Contains(inSoundName))
         {
             Transform target;
-            if (isBGN == true)
+            if (isBGM == true)
                 target = parent == null ? m_PoolBMGSource.OnSpawn(inSoundName) : m_PoolBMGSource.OnSpawn(inSoundName, parent);
             else
                 target = parent == null ? m_PoolEffectSound.OnSpawn(inSoundName) : m_PoolEffectSound.OnSpawn(inSoundName, parent);
@@ -282,7 +282,7 @@ public class MyPoolSoundManage : MonoBehaviour
             {
                 m_SoundList.Add(target.gameObject);
                 AudioSource audio = target.GetComponent<AudioSource>();
-                OnPlaySound(audio, isBGN, inSoundName);
+                OnPlaySound(audio, isBGM, inSoundName);
                 return audio;
             }
             else
@@ -294,7 +294,7 @@ public class MyPoolSoundManage : MonoBehaviour
             Transform target = GetPrefabTransfrom(inSoundName);
             m_soundMap.Add(inSoundName);
 
-            if (isBGN == true)
+            if (isBGM == true)
             {
                 m_PoolBMGSource.OnCreatePrefabPool(target);
                 target = parent == null ? m_PoolBMGSource.OnSpawn(inSoundName) : m_PoolBMGSource.OnSpawn(inSoundName, parent);
@@ -310,7 +310,7 @@ public class MyPoolSoundManage : MonoBehaviour
             {
                 m_SoundList.Add(target.gameObject);
                 AudioSource audio = target.GetComponent<AudioSource>();
-                OnPlaySound(audio, isBGN, inSoundName);
+                OnPlaySound(audio, isBGM, inSoundName);
                 return audio;
             }
             else
@@ -318,9 +318,9 @@ public class MyPoolSoundManage : MonoBehaviour
         }
     }
 
-    void OnPlaySound(AudioSource audio, bool isBGN, string inSoundName)
+    void OnPlaySound(AudioSource audio, bool isBGM, string inSoundName)
     {
-        if (isBGN == false)
+        if (isBGM == false)
         {
             audio.Play();
             if (m_SoundTimer.ContainsKey(inSoundName) == false)
@@ -392,13 +392,13 @@ public class MyPoolSoundManage : MonoBehaviour
     {
         // The fade-out takes half of FadeTime (1 s at the default 2.0) and goes from the current
         // volume down to 0.
-        int index = LeanTween.value(m_BGMFadeOut.gameObject, m_BGMFadeOut.volume, 0, FadeTime / 2).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
+        LeanTween.value(m_BGMFadeOut.gameObject, m_BGMFadeOut.volume, 0, FadeTime / 2).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
         {
             if (m_BGMFadeOut != null)
             {
                 m_BGMFadeOut.volume = obj;
             }
-        }).setOnComplete(CompleteCallBack).id; 
+        }).setOnComplete(CompleteCallBack); 
     }
 
     public void BGMFadeIn()
@@ -407,13 +407,13 @@ public class MyPoolSoundManage : MonoBehaviour
         {
             // The fade-in lasts the full FadeTime and goes up to m_BGMVolume times m_volume, e.g.
             // 0.25 × 1 = 0.25.
-            int index = LeanTween.value(m_BGM.gameObject, 0, m_BGMVolume * m_volume, FadeTime).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
+            LeanTween.value(m_BGM.gameObject, 0, m_BGMVolume * m_volume, FadeTime).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdate((obj) =>
             {
                 if (m_BGM != null)
                 {
                     m_BGM.volume = obj;
                 }
-            }).id;
+            });
         }
     }
 

@@ -164,9 +164,9 @@ public class MyPoolGameObjectManage : MonoBehaviour{
 		Type poolGOType = typeof(MyPoolGameObjectManage);
 		// Every public static field is visited, including s_MyPoolGameObjectManage, which the
 		// as-cast skips.
-		foreach (FieldInfo pooleffectType in poolGOType.GetFields(BindingFlags.Static|BindingFlags.Public))
+		foreach (FieldInfo poolField in poolGOType.GetFields(BindingFlags.Static|BindingFlags.Public))
 		{
-			MyPoolGameObject poolGO = pooleffectType.GetValue (null) as MyPoolGameObject;
+			MyPoolGameObject poolGO = poolField.GetValue (null) as MyPoolGameObject;
 
 			if (poolGO != null) {
 				// Loads run in parallel while the 0.05 second wait spreads their start over
@@ -245,9 +245,9 @@ public class MyPoolGameObjectManage : MonoBehaviour{
 		Type poolGOType = typeof(MyPoolGameObjectManage);
 		// Linear scan of all static fields on each call; the first entry whose Prefabname matches
 		// wins.
-		foreach (FieldInfo pooleffectType in poolGOType.GetFields(BindingFlags.Static|BindingFlags.Public))
+		foreach (FieldInfo poolField in poolGOType.GetFields(BindingFlags.Static|BindingFlags.Public))
 		{
-			MyPoolGameObject poolGO = pooleffectType.GetValue (null) as MyPoolGameObject;
+			MyPoolGameObject poolGO = poolField.GetValue (null) as MyPoolGameObject;
 			if (poolGO != null) 
 			{
 				if(poolGO.Prefabname == FxName)
