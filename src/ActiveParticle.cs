@@ -129,11 +129,11 @@ public class ActiveParticle : MonoBehaviour
         }
     }
 
-    public void SetActive(bool isOn, SpawnPool po, bool Parent)
+    public void SetActive(bool isOn, SpawnPool spawnPool, bool despawnToGroup)
     {
-        pool = po;
+        pool = spawnPool;
         isPoolManager = true;
-        useParent = Parent;
+        useParent = despawnToGroup;
 
         if (isOn)
         {

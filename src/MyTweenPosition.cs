@@ -37,10 +37,10 @@ public class MyTweenPosition : MonoBehaviour {
 				gameObject.SetActive(false);
 			}
 			
-		}else if(isChangeSize){
+		}else if(isChangePosition){
 			
 			if(transform.localPosition.AlmostEquals(toPos,speed * Time.deltaTime * 5)){
-				isChangeSize = false;
+				isChangePosition = false;
 			}	
 			// Outside ping-pong mode, each axis moves toward its part of toPos at speed units a
 			// second. Movement stops once within speed*dt*5 of toPos.
@@ -49,7 +49,7 @@ public class MyTweenPosition : MonoBehaviour {
 		}
 	}
 	
-	private bool isChangeSize = false;
+	private bool isChangePosition = false;
 	private float sign = 1;
 	public float speed;
 	
@@ -60,7 +60,7 @@ public class MyTweenPosition : MonoBehaviour {
 				transform.localPosition = fromPos;
 			}
 			if(!isPingPong){
-				isChangeSize = true;
+				isChangePosition = true;
 				sign = transform.localPosition.magnitude > toPos.magnitude ? -1 : 1;
 			}
 		}
