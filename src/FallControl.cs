@@ -48,10 +48,10 @@ public class FallControl : MonoBehaviour
         {
             // Every registered fall zone is closed before recovery starts, so overlapping zones or
             // a second trigger cannot start a second recovery while one is running.
-            List<FallControl> m_FallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
-            for (int i = 0; i < m_FallControlList.Count; i++)
+            List<FallControl> fallControls = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
+            for (int i = 0; i < fallControls.Count; i++)
             {
-                m_FallControlList[i].IsOpen = false;
+                fallControls[i].IsOpen = false;
             }
             StartCoroutine(this.IDead());
         }
@@ -67,7 +67,7 @@ public class FallControl : MonoBehaviour
         yield return null;
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnFreezeChangeRole(true, 0);
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(false, true);
-        IGameCharacter m_Character = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player;
+        IGameCharacter character = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player;
         this.m_MainCameraFollow.IsFollow = false;
         // Control comes back here only after the stage's fall-death sequence ends, and only then
         // are hp and game-over state read.
@@ -76,40 +76,40 @@ public class FallControl : MonoBehaviour
         {
             // A hero who died from the fall stays put; camera follow and the fall zones come back
             // after a fixed 5.1 second delay.
-            if (!m_Character.IsAlive)
+            if (!character.IsAlive)
             {
                 //死亡
                 StartCoroutine(MyGameTools.IDelay(5.1f, () =>
                 {
                     this.m_MainCameraFollow.IsFollow = true;
-                    List<FallControl> m_FallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
-                    for (int i = 0; i < m_FallControlList.Count; i++)
+                    List<FallControl> fallControls = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
+                    for (int i = 0; i < fallControls.Count; i++)
                     {
-                        m_FallControlList[i].IsOpen = true;
+                        fallControls[i].IsOpen = true;
                     }
                 }));
             }
             else
             {
                 //NavMesh
-                NavMeshHit m_NavCheck = new NavMeshHit();
+                NavMeshHit navHit = new NavMeshHit();
                 // The hero is moved only when there is no NavMesh within 0.5 units of the current
                 // position, and area mask 1 allows only the first area.
-                if (!NavMesh.SamplePosition(m_Character.transform.position, out m_NavCheck, 0.5f, 1))
+                if (!NavMesh.SamplePosition(character.transform.position, out navHit, 0.5f, 1))
                 {
                     //橋梁
                     if (this.BridgeFallPos != null)
                     {
-                        m_Character.transform.position = MyGameTools.BackNavMesh(this.BridgeFallPos.position, 4f, 25f);
-                        m_Character.transform.rotation = this.BridgeFallPos.rotation;
+                        character.transform.position = MyGameTools.BackNavMesh(this.BridgeFallPos.position, 4f, 25f);
+                        character.transform.rotation = this.BridgeFallPos.rotation;
                     }
                     //其他
                     else
                     {
                         // FallPos holds whatever SetFallPos last stored; if it was never called,
                         // this is the zero vector.
-                        m_Character.transform.position = MyGameTools.BackNavMesh(this.FallPos, 4f, 25f);
-                        m_Character.transform.rotation = this.FallRot;
+                        character.transform.position = MyGameTools.BackNavMesh(this.FallPos, 4f, 25f);
+                        character.transform.rotation = this.FallRot;
                     }
                 }
 
@@ -119,10 +119,10 @@ public class FallControl : MonoBehaviour
                 this.m_MainCameraFollow.IsFollow = true;
                 MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(true, true);
                 MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnFreezeChangeRole(false);
-                List<FallControl> m_FallControlList = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
-                for (int i = 0; i < m_FallControlList.Count; i++)
+                List<FallControl> fallControls = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_StageManager.FallControlList;
+                for (int i = 0; i < fallControls.Count; i++)
                 {
-                    m_FallControlList[i].IsOpen = true;
+                    fallControls[i].IsOpen = true;
                 }
             }
         }
