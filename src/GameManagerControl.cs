@@ -132,7 +132,7 @@ public class GameManagerControl : MonoBehaviour {
     // 基本攻擊距離
     public static float BasicAtkRange {
         get {
-            return 1.85f;;
+            return 1.85f;
         }
     }
     // 攻擊行進速度
@@ -623,9 +623,9 @@ public class GameManagerControl : MonoBehaviour {
             // Items with id 10018 are still added to the bag but get no drop animation.
             if (enemy.GetReward.reward_item[i].itemID != 10018) {
                 StartCoroutine(MyGameTools.DropItem(enemy.GetReward.reward_item[i], enemy.transform.position, Camera.main.transform.rotation, (obj) => {
-                    GameItemUI temp = obj as GameItemUI;
-                    MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCloseGamObject(temp.transform, 0.08f);
-                    m_MainUI.ShakeUI(temp.m_ItemID);
+                    GameItemUI itemUI = obj as GameItemUI;
+                    MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCloseGamObject(itemUI.transform, 0.08f);
+                    m_MainUI.ShakeUI(itemUI.m_ItemID);
                 }));
             }
             // The reward sound plays again only when the previous one has finished, so rewards
@@ -1005,17 +1005,16 @@ public class GameManagerControl : MonoBehaviour {
                 // anyway.
                 float dist = float.MaxValue;
                 for (int i = 0; i < closeFall.Count; i++) {
-                    var temp = Vector3.Distance(pos, closeFall[i].transform.position);
-                    if (temp < dist) {
+                    var distance = Vector3.Distance(pos, closeFall[i].transform.position);
+                    if (distance < dist) {
                         bridge = closeFall[i];
-                        dist = temp;
+                        dist = distance;
                     }
                 }
                 if (bridge == null) {
                     m_CharacterManager.player.transform.position = pos;
                 } else {
-                    var temp = MyGameTools.BackNavMesh(bridge.BridgeFallPos.position, 4f, 25f);
-                    m_CharacterManager.player.transform.position = temp;
+                    m_CharacterManager.player.transform.position = MyGameTools.BackNavMesh(bridge.BridgeFallPos.position, 4f, 25f);
                 }
             }
         }
@@ -1275,17 +1274,17 @@ public class GameManagerControl : MonoBehaviour {
         // The UI must contain a Text component in its children, or the text assignment below
         // fails.
         ui.SetActive(true);
-        Text m_TextCD = ui.GetComponentInChildren<Text>();
+        Text textCD = ui.GetComponentInChildren<Text>();
         var wait = MyLocalization.Get(77638);
-        m_TextCD.text = wait + "... " + time;
+        textCD.text = wait + "... " + time;
         // This shows time, time−1, …, 1, one number per second, then clears and hides the UI
         // before running the callback. For example, time 5 takes 5 seconds.
         while (time > 0) {
-            m_TextCD.text = wait + "... " + time;
+            textCD.text = wait + "... " + time;
             time--;
             yield return new WaitForSeconds(1f);
         }
-        m_TextCD.text = string.Empty;
+        textCD.text = string.Empty;
         ui.SetActive(false);
         callback();
     }
@@ -1339,8 +1338,8 @@ public class GameManagerControl : MonoBehaviour {
             fx_Pos = m_StageManager.m_StageSetting.m_gKeyItemTrigger.transform.position;
         }
         StartCoroutine(MyGameTools.UseItemFX(new MyGameItem(KeyItemID, 1), fx_Pos, m_CharacterManager.player.ch_HpInfo.transform.parent.rotation, (obj) => {
-            GameItemUI temp = obj as GameItemUI;
-            MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCloseGamObject(temp.transform, 0.08f);
+            GameItemUI itemUI = obj as GameItemUI;
+            MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCloseGamObject(itemUI.transform, 0.08f);
             if (KeyItemID == KeyItem01) {
                 m_CharacterManager.player.CharacterStatus.fightAbi.addSpAbiblty(SpAbilityType.WaterDeffence);
             } else if (KeyItemID == KeyItem02) {
@@ -1644,8 +1643,7 @@ public class GameManagerControl : MonoBehaviour {
                 break;
             }
             index++;
-            int temp = int.Parse(record);
-            questTimeList.Add(temp);
+            questTimeList.Add(int.Parse(record));
         }
 
         index = 0;
@@ -1661,8 +1659,7 @@ public class GameManagerControl : MonoBehaviour {
                 break;
             }
             index++;
-            int temp = int.Parse(record);
-            deathTimeList.Add(temp);
+            deathTimeList.Add(int.Parse(record));
         }
 
 
