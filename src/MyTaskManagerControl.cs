@@ -158,11 +158,11 @@ public class MyTaskManagerControl : MonoBehaviour
         {
             // Type 3 opens a bubble talk and types 1 and 2 open a portrait talk; any other type
             // opens nothing and the wait ends at once.
-            if (DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == 3)
+            if (DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == (int)TalkType.Bubble)
             {
                 MyGameEventManager.s_MyGameEventManager.m_MyFungusManager.OpenTalk(TalkType.Bubble, stageParameter.m_GameCompleteTalkID);
             }
-            else if (DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == 1 || DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == 2)
+            else if (DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == (int)TalkType.Book || DramaStaticData.s_DramaMap[stageParameter.m_GameCompleteTalkID].Type == (int)TalkType.HeadPortrait)
             {
                 MyGameEventManager.s_MyGameEventManager.m_MyFungusManager.OpenTalk(TalkType.HeadPortrait, stageParameter.m_GameCompleteTalkID);
             }
@@ -185,49 +185,49 @@ public class MyTaskManagerControl : MonoBehaviour
     /// <summary>
     /// 任务-敌人死亡
     /// </summary>
-    public void TaskEnemyDead(EnemyControl arg1)
+    public void TaskEnemyDead(EnemyControl enemy)
     {
-        TaskUpdate(arg1.EnemyStatus.enemy_id, 1);
+        TaskUpdate(enemy.EnemyStatus.enemy_id, 1);
         //判別BOSS觸發
-        MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnCheckBossTrigger(BossTrigger.Monster, arg1.EnemyStatus.enemy_id);
+        MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnCheckBossTrigger(BossTrigger.Monster, enemy.EnemyStatus.enemy_id);
     }
     /// <summary>
     /// 任务-获得物品
     /// </summary>
-    public void TaskItemCollect(MyGameItem arg1)
+    public void TaskItemCollect(MyGameItem item)
     {
         // A pickup adds its whole stack count, so progress can pass GoalProgress, for example 3
         // picked up toward a goal of 2 gives 3.
-        TaskUpdate(arg1.itemID,2, arg1.itemNumber);
+        TaskUpdate(item.itemID,2, item.itemNumber);
         //判別BOSS觸發
-        MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnCheckBossTrigger(BossTrigger.Item, arg1.itemID);
+        MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnCheckBossTrigger(BossTrigger.Item, item.itemID);
     }
     /// <summary>
     /// 任务-互动
     /// </summary>
-    public void TaskInteractive(int arg1)
+    public void TaskInteractive(int id)
     {
-        TaskUpdate(arg1, 3);
+        TaskUpdate(id, 3);
     }
     /// <summary>
     /// 任务-搜索
     /// </summary>
-    public void TaskSearch(int arg1)
+    public void TaskSearch(int id)
     {
-        TaskUpdate(arg1, 4);
+        TaskUpdate(id, 4);
     }
     /// <summary>
     /// 任务-触发事件
     /// </summary>
-    public void TaskEventTrigger(int arg1)
+    public void TaskEventTrigger(int id)
     {
-        TaskUpdate(arg1, 5);
+        TaskUpdate(id, 5);
     }
 
     /// <summary>
     /// 任务更新
     /// </summary>
-    public void TaskUpdate(int arg1, int type,int num= 1)
+    public void TaskUpdate(int id, int type,int num= 1)
     {
         bool isFind = false;
         // Only the first unfinished task is ever advanced; later tasks wait in order.
@@ -237,7 +237,7 @@ public class MyTaskManagerControl : MonoBehaviour
         {
             // The event type must match the task's Questtype, and a requirement already at its
             // goal is skipped, so extra kills of the same ID go to the next matching requirement.
-            if (m_UnfinishedTasks[0].Require[i].ID == arg1 && TaskStaticDate.s_TaskMap[m_UnfinishedTasks[0].TaskID].Questtype == type && m_UnfinishedTasks[0].Require[i].Progress < m_UnfinishedTasks[0].Require[i].GoalProgress)
+            if (m_UnfinishedTasks[0].Require[i].ID == id && TaskStaticDate.s_TaskMap[m_UnfinishedTasks[0].TaskID].Questtype == type && m_UnfinishedTasks[0].Require[i].Progress < m_UnfinishedTasks[0].Require[i].GoalProgress)
             {
                 m_UnfinishedTasks[0].Require[i].Progress+= num;
                 MyGameTools.ShowLog("任務更新");
@@ -265,16 +265,16 @@ public class MyTaskManagerControl : MonoBehaviour
     }
 
     /// <summary>任务回滚</summary>
-    public void OnResetTask(List<int> Reset)
+    public void OnResetTask(List<int> taskIDs)
     {
         // Both lists are cleared without callbacks; ReceiveTask then notifies once for each ID
         // that is added again.
         m_UnfinishedTasks.Clear();
         m_FinishedTasks.Clear();
-        for (int i = 0; i < Reset.Count; i++)
+        for (int i = 0; i < taskIDs.Count; i++)
         {
-            MyGameTools.ShowLog("加入任務ID: "+Reset[i]);
-            ReceiveTask(Reset[i]);
+            MyGameTools.ShowLog("加入任務ID: "+taskIDs[i]);
+            ReceiveTask(taskIDs[i]);
         }
     }
     #endregion
@@ -314,9 +314,9 @@ public class MyTaskManagerControl : MonoBehaviour
         string[] award = TaskStaticDate.s_TaskMap[task_id].Award != "0" ? TaskStaticDate.s_TaskMap[task_id].Award.Split('#') : new string[0];
         foreach (var awardItem in award)
         {
-            string[] tmp = awardItem.Split(':');
-            int id = int.Parse(tmp[0]);
-            int count = int.Parse(tmp[1]);
+            string[] pair = awardItem.Split(':');
+            int id = int.Parse(pair[0]);
+            int count = int.Parse(pair[1]);
             int itemType = GameItemStaticDate.s_GameItemMap[id].ItemType;
             bool isUse = GameItemStaticDate.s_GameItemMap[id].IsUseWhenGet;
             //如果是快速通關，則僅獲得卷軸與鑰匙
@@ -352,8 +352,8 @@ public class Task
         string[] required = TaskStaticDate.s_TaskMap[id].Require != "0" ? TaskStaticDate.s_TaskMap[TaskID].Require.Split('#') : new string[0];
         foreach (var require in required)
         {
-            string[] tmp = require.Split(':');
-            Require.Add(new Require(int.Parse(tmp[0]), 0, int.Parse(tmp[1])));
+            string[] pair = require.Split(':');
+            Require.Add(new Require(int.Parse(pair[0]), 0, int.Parse(pair[1])));
         }
     }
 }
