@@ -41,13 +41,13 @@ public class MyGameEventManager
     /// Only the first task manager is kept. Later calls return early, so its listeners are never
     /// added twice.
     /// </summary>
-    public void SetManager(MyTaskManagerControl arg1)
+    public void SetManager(MyTaskManagerControl manager)
     {
         if (m_MyTaskManagerControl != null)
         {
             return;
         }
-        m_MyTaskManagerControl = arg1;
+        m_MyTaskManagerControl = manager;
 
         //設定事件發送到遊戲管理器
         EnemyDeadListener.Add(m_MyTaskManagerControl.TaskEnemyDead);
@@ -55,58 +55,58 @@ public class MyGameEventManager
         UseGameItemListener.Add(m_MyTaskManagerControl.TaskInteractive);
     }
 
-    public void SetManager(MyGameItemManager arg1)
+    public void SetManager(MyGameItemManager manager)
     {
         if (m_MyGameItemManager != null)
         {
             return;
         }
-        m_MyGameItemManager = arg1;
+        m_MyGameItemManager = manager;
     }
 
-    public void SetManager(MyFungusManager arg1)
+    public void SetManager(MyFungusManager manager)
     {
         if (m_MyFungusManager != null)
         {
             return;
         }
-        m_MyFungusManager = arg1;
+        m_MyFungusManager = manager;
     }
 
-    public void SetManager(GameManagerControl arg1)
+    public void SetManager(GameManagerControl manager)
     {
         if (m_GameManagerControl != null)
         {
             return;
         }
-        m_GameManagerControl = arg1;
+        m_GameManagerControl = manager;
     }
 
-    public void SetManager(SceneManagerControl arg1)
+    public void SetManager(SceneManagerControl manager)
     {
         if (m_SceneManagerControl != null)
         {
             return;
         }
-        m_SceneManagerControl = arg1;
+        m_SceneManagerControl = manager;
     }
 
-    public void SetManager(MyCharacterShowcaseManager arg1)
+    public void SetManager(MyCharacterShowcaseManager manager)
     {
         if (m_MyCharacterShowcaseManager != null)
         {
             return;
         }
-        m_MyCharacterShowcaseManager = arg1;
+        m_MyCharacterShowcaseManager = manager;
     }
 
-    public void SetManager(UIManager arg1)
+    public void SetManager(UIManager manager)
     {
         if (m_UIManager != null)
         {
             return;
         }
-        m_UIManager = arg1;
+        m_UIManager = manager;
     }
     #endregion
 
@@ -117,8 +117,8 @@ public class MyGameEventManager
     /// 發送遊戲事件
     /// </summary>
     /// <param name="eventtype"></param>
-    /// <param name="arg1"></param>
-    public void NotifyGameEvent(MyGameEventType eventtype, GameObject arg1)
+    /// <param name="eventObject"></param>
+    public void NotifyGameEvent(MyGameEventType eventtype, GameObject eventObject)
     {
         switch (eventtype)
         {
@@ -127,8 +127,7 @@ public class MyGameEventManager
                     for (var i = 0; i < EnemyDeadListener.Count; ++i)
                     {
                         // A GameObject without EnemyControl passes null to every listener.
-                        EnemyControl item = arg1.GetComponent<EnemyControl>();
-                        EnemyDeadListener[i](item);
+                        EnemyDeadListener[i](eventObject.GetComponent<EnemyControl>());
                     }
                 }
 
@@ -146,8 +145,8 @@ public class MyGameEventManager
     /// 發送遊戲事件
     /// </summary>
     /// <param name="eventtype"></param>
-    /// <param name="arg1"></param>
-    public void NotifyGameEvent(MyGameEventType eventtype, object arg1)
+    /// <param name="eventData"></param>
+    public void NotifyGameEvent(MyGameEventType eventtype, object eventData)
     {
         switch (eventtype)
         {
@@ -155,7 +154,7 @@ public class MyGameEventManager
                 {
                     for (var i = 0; i < GameItemAddListener.Count; ++i)
                     {
-                        GameItemAddListener[i](arg1 as MyGameItem);
+                        GameItemAddListener[i](eventData as MyGameItem);
                     }
                 }
                 break;
@@ -163,8 +162,8 @@ public class MyGameEventManager
                 {
                     for (var i = 0; i < UseGameItemListener.Count; ++i)
                     {
-                        // A null arg1, or one that is not a MyGameItem, throws here.
-                        UseGameItemListener[i]((arg1 as MyGameItem).itemID);
+                        // A null eventData, or one that is not a MyGameItem, throws here.
+                        UseGameItemListener[i]((eventData as MyGameItem).itemID);
                     }
                 }
                 break;
