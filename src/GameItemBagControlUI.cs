@@ -85,18 +85,15 @@ public class GameItemBagControlUI : MonoBehaviour
     /// </summary>
     private bool DividedStack(int item_id, int item_number)
     {
-        int tempItemNumber = 0;
-        tempItemNumber = item_number - GameItemStaticDate.s_GameItemMap[item_id].ItemStack;
-        if (tempItemNumber > 0)
+        int remainingNumber = item_number - GameItemStaticDate.s_GameItemMap[item_id].ItemStack;
+        if (remainingNumber > 0)
         {
-            MyGameItem gameitem = new MyGameItem(item_id, GameItemStaticDate.s_GameItemMap[item_id].ItemStack);
-            CreateGameItemUI(gameitem);
-            DividedStack(item_id, tempItemNumber);
+            CreateGameItemUI(new MyGameItem(item_id, GameItemStaticDate.s_GameItemMap[item_id].ItemStack));
+            DividedStack(item_id, remainingNumber);
         }
         else
         {
-            MyGameItem gameitem = new MyGameItem(item_id, item_number);
-            CreateGameItemUI(gameitem);
+            CreateGameItemUI(new MyGameItem(item_id, item_number));
         }
         return true;
     }
@@ -111,17 +108,17 @@ public class GameItemBagControlUI : MonoBehaviour
     /// <summary>
     /// 聯動GameItem被選中
     /// </summary>
-    /// <param name="gmaeitemui"></param>
-    public void SelectGameItem(GameItemUI gmaeitemui)
+    /// <param name="gameItemUI"></param>
+    public void SelectGameItem(GameItemUI gameItemUI)
     {
         InitButton();
         if (m_SelectGameItemUI != null)
         {
             m_SelectGameItemUI.m_isSelect = false;
         }
-        m_SelectGameItemUI = gmaeitemui;
+        m_SelectGameItemUI = gameItemUI;
         m_SelectGameItemUI.m_isSelect = true;
-        m_select.SetParent(gmaeitemui.transform);
+        m_select.SetParent(gameItemUI.transform);
         m_select.anchoredPosition = Vector2.zero;
         m_select.localScale = Vector3.one;
         m_select.gameObject.SetActive(true);
