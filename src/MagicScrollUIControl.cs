@@ -16,15 +16,15 @@ public class MagicScrollUIControl : MonoBehaviour
     /// 打开魔法卷轴
     /// </summary>
     /// <param name="Key">卷轴文本键值</param>
-    /// <param name="Object">需要关闭的UI键值</param>
-    public void OpenMagicScroll(int Key,GameObject[] Object)
+    /// <param name="objects">需要关闭的UI键值</param>
+    public void OpenMagicScroll(int Key,GameObject[] objects)
     {
         // Play is paused and the main UI hidden until the scroll is closed.
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnPauseGame();
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(false, true);
         
         // These objects are re-activated on close; null entries are skipped.
-        ObjectList = Object;
+        ObjectList = objects;
         gameObject.SetActive(true);
         Localize.SetKey(Key);
         // The close button becomes usable only after 5 seconds, so the message cannot be dismissed

@@ -542,15 +542,15 @@ public class MyGameEventTirgger : MonoBehaviour
 
         // Only the emitters matching the current character are summoned; any other tag summons
         // none.
-        CharacterManagerControl.CharacterTag sex = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.GetNowCharacterTag;
-        if (sex == CharacterManagerControl.CharacterTag.Saltoo)
+        CharacterManagerControl.CharacterTag characterTag = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.GetNowCharacterTag;
+        if (characterTag == CharacterManagerControl.CharacterTag.Saltoo)
         {
             for (int a = 0; a < this.m_MyGameEventParameter.SaltooPhantomMonster.Length; a++)
             {
                 this.m_MyGameEventParameter.SaltooPhantomMonster[a].OnSummon();
             }
         }
-        else if (sex == CharacterManagerControl.CharacterTag.Shiya)
+        else if (characterTag == CharacterManagerControl.CharacterTag.Shiya)
         {
             for (int a = 0; a < this.m_MyGameEventParameter.ShiyaPhantomMonster.Length; a++)
             {

@@ -238,27 +238,27 @@ public class SkillStaticData
         }
         string[] spTriggerParams = SkillTrigger.Split(new char[]{'#'});
         int triggerType = int.Parse(spTriggerParams[0]);
-        int t1 = spTriggerParams.Length<=1? 0:int.Parse(spTriggerParams[1]);
-        int t2 = spTriggerParams.Length<=2? 0:int.Parse(spTriggerParams[2]);
+        int keyID = spTriggerParams.Length<=1? 0:int.Parse(spTriggerParams[1]);
+        int count = spTriggerParams.Length<=2? 0:int.Parse(spTriggerParams[2]);
 
         if(triggerType == 4)
         {
-            return new SkillTriggerPack(SkillTriggerType.hitCount,t1,t2);
+            return new SkillTriggerPack(SkillTriggerType.hitCount,keyID,count);
         }
 
         if(triggerType == 1)
         {
-            return new SkillTriggerPack(SkillTriggerType.attackerHalfHp,t1,t2);
+            return new SkillTriggerPack(SkillTriggerType.attackerHalfHp,keyID,count);
         }
 
         if(triggerType == 2)
         {
-            return new SkillTriggerPack(SkillTriggerType.deffenderHalfHp,t1,t2);
+            return new SkillTriggerPack(SkillTriggerType.deffenderHalfHp,keyID,count);
         }
 
         if(triggerType == 3)
         {
-            return new SkillTriggerPack(SkillTriggerType.afterSkill,t1,t2);
+            return new SkillTriggerPack(SkillTriggerType.afterSkill,keyID,count);
         }
 
         // Types 5 and 6 ignore the later parts and use fixed event IDs.

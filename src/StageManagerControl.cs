@@ -541,9 +541,9 @@ public class StageManagerControl : MonoBehaviour
         m_MainBGM = MyPoolSoundManage.m_MyPoolSoundManage.OnPlayBMGSound(MyBGM.Destiny_Main_BGM, false);
     }
 
-    public void OnSetBossTalkEvent(MyFunctionTrigger arg)
+    public void OnSetBossTalkEvent(MyFunctionTrigger talkEvent)
     {
-        m_BossTalkEvent = arg;
+        m_BossTalkEvent = talkEvent;
     }
 
     public void OnNotifyBossAnimEvent(MyFunctionTrigger arg)
