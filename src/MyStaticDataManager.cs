@@ -9,8 +9,8 @@ public class MyStaticDataManager : MonoBehaviour
 	public void InitLocalization()
 	{
 		// Always reads the bundled Resources copy, even when data has been downloaded.
-		TextAsset mText = Resources.Load("txt/Localization") as TextAsset;
-		MyLocalization.InitStaticData( mText.text );
+		TextAsset textAsset = Resources.Load("txt/Localization") as TextAsset;
+		MyLocalization.InitStaticData( textAsset.text );
 	}
 
 	private void OnLoadAssetsText(string InName, Action<string> InCallback) {
@@ -44,8 +44,8 @@ public class MyStaticDataManager : MonoBehaviour
 		if(PlayerSaveData.s_PlayerData.IsDownload)
 		{
 			// The bundle must already be downloaded, because GetWWW is read synchronously here.
-			WWW mWWW = DownloadManager.Instance.GetWWW( "txt.assetBundle" );
-        	m_bundle = mWWW.assetBundle;
+			WWW www = DownloadManager.Instance.GetWWW( "txt.assetBundle" );
+        	m_bundle = www.assetBundle;
 		}
 
 
