@@ -199,26 +199,26 @@ public class GameManagerControl : MonoBehaviour {
         return OnInitSpSkillTable();
     }
     private static Dictionary<int, int> OnInitSpSkillTable() {
-        Dictionary<int, int> TempList = new Dictionary<int, int>();
-        TempList.Clear();
+        Dictionary<int, int> spSkillTable = new Dictionary<int, int>();
+        spSkillTable.Clear();
 
         /// Bonus Skill
-        TempList.Add(85008, 85028);
-        TempList.Add(85010, 85029);
+        spSkillTable.Add(85008, 85028);
+        spSkillTable.Add(85010, 85029);
         /// Shiya Sp Skill
-        TempList.Add(85019, 85023);
-        TempList.Add(85020, 85024);
-        TempList.Add(85021, 85025);
-        TempList.Add(85022, 85026);
-        TempList.Add(85007, 85027);
+        spSkillTable.Add(85019, 85023);
+        spSkillTable.Add(85020, 85024);
+        spSkillTable.Add(85021, 85025);
+        spSkillTable.Add(85022, 85026);
+        spSkillTable.Add(85007, 85027);
         /// Saltoo Sp Skill
-        TempList.Add(85001, 85013);
-        TempList.Add(85002, 85014);
-        TempList.Add(85003, 85015);
-        TempList.Add(85004, 85016);
-        TempList.Add(85005, 85017);
+        spSkillTable.Add(85001, 85013);
+        spSkillTable.Add(85002, 85014);
+        spSkillTable.Add(85003, 85015);
+        spSkillTable.Add(85004, 85016);
+        spSkillTable.Add(85005, 85017);
 
-        return TempList;
+        return spSkillTable;
     }
 
     public bool GameBossEventDone {
