@@ -96,12 +96,12 @@ public class AIAttackSys : MonoBehaviour
 	public void OnAIAttack()
 	{
 		var nowDizzy = (m_isEnemy == false) ? character.IsDizzy : enemy.IsDizzy;
-		var nowDimmed = (m_isEnemy == false) ? character.IsAlive == false : enemy.IsAlive == false;
+		var nowDead = (m_isEnemy == false) ? character.IsAlive == false : enemy.IsAlive == false;
 		var nowParalysis = (m_isEnemy == false) ? character.m_BuffContinue.IsParalysis == true : enemy.m_BuffContinue.IsParalysis == true;
 		var nowNmlAttackCant = (m_isEnemy == false) ? character.m_BuffContinue.IsNmlAttack == true : enemy.m_BuffContinue.IsNmlAttack == true;
 
 		// Dead fighters do nothing, checked before the chant and stun logs.
-		if (nowDimmed)
+		if (nowDead)
 		{
 			return;
 		}
@@ -126,11 +126,11 @@ public class AIAttackSys : MonoBehaviour
 			MyGameTools.ShowLog(m_master.name + ">>AI Attack Sys：Buff中，無法使用普攻");
 		}
 
-		var nothavetarget = (m_isEnemy == false) ? (character.GetAttackObject == null) : (enemy.GetAISys.GetAttackObject == null);
+		var noTarget = (m_isEnemy == false) ? (character.GetAttackObject == null) : (enemy.GetAISys.GetAttackObject == null);
 
-		var atksk = GetAttackSkill();
+		var attackSkill = GetAttackSkill();
 		//沒有技能可以搞嘛搞嘛~~
-		if (atksk == null || nothavetarget)
+		if (attackSkill == null || noTarget)
 		{
 			if (nowNmlAttackCant == false)
 			{
@@ -145,16 +145,16 @@ public class AIAttackSys : MonoBehaviour
 		{
 			MyGameTools.ShowLog(m_master.name + ">>AI Attack Sys：麻痺中(不能用技能)");
 		}
-		else if (atksk != null)
+		else if (attackSkill != null)
 		{
-			MyGameTools.ShowLog(m_master.name + ">>AI Attack Sys：攻擊決策 - 施放技能 " + atksk.name);
+			MyGameTools.ShowLog(m_master.name + ">>AI Attack Sys：攻擊決策 - 施放技能 " + attackSkill.name);
 			if (m_isEnemy)
 			{
-				OnSkillAttack(atksk, false);
+				OnSkillAttack(attackSkill, false);
 			}
 			else
 			{
-				OnSkillAttack(atksk);
+				OnSkillAttack(attackSkill);
 			}
 		}
 	}
