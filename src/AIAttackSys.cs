@@ -162,7 +162,7 @@ public class AIAttackSys : MonoBehaviour
 	public void OnBreakChant()
 	{
 		Debug.Log(m_master.name + ">>AI Attack Sys：技能遭中斷");
-		// The shown code never assigns m_skillChant.
+		// Nothing assigns m_skillChant, so it is always null here.
 		StopCoroutine(m_skillChant);
 	}
 
