@@ -709,8 +709,8 @@ public class AISystem : MonoBehaviour
 
         if (m_NowSkill == null)
         {
-            bool Can = enemy.m_BuffContinue.IsNmlAttack;
-            if (!Can && enemy.NmlSkill != null)
+            bool cannotNmlAttack = enemy.m_BuffContinue.IsNmlAttack;
+            if (!cannotNmlAttack && enemy.NmlSkill != null)
             {//若沒找到技能，則判定普攻技能能不能打到敵方
                 m_NowSkill = enemy.NmlSkill;
                 result = ChackDistance(enemy.NmlSkill, out dis);
@@ -728,8 +728,8 @@ public class AISystem : MonoBehaviour
         }
         else if (m_NowSkill == enemy.NmlSkill)
         {
-            bool Can = enemy.m_BuffContinue.IsNmlAttack;
-            if (!Can && enemy.NmlSkill != null)
+            bool cannotNmlAttack = enemy.m_BuffContinue.IsNmlAttack;
+            if (!cannotNmlAttack && enemy.NmlSkill != null)
             {
 
                 m_NowSkill = enemy.NmlSkill;
@@ -748,8 +748,8 @@ public class AISystem : MonoBehaviour
         }
         else
         {
-            bool Can = enemy.m_BuffContinue.IsParalysis;
-            if (!Can)
+            bool isParalysis = enemy.m_BuffContinue.IsParalysis;
+            if (!isParalysis)
             {
                 result = ChackDistance(m_NowSkill, out dis);
                 if (result == 1)
@@ -780,8 +780,8 @@ public class AISystem : MonoBehaviour
 
         float angle = SkillStaticData.s_SkillMap[sk.SkillID].Angle;
 
-        int VaildType = SkillStaticData.s_SkillMap[sk.SkillID].ValidType;//選擇條件
-        if (VaildType == 1)
+        int validType = SkillStaticData.s_SkillMap[sk.SkillID].ValidType;//選擇條件
+        if (validType == 1)
         {
             //近身
             radius = SkillStaticData.s_SkillMap[sk.SkillID].Radius * GameManagerControl.BasicAtkRange;
@@ -1238,17 +1238,17 @@ public class AISystem : MonoBehaviour
                 // object, not on this enemy, at dis plus the attack object's model radius.
                 dis = (dis > 15 ? 15 : dis);
                 Vector3 vTarget = GetBackwardsPos(-this.transform.forward, m_AttackObject.transform.position, dis + m_AttackObject.fModelRadius);
-                // Jump-back timing: AccelerationAtt is the time to reach full speed (speed /
+                // Jump-back timing: AccelerationTime is the time to reach full speed (speed /
                 // acceleration). With speed 6s and acceleration 4a that is 1.5·s/a seconds,
                 // covering acceleration·t²/2 metres. The rest of the distance is divided by half
                 // the speed, so waitTime runs longer than a full-speed move would. If the target
                 // is closer than the acceleration distance, DistanceVal goes negative and the wait
                 // shrinks.
-                float AccelerationAtt = m_navAgent.speed / m_navAgent.acceleration;
-                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationAtt, 2) / 2;
+                float AccelerationTime = m_navAgent.speed / m_navAgent.acceleration;
+                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationTime, 2) / 2;
                 float DistanceVal = Vector3.Distance(this.transform.position, vTarget);
                 DistanceVal = DistanceVal - AccelerationDistance;
-                float waitTime = AccelerationAtt + (DistanceVal / (m_navAgent.speed / 2));
+                float waitTime = AccelerationTime + (DistanceVal / (m_navAgent.speed / 2));
                 m_navAgent.SetDestination(vTarget);
                 OnSetNowState(AIstate.JumpKeepAway);
                 StartCoroutine(MyGameTools.IDelay(waitTime, OnMoveEndAttack));
@@ -1264,11 +1264,11 @@ public class AISystem : MonoBehaviour
                 // Same timing as the jump-back, using the walk-back tuning. Speed 3s over
                 // acceleration 1.5a gives 2·s/a seconds to reach full speed. OnMoveEndAttack runs
                 // after waitTime whether or not the agent has arrived.
-                float AccelerationAtt = m_navAgent.speed / m_navAgent.acceleration;
-                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationAtt, 2) / 2;
+                float AccelerationTime = m_navAgent.speed / m_navAgent.acceleration;
+                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationTime, 2) / 2;
                 float DistanceVal = Vector3.Distance(this.transform.position, vTarget);
                 DistanceVal = DistanceVal - AccelerationDistance;
-                float waitTime = AccelerationAtt + (DistanceVal / (m_navAgent.speed / 2));
+                float waitTime = AccelerationTime + (DistanceVal / (m_navAgent.speed / 2));
                 m_navAgent.SetDestination(vTarget);
                 //目標接近之後在攻擊
                 OnSetNowState(AIstate.KeepAway);
@@ -1360,9 +1360,9 @@ public class AISystem : MonoBehaviour
             // lies at the larger angle from that character, to run away from it.
             if (m_WarnObject != null)
             {
-                float dis = UnityEngine.Vector3.Angle(tfIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
-                float disNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
-                if (dis < disNext)
+                float angle = UnityEngine.Vector3.Angle(tfIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
+                float angleNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
+                if (angle < angleNext)
                 {
                     iRandMoveIndex = nextIndex;
                 }
