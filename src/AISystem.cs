@@ -885,8 +885,8 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 設定AI現在狀態
     /// </summary>
-    /// <param name="AI"></param>
-    public void OnSetNowState(AIstate AI)
+    /// <param name="state"></param>
+    public void OnSetNowState(AIstate state)
     {
         // Die is terminal: once set, no state is accepted. Setting the same state again does
         // nothing and does not re-arm the timer.
@@ -894,7 +894,7 @@ public class AISystem : MonoBehaviour
         {
             return;
         }
-        if (m_NowState == AI)
+        if (m_NowState == state)
         {
             return;
         }
@@ -903,7 +903,7 @@ public class AISystem : MonoBehaviour
         // A new decision therefore waits until the enemy has been back in Idle for that long.
         m_AIActionTimer = (enemy.EnemyStatus.fightAbi.spd * (1 + (enemy.m_BuffContinue.SlowPercent * 0.01f) - (enemy.m_BuffContinue.FastPercent * 0.01f))) + UnityEngine.Random.Range(0, 0.2f);
 
-        if (AI == AIstate.Die)
+        if (state == AIstate.Die)
         {
             m_NowState = AIstate.Die;
             enemy.OnCallAnim(animType.Die);
@@ -916,7 +916,7 @@ public class AISystem : MonoBehaviour
                 return;
             }
 
-            if (AI == AIstate.Injure)
+            if (state == AIstate.Injure)
             {//眩暈狀態
                 m_NowState = AIstate.Injure;
                 //播放狀態
@@ -925,7 +925,7 @@ public class AISystem : MonoBehaviour
                 OnPauseWalk();
 
             }
-            else if (AI == AIstate.Idle)
+            else if (state == AIstate.Idle)
             {//閒置狀態
                 m_NowState = AIstate.Idle;
 
@@ -935,7 +935,7 @@ public class AISystem : MonoBehaviour
                 //轉身速度
                 FacingSpeed = originFacingSpeed;
             }
-            else if (AI == AIstate.Walk)
+            else if (state == AIstate.Walk)
             {//移動狀態
                 m_NowState = AIstate.Walk;
                 //播放狀態
@@ -943,7 +943,7 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.Chase)
+            else if (state == AIstate.Chase)
             {//追殺狀態
 
 
@@ -958,14 +958,14 @@ public class AISystem : MonoBehaviour
                 //播放狀態
                 enemy.OnCallAnim(animType.Run);
             }
-            else if (AI == AIstate.Sprint)
+            else if (state == AIstate.Sprint)
             {//奔跑狀態
                 m_NowState = AIstate.Sprint;
                 //播放狀態
                 enemy.OnCallAnim(animType.Sprint);
                 OnResumeWalk();
             }
-            else if (AI == AIstate.NmlAttack)
+            else if (state == AIstate.NmlAttack)
             {//普通攻擊狀態
                 m_NowState = AIstate.NmlAttack;
                 //播放狀態
@@ -975,7 +975,7 @@ public class AISystem : MonoBehaviour
                 OnStopWalk();
 
             }
-            else if (AI == AIstate.SkillAttack)
+            else if (state == AIstate.SkillAttack)
             {//技能攻擊狀態
                 m_NowState = AIstate.SkillAttack;
                 //播放狀態
@@ -984,7 +984,7 @@ public class AISystem : MonoBehaviour
                 //停止移動
                 OnStopWalk();
             }
-            else if (AI == AIstate.KeepAway)
+            else if (state == AIstate.KeepAway)
             {//拉開距離狀態
                 m_NowState = AIstate.KeepAway;
                 //播放狀態
@@ -993,7 +993,7 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.JumpKeepAway)
+            else if (state == AIstate.JumpKeepAway)
             {//跳躍拉開距離
                 m_NowState = AIstate.JumpKeepAway;
                 enemy.OnCallAnim(animType.JumpKeepAway);
@@ -1002,7 +1002,7 @@ public class AISystem : MonoBehaviour
                 OnPauseWalk();
                 FacingSpeed = originFacingSpeed;
             }
-            else if (AI == AIstate.Facing)
+            else if (state == AIstate.Facing)
             {//單純面向某甲物體
                 m_NowState = AIstate.Facing;
                 enemy.OnCallAnim(animType.Idle);
@@ -1011,14 +1011,14 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.Hurt)
+            else if (state == AIstate.Hurt)
             {//受傷狀態
                 m_NowState = AIstate.Hurt;
                 enemy.OnCallAnim(animType.Hurt);
 
                 OnStopWalk();
             }
-            else if (AI == AIstate.Pause)
+            else if (state == AIstate.Pause)
             {//暫停狀態
                 m_NowState = AIstate.Pause;
                 enemy.OnCallAnim(animType.Idle);
