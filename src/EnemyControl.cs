@@ -345,14 +345,14 @@ public class EnemyControl : IMyGameObject
 
             for (int idx = 0; idx < itemSP.Length; idx++)
             {
-                string[] itemIF = itemSP[idx].Split(':');
-                int chanceBase = GameItemStaticDate.s_GameItemMap[int.Parse(itemIF[0])].DropChance;
+                string[] itemInfo = itemSP[idx].Split(':');
+                int chanceBase = GameItemStaticDate.s_GameItemMap[int.Parse(itemInfo[0])].DropChance;
                 chanceBase += int.Parse(chanceSP[idx]);
                 // Range(0, 101) on ints yields 0 to 100, so a total chance of 100 or more always
                 // drops and a negative total never does.
                 if (UnityEngine.Random.Range(0, 101) <= chanceBase)
                 {
-                    reward_item.Add(new MyGameItem(int.Parse(itemIF[0]), int.Parse(itemIF[1])));
+                    reward_item.Add(new MyGameItem(int.Parse(itemInfo[0]), int.Parse(itemInfo[1])));
                 }
             }
         }
@@ -609,10 +609,9 @@ public class EnemyControl : IMyGameObject
         {
             rigidbody.isKinematic = false;
         }
-        float maxForce = force;
         Vector3 pushDir = rigidbody.transform.position - transform.position;
         pushDir.Normalize();
-        pushDir *= maxForce;
+        pushDir *= force;
         // Vertical part is dropped after scaling, so a target above or below is pushed more weakly
         // than the full force.
         pushDir.y = 0;
@@ -689,22 +688,22 @@ public class EnemyControl : IMyGameObject
         {
             skill.m_ValidEvent(this,isBuffSetted);
         }
-        float m_HurtAnimValue1= SkillStaticData.s_SkillMap[skill.SkillID].HurtAnimation;//呆滯發動的機率
-        bool m_Dizzy = false;
+        float hurtAnimChance= SkillStaticData.s_SkillMap[skill.SkillID].HurtAnimation;//呆滯發動的機率
+        bool isDizzy = false;
         // A stun either wins its own roll or, failing that, builds up toward HurtAnimValueLimit;
         // e.g. chance 30 with a limit of 100 stuns on the fourth miss at the latest. Either way
         // the buildup starts again from zero.
-        if (UnityEngine.Random.Range(0f, 100f) <= m_HurtAnimValue1)
+        if (UnityEngine.Random.Range(0f, 100f) <= hurtAnimChance)
         {
-            m_Dizzy = true;
+            isDizzy = true;
             m_HurtAnimValue = 0;
         }
         else
         {
-            m_HurtAnimValue += m_HurtAnimValue1;
+            m_HurtAnimValue += hurtAnimChance;
             if (m_HurtAnimValue >= GameManagerControl.HurtAnimValueLimit)
             {
-                m_Dizzy = true;
+                isDizzy = true;
                 m_HurtAnimValue = 0;
             }
         }
@@ -713,7 +712,7 @@ public class EnemyControl : IMyGameObject
         if (skill.Player != null)
         {
             // Skill type 2 is passed on as magic damage.
-            OnHit(skill.Player, skillPower, skill.skillType == 2, SkillStaticData.s_SkillMap[skill.SkillID].IsRepulse, m_Dizzy, SkillStaticData.s_SkillMap[skill.SkillID].Force);
+            OnHit(skill.Player, skillPower, skill.skillType == 2, SkillStaticData.s_SkillMap[skill.SkillID].IsRepulse, isDizzy, SkillStaticData.s_SkillMap[skill.SkillID].Force);
         }
     }
   
@@ -933,14 +932,14 @@ public class EnemyControl : IMyGameObject
             {
                 break;
             }
-            Transform DamageShow = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.DamageShow, null);
+            Transform damageShowObj = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.DamageShow, null);
             // An empty pool return ends the loop, so the remaining numbers in this batch are
             // dropped.
-            if (DamageShow == null)
+            if (damageShowObj == null)
             {
                 break;
             }
-            DamageShowUI damageShowUI = DamageShow.GetComponent<DamageShowUI>();
+            DamageShowUI damageShowUI = damageShowObj.GetComponent<DamageShowUI>();
             damageShowUI.StartDamageShow(damage[i],m_canvas.transform.parent.position,UnityEngine.Camera.main.transform.rotation,i,true);
         }
     }
