@@ -111,8 +111,8 @@ public class EnemyParticleBehaviour : StateMachineBehaviour
                     else
                     {
                         //產生物件
-                        var _go = MyGameTools.GetAsset(ParParameter[m_Count].ParticleName, "Particle", true);
-                        var go = MyGameTools.AddChild(_go, PosList[i], false);
+                        var prefab = MyGameTools.GetAsset(ParParameter[m_Count].ParticleName, "Particle", true);
+                        var go = MyGameTools.AddChild(prefab, PosList[i], false);
 
                         //設定參數
                         go.transform.localPosition = ParParameter[m_Count].Offset;
@@ -168,8 +168,8 @@ public class EnemyParticleBehaviour : StateMachineBehaviour
                 else
                 {
                     //產生物件
-                    var _go = MyGameTools.GetAsset(ParParameter[m_Count].ParticleName, "Particle", true);
-                    var go = MyGameTools.AddChild(_go, Pos, false);
+                    var prefab = MyGameTools.GetAsset(ParParameter[m_Count].ParticleName, "Particle", true);
+                    var go = MyGameTools.AddChild(prefab, Pos, false);
 
                     //設定參數
                     go.transform.localPosition = ParParameter[m_Count].Offset;
