@@ -109,8 +109,8 @@ public class MonsterEmitter : MonoBehaviour {
         // The pool holds at most iMaxNum entries.
         if (m_listEnemy.Count >= iMaxNum) return;
         // MonsterID 0 falls back to a fixed model name.
-        string name = setting.MonsterID.ToString() != "0" ? AbilityStaticData.s_AbilityMap[setting.MonsterID].Mod : "Mob_001";
-        m_listEnemy.Add(NewEnemy(setting, name));
+        string modelName = setting.MonsterID.ToString() != "0" ? AbilityStaticData.s_AbilityMap[setting.MonsterID].Mod : "Mob_001";
+        m_listEnemy.Add(NewEnemy(setting, modelName));
     }
     /// <summary>
     /// News the enemy.
@@ -367,18 +367,18 @@ public class MonsterEmitter : MonoBehaviour {
     /// <param name="conditions"></param>
     /// <returns></returns>
     public bool OnCheckCancelRebirth(bool[] conditions) {
-        bool Ok = true;
-        foreach (bool O in conditions) {
+        bool allTrue = true;
+        foreach (bool condition in conditions) {
             // True only when every condition is true; an empty array yields true and cancels
             // rebirth.
-            Ok = Ok ? O : false;
+            allTrue = allTrue ? condition : false;
         }
-        if (Ok) OnCancelRebirth();
+        if (allTrue) OnCancelRebirth();
 
-        return Ok;
+        return allTrue;
     }
     void OnCancelRebirth() {
-        foreach (MonsterSetting Setting in m_listSetting)
-            Setting.isRebirth = false;
+        foreach (MonsterSetting setting in m_listSetting)
+            setting.isRebirth = false;
     }
 }
