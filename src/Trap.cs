@@ -336,12 +336,12 @@ public class Trap : EnemyControl
 	/// </summary>
 	public bool OnChackWeaponStart()
 	{
-		var istwo = false;
+		var hasUnstarted = false;
 		for (int i = 0; i < m_WeaponList.Count; i++)
 		{
-			istwo = istwo || !m_WeaponList[i].isStartWeapon;
+			hasUnstarted = hasUnstarted || !m_WeaponList[i].isStartWeapon;
 		}
 
-		return istwo;
+		return hasUnstarted;
 	}
 }
