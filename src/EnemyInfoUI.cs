@@ -17,7 +17,7 @@ public class EnemyInfoUI : MonoBehaviour {
     private bool isInit;
 
     private Transform headPos;
-    private float fScale;
+    private float fStartDistance;
     private float fDistance;
     private float fFarCanSee = 20f;
     private float fNearCanSee = 5f;
@@ -31,7 +31,7 @@ public class EnemyInfoUI : MonoBehaviour {
         {
             headPos = m_Enemy.headInfoPos;
             // Distance at start is the base of the size ratio used by Update2DInfo.
-            fScale =Vector3.Distance(headPos.position, Camera.main.transform.position);
+            fStartDistance =Vector3.Distance(headPos.position, Camera.main.transform.position);
 
             uibarEnemyHp.gameObject.SetActive(false);
         }
@@ -89,7 +89,7 @@ public class EnemyInfoUI : MonoBehaviour {
         fDistance = dis;
         // Size shrinks with distance relative to the start distance, held between 0.01 and 1, and
         // hidden when outside the 5 to 20 range.
-        float scale = fScale / fDistance;
+        float scale = fStartDistance / fDistance;
 
         if (scale > 1)
         {
@@ -111,8 +111,7 @@ public class EnemyInfoUI : MonoBehaviour {
         else
         {
             Ray ray = Camera.main.ScreenPointToRay(headPos.position);
-            Vector3 vDir = ray.direction;
-            if (vDir.normalized.Equals(Vector3.back))
+            if (ray.direction.normalized.Equals(Vector3.back))
             {
                 scale = 0;
             }
