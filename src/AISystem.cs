@@ -709,8 +709,8 @@ public class AISystem : MonoBehaviour
 
         if (m_NowSkill == null)
         {
-            bool Can = enemy.m_BuffContinue.IsNmlAttack;
-            if (!Can && enemy.NmlSkill != null)
+            bool cannotNmlAttack = enemy.m_BuffContinue.IsNmlAttack;
+            if (!cannotNmlAttack && enemy.NmlSkill != null)
             {//若沒找到技能，則判定普攻技能能不能打到敵方
                 m_NowSkill = enemy.NmlSkill;
                 result = ChackDistance(enemy.NmlSkill, out dis);
@@ -728,8 +728,8 @@ public class AISystem : MonoBehaviour
         }
         else if (m_NowSkill == enemy.NmlSkill)
         {
-            bool Can = enemy.m_BuffContinue.IsNmlAttack;
-            if (!Can && enemy.NmlSkill != null)
+            bool cannotNmlAttack = enemy.m_BuffContinue.IsNmlAttack;
+            if (!cannotNmlAttack && enemy.NmlSkill != null)
             {
 
                 m_NowSkill = enemy.NmlSkill;
@@ -748,8 +748,8 @@ public class AISystem : MonoBehaviour
         }
         else
         {
-            bool Can = enemy.m_BuffContinue.IsParalysis;
-            if (!Can)
+            bool isParalysis = enemy.m_BuffContinue.IsParalysis;
+            if (!isParalysis)
             {
                 result = ChackDistance(m_NowSkill, out dis);
                 if (result == 1)
@@ -780,8 +780,8 @@ public class AISystem : MonoBehaviour
 
         float angle = SkillStaticData.s_SkillMap[sk.SkillID].Angle;
 
-        int VaildType = SkillStaticData.s_SkillMap[sk.SkillID].ValidType;//選擇條件
-        if (VaildType == 1)
+        int validType = SkillStaticData.s_SkillMap[sk.SkillID].ValidType;//選擇條件
+        if (validType == 1)
         {
             //近身
             radius = SkillStaticData.s_SkillMap[sk.SkillID].Radius * GameManagerControl.BasicAtkRange;
@@ -885,8 +885,8 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 設定AI現在狀態
     /// </summary>
-    /// <param name="AI"></param>
-    public void OnSetNowState(AIstate AI)
+    /// <param name="state"></param>
+    public void OnSetNowState(AIstate state)
     {
         // Die is terminal: once set, no state is accepted. Setting the same state again does
         // nothing and does not re-arm the timer.
@@ -894,7 +894,7 @@ public class AISystem : MonoBehaviour
         {
             return;
         }
-        if (m_NowState == AI)
+        if (m_NowState == state)
         {
             return;
         }
@@ -903,7 +903,7 @@ public class AISystem : MonoBehaviour
         // A new decision therefore waits until the enemy has been back in Idle for that long.
         m_AIActionTimer = (enemy.EnemyStatus.fightAbi.spd * (1 + (enemy.m_BuffContinue.SlowPercent * 0.01f) - (enemy.m_BuffContinue.FastPercent * 0.01f))) + UnityEngine.Random.Range(0, 0.2f);
 
-        if (AI == AIstate.Die)
+        if (state == AIstate.Die)
         {
             m_NowState = AIstate.Die;
             enemy.OnCallAnim(animType.Die);
@@ -916,7 +916,7 @@ public class AISystem : MonoBehaviour
                 return;
             }
 
-            if (AI == AIstate.Injure)
+            if (state == AIstate.Injure)
             {//眩暈狀態
                 m_NowState = AIstate.Injure;
                 //播放狀態
@@ -925,7 +925,7 @@ public class AISystem : MonoBehaviour
                 OnPauseWalk();
 
             }
-            else if (AI == AIstate.Idle)
+            else if (state == AIstate.Idle)
             {//閒置狀態
                 m_NowState = AIstate.Idle;
 
@@ -935,7 +935,7 @@ public class AISystem : MonoBehaviour
                 //轉身速度
                 FacingSpeed = originFacingSpeed;
             }
-            else if (AI == AIstate.Walk)
+            else if (state == AIstate.Walk)
             {//移動狀態
                 m_NowState = AIstate.Walk;
                 //播放狀態
@@ -943,7 +943,7 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.Chase)
+            else if (state == AIstate.Chase)
             {//追殺狀態
 
 
@@ -958,14 +958,14 @@ public class AISystem : MonoBehaviour
                 //播放狀態
                 enemy.OnCallAnim(animType.Run);
             }
-            else if (AI == AIstate.Sprint)
+            else if (state == AIstate.Sprint)
             {//奔跑狀態
                 m_NowState = AIstate.Sprint;
                 //播放狀態
                 enemy.OnCallAnim(animType.Sprint);
                 OnResumeWalk();
             }
-            else if (AI == AIstate.NmlAttack)
+            else if (state == AIstate.NmlAttack)
             {//普通攻擊狀態
                 m_NowState = AIstate.NmlAttack;
                 //播放狀態
@@ -975,7 +975,7 @@ public class AISystem : MonoBehaviour
                 OnStopWalk();
 
             }
-            else if (AI == AIstate.SkillAttack)
+            else if (state == AIstate.SkillAttack)
             {//技能攻擊狀態
                 m_NowState = AIstate.SkillAttack;
                 //播放狀態
@@ -984,7 +984,7 @@ public class AISystem : MonoBehaviour
                 //停止移動
                 OnStopWalk();
             }
-            else if (AI == AIstate.KeepAway)
+            else if (state == AIstate.KeepAway)
             {//拉開距離狀態
                 m_NowState = AIstate.KeepAway;
                 //播放狀態
@@ -993,7 +993,7 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.JumpKeepAway)
+            else if (state == AIstate.JumpKeepAway)
             {//跳躍拉開距離
                 m_NowState = AIstate.JumpKeepAway;
                 enemy.OnCallAnim(animType.JumpKeepAway);
@@ -1002,7 +1002,7 @@ public class AISystem : MonoBehaviour
                 OnPauseWalk();
                 FacingSpeed = originFacingSpeed;
             }
-            else if (AI == AIstate.Facing)
+            else if (state == AIstate.Facing)
             {//單純面向某甲物體
                 m_NowState = AIstate.Facing;
                 enemy.OnCallAnim(animType.Idle);
@@ -1011,14 +1011,14 @@ public class AISystem : MonoBehaviour
 
                 OnPauseWalk();
             }
-            else if (AI == AIstate.Hurt)
+            else if (state == AIstate.Hurt)
             {//受傷狀態
                 m_NowState = AIstate.Hurt;
                 enemy.OnCallAnim(animType.Hurt);
 
                 OnStopWalk();
             }
-            else if (AI == AIstate.Pause)
+            else if (state == AIstate.Pause)
             {//暫停狀態
                 m_NowState = AIstate.Pause;
                 enemy.OnCallAnim(animType.Idle);
@@ -1238,17 +1238,17 @@ public class AISystem : MonoBehaviour
                 // object, not on this enemy, at dis plus the attack object's model radius.
                 dis = (dis > 15 ? 15 : dis);
                 Vector3 vTarget = GetBackwardsPos(-this.transform.forward, m_AttackObject.transform.position, dis + m_AttackObject.fModelRadius);
-                // Jump-back timing: AccelerationAtt is the time to reach full speed (speed /
+                // Jump-back timing: AccelerationTime is the time to reach full speed (speed /
                 // acceleration). With speed 6s and acceleration 4a that is 1.5·s/a seconds,
                 // covering acceleration·t²/2 metres. The rest of the distance is divided by half
                 // the speed, so waitTime runs longer than a full-speed move would. If the target
                 // is closer than the acceleration distance, DistanceVal goes negative and the wait
                 // shrinks.
-                float AccelerationAtt = m_navAgent.speed / m_navAgent.acceleration;
-                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationAtt, 2) / 2;
+                float AccelerationTime = m_navAgent.speed / m_navAgent.acceleration;
+                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationTime, 2) / 2;
                 float DistanceVal = Vector3.Distance(this.transform.position, vTarget);
                 DistanceVal = DistanceVal - AccelerationDistance;
-                float waitTime = AccelerationAtt + (DistanceVal / (m_navAgent.speed / 2));
+                float waitTime = AccelerationTime + (DistanceVal / (m_navAgent.speed / 2));
                 m_navAgent.SetDestination(vTarget);
                 OnSetNowState(AIstate.JumpKeepAway);
                 StartCoroutine(MyGameTools.IDelay(waitTime, OnMoveEndAttack));
@@ -1264,11 +1264,11 @@ public class AISystem : MonoBehaviour
                 // Same timing as the jump-back, using the walk-back tuning. Speed 3s over
                 // acceleration 1.5a gives 2·s/a seconds to reach full speed. OnMoveEndAttack runs
                 // after waitTime whether or not the agent has arrived.
-                float AccelerationAtt = m_navAgent.speed / m_navAgent.acceleration;
-                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationAtt, 2) / 2;
+                float AccelerationTime = m_navAgent.speed / m_navAgent.acceleration;
+                float AccelerationDistance = m_navAgent.acceleration * Mathf.Pow(AccelerationTime, 2) / 2;
                 float DistanceVal = Vector3.Distance(this.transform.position, vTarget);
                 DistanceVal = DistanceVal - AccelerationDistance;
-                float waitTime = AccelerationAtt + (DistanceVal / (m_navAgent.speed / 2));
+                float waitTime = AccelerationTime + (DistanceVal / (m_navAgent.speed / 2));
                 m_navAgent.SetDestination(vTarget);
                 //目標接近之後在攻擊
                 OnSetNowState(AIstate.KeepAway);
@@ -1360,9 +1360,9 @@ public class AISystem : MonoBehaviour
             // lies at the larger angle from that character, to run away from it.
             if (m_WarnObject != null)
             {
-                float dis = UnityEngine.Vector3.Angle(tfIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
-                float disNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
-                if (dis < disNext)
+                float angle = UnityEngine.Vector3.Angle(tfIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
+                float angleNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
+                if (angle < angleNext)
                 {
                     iRandMoveIndex = nextIndex;
                 }
