@@ -1,4 +1,4 @@
-// The book and the character showcase (issue 11, J22).
+// The book and the character showcase.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -22,7 +22,7 @@ namespace Game.Tests
             Host.Commands.Run(command, TextWriter.Null);
         }
 
-        // J22: the menu's book opens with the showcase, shows its bag and quest pages, swaps the
+        // The menu's book opens with the showcase, shows its bag and quest pages, swaps the
         // stage info for the arms page and back, and closes with the showcase.
         [Fact]
         public void BookJob_OpensItsPagesAndClosesWithTheShowcase()
@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.False(Showcase.gameObject.activeSelf);
         }
 
-        // J22: a sideways drag on the showcase image turns the showcase camera; a tap plays one of
+        // A sideways drag on the showcase image turns the showcase camera; a tap plays one of
         // the six animations.
         [Fact]
         public void ShowcaseJob_DragTurnsTheCameraAndATapPlaysARandomAnimation()
@@ -131,7 +131,7 @@ namespace Game.Tests
             Assert.NotEqual(0, anim.GetInteger("Number"));
         }
 
-        // J22, CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
+        // CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
         // its trigger on the model and the camera; the menu button goes back.
         [Fact]
         public void DemoJob_AttackButtonsAnimateModelAndCameraAndTheMenuButtonGoesBack()

@@ -2,7 +2,7 @@ using UnityStandardAssets.CrossPlatformInput;
 
 namespace Game.Tests
 {
-    /// <summary>Chapter 1 by play: enemies that hurt, the section walls (issues 14, 21).</summary>
+    /// <summary>Chapter 1 by play: enemies that hurt, the section walls.</summary>
     public class Chapter1Tests
     {
         [Fact]

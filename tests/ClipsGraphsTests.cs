@@ -1,4 +1,4 @@
-// The heroes' clips and graphs the host gives and the stand-ins play (issue 15): attack and skill
+// The heroes' clips and graphs the host gives and the stand-ins play: attack and skill
 // presses hit through their clips' events; a deadly blow runs the hero's graph to his death, and
 // RELIVE brings him back.
 namespace Game.Tests

@@ -1,4 +1,4 @@
-// Issue 11, the rest of J20/J21: the UI click sound, the hero's hit flash and rage effect, the
+// The rest of the effects: the UI click sound, the hero's hit flash and rage effect, the
 // menu's and HUD's tweens, and the self-running effect components.
 using System;
 using System.Linq;
@@ -14,7 +14,7 @@ namespace Game.Tests
             return UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.name.StartsWith(prefab + "(", StringComparison.Ordinal));
         }
 
-        // J20, UIButtonSound: a chapter button on the map and the HUD's setting button play the UI
+        // UIButtonSound: a chapter button on the map and the HUD's setting button play the UI
         // click from the sound pool, and the copy goes back when the clip ends.
         [Fact]
         public void UIButtonsPlayTheClickFromTheSoundPool()
@@ -32,9 +32,9 @@ namespace Game.Tests
             Assert.True(Playing("AudioUI001"));
         }
 
-        // J21, Flash and the rage effect (ActiveParticle) on the hero's model: a trap's hit flashes
+        // Flash and the rage effect (ActiveParticle) on the hero's model: a trap's hit flashes
         // the body to the hit colour and back in 0.2 s; a second hit inside the flash does not
-        // restart it (Flash.cs mend), a later one flashes again. Rage plays its particles; when it
+        // restart it, a later one flashes again. Rage plays its particles; when it
         // ends they stop and the effect hides after its fade time.
         [Fact]
         public void TheHeroFlashesOnAHitAndShowsItsRageEffect()
@@ -124,7 +124,7 @@ namespace Game.Tests
             Assert.True(Host.Commands.Find("FX_107(Clone)") != null);
         }
 
-        // J21, the tweens the menu and HUD run: on the map, a cleared chapter's encounter image
+        // The tweens the menu and HUD run: on the map, a cleared chapter's encounter image
         // rests while an uncleared one blinks (AlphaTween); on the hero choice the OK button starts
         // pulsing (MyTweenScale) once a hero is picked.
         [Fact]

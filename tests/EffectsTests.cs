@@ -1,4 +1,4 @@
-// System menu, settings, language, sound, effects and pools, book and showcase (issue 11, J19-J22).
+// System menu, settings, language, sound, effects and pools, book and showcase.
 using System;
 using System.IO;
 using UnityEngine;
@@ -66,7 +66,7 @@ namespace Game.Tests
             return log.ToString();
         }
 
-        // J20: the menu's music fades in from the pooled AudioSource prefab; a button sound plays
+        // The menu's music fades in from the pooled AudioSource prefab; a button sound plays
         // once per cooldown and its copy goes back to the pool when the clip ends.
         [Fact]
         public void SoundJob_MenuMusicFadesInAndAButtonSoundPlaysFromThePool()
@@ -83,7 +83,7 @@ namespace Game.Tests
             Assert.Same(click, Sound.OnPlayEffectSound(MyEffectSound.AudioUI001));
         }
 
-        // J20, EnemyAudioBehaviour (its hooks called as an animator would, here on the hero's, as
+        // EnemyAudioBehaviour (its hooks called as an animator would, here on the hero's, as
         // the emitter's enemy still waits inactive): each sound plays once as the state passes
         // its delay, under the animated object when IsParent is set.
         [Fact]
@@ -110,7 +110,7 @@ namespace Game.Tests
             Assert.NotNull(Find("Audio004"));
         }
 
-        // J21, CameraFollow on the stage: follows the hero at its offset; a shake moves the camera's
+        // CameraFollow on the stage: follows the hero at its offset; a shake moves the camera's
         // child for its time, then clears it and puts the child back where it was.
         [Fact]
         public void StageCameraFollowsTheHeroAndShakes()
@@ -198,7 +198,7 @@ namespace Game.Tests
             Assert.True(Find("Destiny_Main_BGM").isPlaying);
         }
 
-        // J19: the HUD's setting button opens the system menu paused, and it stays open past its
+        // The HUD's setting button opens the system menu paused, and it stays open past its
         // first frame; mute, the log toggle, the language switch (texts before and after), the
         // clause pages' links, close to resume, and back to the menu through the confirm.
         [Fact]
@@ -279,7 +279,7 @@ namespace Game.Tests
             }
         }
 
-        // J19, the Esc quit dialog of SceneManagerControl: Esc asks, Cancel keeps playing, OK quits.
+        // The Esc quit dialog of SceneManagerControl: Esc asks, Cancel keeps playing, OK quits.
         [Fact]
         public void EscAsksBeforeTheGameQuits()
         {
@@ -300,7 +300,7 @@ namespace Game.Tests
             get { return MyPoolGameObjectManage.s_MyPoolGameObjectManage; }
         }
 
-        // J21: the boot's pool preloads its entries; a damage number spawns with its text, a
+        // The boot's pool preloads its entries; a damage number spawns with its text, a
         // particle effect plays through its ActiveParticle, and both go back after their time.
         [Fact]
         public void PoolJob_EffectsSpawnFromThePreloadedPoolAndGoBackAfterTheirTime()

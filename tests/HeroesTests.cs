@@ -2,7 +2,7 @@ using UnityStandardAssets.CrossPlatformInput;
 
 namespace Game.Tests
 {
-    /// <summary>Heroes, HUD controls, skills and weapons on a started stage (issue 6: J7, J8, J9).</summary>
+    /// <summary>Heroes, HUD controls, skills and weapons on a started stage.</summary>
     public class HeroesTests
     {
         static string Run(string commands)

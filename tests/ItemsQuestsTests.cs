@@ -2,7 +2,7 @@ using UnityStandardAssets.CrossPlatformInput;
 
 namespace Game.Tests
 {
-    /// <summary>Items, the bag, key items and quests on a started stage (issue 8: J12, J13).</summary>
+    /// <summary>Items, the bag, key items and quests on a started stage.</summary>
     public class ItemsQuestsTests
     {
         static MyGameItemManager Items { get { return MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager; } }

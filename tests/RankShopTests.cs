@@ -1,4 +1,4 @@
-// Leaderboard and nickname, shop, Facebook link and share (issue 10, J16-J18).
+// Leaderboard and nickname, shop, Facebook link and share.
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -68,7 +68,7 @@ namespace Game.Tests
             return Host.Build.Get(MyAPIManager.s_MyAPIManager, "LastValues");
         }
 
-        // ---- J16 -------------------------------------------------------------------------
+        // ---- the leaderboard and nickname ------------------------------------------------
 
         [Fact]
         public void TheBoardShowsACompletedRunWithTheOwnRowMarkedAndTheNicknameRefusedWhenTaken()
@@ -180,7 +180,7 @@ namespace Game.Tests
             }
         }
 
-        // ---- J17 -------------------------------------------------------------------------
+        // ---- the shop --------------------------------------------------------------------
 
         [Fact]
         public void InPlayPurchasesAreCancelledByBillingAndAPaidOneIsRefusedByTheServer()
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.False(MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.MyGameItemBag.ContainsKey(20002));
         }
 
-        // ---- J18 -------------------------------------------------------------------------
+        // ---- Facebook --------------------------------------------------------------------
 
         [Fact]
         public void FacebookLinksFromTheLoginPageAfterACancelledLoginLeftTheButtonsUsable()

@@ -4,7 +4,7 @@ namespace Game.Tests
 {
     public class ReleaseBootTests
     {
-        // J1: a first start takes the device's language (the machine's UI culture) and shows its texts.
+        // A first start takes the device's language (the machine's UI culture) and shows its texts.
         [Fact]
         public void AFirstStartPicksTheMachinesLanguage()
         {
@@ -23,7 +23,7 @@ namespace Game.Tests
             }
         }
 
-        // J1: the release build checks the server's version: a newer one asks to update and quits,
+        // The release build checks the server's version: a newer one asks to update and quits,
         // an older one goes on to the opening.
         [Fact]
         public void ANewerServerVersionAsksToUpdateAndQuitsAnOlderOneGoesOn()

@@ -1,4 +1,4 @@
-// Stage session (issue 5, J6): start page and clock, death and continue, game over and retry,
+// Stage session: start page and clock, death and continue, game over and retry,
 // free trial, completion with progress saved, save point restored.
 using System.Globalization;
 

@@ -1,4 +1,4 @@
-// The stage objects the managers prefab holds (issues 17, 21: J4, J15, J21): chapter 4's boss intro
+// The stage objects the managers prefab holds: chapter 4's boss intro
 // with the stage setting's fake boss and dead heroes, chapter 6's boss talk and its end with the
 // story end page.
 namespace Game.Tests

@@ -50,7 +50,7 @@ namespace Game.Tests
             return lines;
         }
 
-        // ---- J14 talks ---------------------------------------------------------------------
+        // ---- talks -------------------------------------------------------------------------
 
         [Fact]
         public void AStoryCardOpensOnceAndSkipEndsIt()
@@ -194,7 +194,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "com_121: Then let's clear the road.", "com_123: The hall is on fire! Find the crystal, fast!" }, lines);
         }
 
-        // ---- J15 level events --------------------------------------------------------------
+        // ---- level events ------------------------------------------------------------------
 
         [Fact]
         public void ZonesRunTheirActionAndAreUsedUpPerTriggerNumber()

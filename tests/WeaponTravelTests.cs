@@ -1,6 +1,6 @@
 namespace Game.Tests
 {
-    /// <summary>Skills that travel: the table's ranged skills and their move modes in play (issue 16: J9).</summary>
+    /// <summary>Skills that travel: the table's ranged skills and their move modes in play.</summary>
     public class WeaponTravelTests
     {
         /// <summary>Chapter 3's stage with Shiya picked at the start, standing before the first hounds.</summary>
