@@ -25,7 +25,7 @@ namespace Game.Tests
         // The menu's book opens with the showcase, shows its bag and quest pages, swaps the
         // stage info for the arms page and back, and closes with the showcase.
         [Fact]
-        public void BookJob_OpensItsPagesAndClosesWithTheShowcase()
+        public void TheBookOpensItsPagesAndClosesWithTheShowcase()
         {
             EffectsTests.BootToMenu();
             BookUI book = Book;
@@ -58,7 +58,7 @@ namespace Game.Tests
         // A sideways drag on the showcase image turns the showcase camera; a tap plays one of
         // the six animations.
         [Fact]
-        public void ShowcaseJob_DragTurnsTheCameraAndATapPlaysARandomAnimation()
+        public void AShowcaseDragTurnsTheCameraAndATapPlaysARandomAnimation()
         {
             EffectsTests.BootToMenu();
             World.Click("BtnBook");
@@ -134,7 +134,7 @@ namespace Game.Tests
         // CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
         // its trigger on the model and the camera; the menu button goes back.
         [Fact]
-        public void DemoJob_AttackButtonsAnimateModelAndCameraAndTheMenuButtonGoesBack()
+        public void TheDemosAttackButtonsAnimateModelAndCameraAndTheMenuButtonGoesBack()
         {
             EffectsTests.BootToMenu();
             PlayerSaveData.s_PlayerData.IsTestVersion = true;

@@ -69,7 +69,7 @@ namespace Game.Tests
         // The menu's music fades in from the pooled AudioSource prefab; a button sound plays
         // once per cooldown and its copy goes back to the pool when the clip ends.
         [Fact]
-        public void SoundJob_MenuMusicFadesInAndAButtonSoundPlaysFromThePool()
+        public void TheMenuMusicFadesInAndAButtonSoundPlaysFromThePool()
         {
             BootToMenu();
             AudioSource music = Find("Destiny_Menu_BGM");
@@ -202,7 +202,7 @@ namespace Game.Tests
         // first frame; mute, the log toggle, the language switch (texts before and after), the
         // clause pages' links, close to resume, and back to the menu through the confirm.
         [Fact]
-        public void SystemMenuJob_OpensPausedAndAppliesItsSettings()
+        public void TheSystemMenuOpensPausedAndAppliesItsSettings()
         {
             GameManagerControl gm = BootToStage();
             PlayerSaveData.s_PlayerData.IsChineseVer = true;
@@ -303,7 +303,7 @@ namespace Game.Tests
         // The boot's pool preloads its entries; a damage number spawns with its text, a
         // particle effect plays through its ActiveParticle, and both go back after their time.
         [Fact]
-        public void PoolJob_EffectsSpawnFromThePreloadedPoolAndGoBackAfterTheirTime()
+        public void EffectsSpawnFromThePreloadedPoolAndGoBackAfterTheirTime()
         {
             World.Boot();
             World.Wait(4);

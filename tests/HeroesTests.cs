@@ -59,10 +59,10 @@ namespace Game.Tests
             return msg == null ? null : Host.Commands.Find("TempMsgText").GetComponent<Text>().text;
         }
 
-        // ---- the jobs ---------------------------------------------------------------------
+        // ---- in play ----------------------------------------------------------------------
 
         [Fact]
-        public void J7_TheStagesHeroesSpendEnergyUseRageAndSwitch()
+        public void TheStagesHeroesSpendEnergyUseRageAndSwitch()
         {
             GameManagerControl gm = World.Started(World.ToStage(120003));
             CharacterManagerControl cm = gm.m_CharacterManager;
@@ -118,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_TheHeroWalksAttacksAnEnemyUntilItDiesJumpsCastsAndTurnsTheSkillWheel()
+        public void TheHeroWalksAttacksAnEnemyUntilItDiesJumpsCastsAndTurnsTheSkillWheel()
         {
             GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;
@@ -162,7 +162,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_ASkillCastCreatesItsWeaponWhichHitsAppliesItsBuffFiresItsEventsAndEnds()
+        public void ASkillCastCreatesItsWeaponWhichHitsAppliesItsBuffFiresItsEventsAndEnds()
         {
             GameManagerControl gm = World.Started(World.ToStage(120001));
             SaltooCharacterControl saltoo = gm.m_CharacterManager.Saltoo;

@@ -66,10 +66,10 @@ namespace Game.Tests
             return GameObject.Find("TaskGrid").GetComponentsInChildren<TaskItemUI>();
         }
 
-        // ---- the jobs ---------------------------------------------------------------------
+        // ---- in play ----------------------------------------------------------------------
 
         [Fact]
-        public void J12_AnEnemysHerbFliesToTheHudLandsInTheBagAndIsUsedOnPickup()
+        public void AnEnemysHerbFliesToTheHudLandsInTheBagAndIsUsedOnPickup()
         {
             GameManagerControl gm = World.Playing(120001);
             CharacterControl hero = (CharacterControl)gm.m_CharacterManager.player;
@@ -95,7 +95,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_TheKeyItemFromTheHudSaysItIsNotUsableHereAndClearsTheObstacleAtItsPoint()
+        public void TheKeyItemFromTheHudSaysItIsNotUsableHereAndClearsTheObstacleAtItsPoint()
         {
             GameManagerControl gm = World.Playing(120002);
             Items.AddGameItem(10015, 1, false);
@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_TheBagListsSelectsUsesAndSortsItems()
+        public void TheBagListsSelectsUsesAndSortsItems()
         {
             GameManagerControl gm = World.Playing(120001);
             gm.m_CharacterManager.OnAddSpEnergy(-50);
@@ -145,7 +145,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_KillsAndPickupsAdvanceTheStagesQuestsShownOnTheQuestScreensTheirWallsOpenAndTheLastCompletesTheStage()
+        public void KillsAndPickupsAdvanceTheStagesQuestsShownOnTheQuestScreensTheirWallsOpenAndTheLastCompletesTheStage()
         {
             GameManagerControl gm = World.Playing(120001);
             Assert.Equal(StageStaticData.s_StageMap[120001].Quest.Split('#').Select(int.Parse), Quests.UnfinishedTasks.Select(t => t.TaskID));
