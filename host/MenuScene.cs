@@ -113,8 +113,7 @@ namespace Host
 
         static LocalizeUI Localized(string name, Transform parent)
         {
-            Text t = Label(name, parent);
-            return t.gameObject.AddComponent<LocalizeUI>();
+            return Label(name, parent).gameObject.AddComponent<LocalizeUI>();
         }
     }
 }

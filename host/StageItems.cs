@@ -61,8 +61,7 @@ namespace Host
             Transform p = page.transform;
             bag.m_slotsGrid = Obj("SlotsGrid", p).AddComponent<RectTransform>();
             bag.m_select = Obj("Select", p).AddComponent<RectTransform>();
-            Text description = Label("ItemDescription", p);
-            bag.m_gameItemDescription = description.gameObject.AddComponent<LocalizeUI>();
+            bag.m_gameItemDescription = Label("ItemDescription", p).gameObject.AddComponent<LocalizeUI>();
             bag.m_useButton = Btn("BtnUseItem", p, bag.OnUseGameItem);
             bag.m_useImage = bag.m_useButton.gameObject.AddComponent<Image>();
             bag.m_hotKeyButton = Btn("BtnHotKey", p, bag.OnSetHotKey);
