@@ -20,52 +20,52 @@ namespace Host
         /// <summary>Runs one command line; false for quit.</summary>
         public static bool Run(string line, TextWriter output)
         {
-            string[] a = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
-            if (a.Length == 0)
+            string[] words = line.Trim().Split(new[] { ' ' }, 4, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
             {
                 return true;
             }
-            switch (a[0])
+            switch (words[0])
             {
                 case "wait":
-                    Wait(float.Parse(a[1], CultureInfo.InvariantCulture));
+                    Wait(float.Parse(words[1], CultureInfo.InvariantCulture));
                     break;
                 case "click":
-                    Click(string.Join(" ", a.Skip(1)), output);
+                    Click(string.Join(" ", words.Skip(1)), output);
                     break;
                 case "button":
-                    CrossPlatformInputManager.SetButtonDown(a[1]);
+                    CrossPlatformInputManager.SetButtonDown(words[1]);
                     Engine.Step(Frame);
-                    CrossPlatformInputManager.SetButtonUp(a[1]);
+                    CrossPlatformInputManager.SetButtonUp(words[1]);
                     Engine.Step(Frame);
                     break;
                 case "axis":
-                    CrossPlatformInputManager.SetAxis(a[1], float.Parse(a[2], CultureInfo.InvariantCulture));
+                    CrossPlatformInputManager.SetAxis(words[1], float.Parse(words[2], CultureInfo.InvariantCulture));
                     break;
                 case "event":
-                    Event(a[1], a[2], a.Length > 3 ? a[3] : null, output);
+                    Event(words[1], words[2], words.Length > 3 ? words[3] : null, output);
                     break;
                 case "key":
-                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1]));
+                    Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
                     Engine.Step(Frame);
                     break;
                 case "pad":
-                    Pad(a[1], a.Length > 2 ? a[2] : null);
+                    Pad(words[1], words.Length > 2 ? words[2] : null);
                     break;
                 case "drag":
-                    Drag(a[1], float.Parse(a[2], CultureInfo.InvariantCulture), float.Parse(a[3], CultureInfo.InvariantCulture), output);
+                    Drag(words[1], float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture), output);
                     break;
                 case "tap":
-                    Drag(a[1], 0, 0, output);
+                    Drag(words[1], 0, 0, output);
                     break;
                 case "type":
-                    Type(a[1], string.Join(" ", a.Skip(2)), output);
+                    Type(words[1], string.Join(" ", words.Skip(2)), output);
                     break;
                 case "look":
-                    Look(string.Join(" ", a.Skip(1)), output);
+                    Look(string.Join(" ", words.Skip(1)), output);
                     break;
                 case "fb":
-                    Facebook.Unity.FB.SetSignedInUser(a.Length > 1 ? a[1] : null);
+                    Facebook.Unity.FB.SetSignedInUser(words.Length > 1 ? words[1] : null);
                     break;
                 case "texts":
                     foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
@@ -101,7 +101,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    output.WriteLine("unknown command: " + a[0]);
+                    output.WriteLine("unknown command: " + words[0]);
                     break;
             }
             return !Application.isQuitRequested;

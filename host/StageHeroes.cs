@@ -37,8 +37,8 @@ namespace Host
             Skill[] wheel = { main.m_AttackBtn, main.m_SkillBtn1, main.m_SkillBtn2, main.m_SkillBtn3, main.m_SkillBtn4, main.m_SkillBtn5 };
             for (int i = 0; i < wheel.Length; i++)
             {
-                float a = (i - 1) * 30f * Mathf.Deg2Rad;
-                wheel[i].GetComponent<RectTransform>().anchoredPosition = i == 0 ? new Vector2(-150, 150) : new Vector2(-150 - 200 * Mathf.Cos(a), 150 + 200 * Mathf.Sin(a));
+                float angle = (i - 1) * 30f * Mathf.Deg2Rad;
+                wheel[i].GetComponent<RectTransform>().anchoredPosition = i == 0 ? new Vector2(-150, 150) : new Vector2(-150 - 200 * Mathf.Cos(angle), 150 + 200 * Mathf.Sin(angle));
             }
             main.m_SuperModeBtn.onClick.AddListener(main.OnBtnUseSuperMode);
             main.m_ChangeAvatarBtn.onClick.AddListener(main.OnBtnChangeAvatar);
