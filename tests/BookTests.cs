@@ -1,4 +1,4 @@
-// The book and the character showcase (issue 11, J22).
+// The book and the character showcase.
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -22,10 +22,10 @@ namespace Game.Tests
             Host.Commands.Run(command, TextWriter.Null);
         }
 
-        // J22: the menu's book opens with the showcase, shows its bag and quest pages, swaps the
+        // The menu's book opens with the showcase, shows its bag and quest pages, swaps the
         // stage info for the arms page and back, and closes with the showcase.
         [Fact]
-        public void BookJob_OpensItsPagesAndClosesWithTheShowcase()
+        public void TheBookOpensItsPagesAndClosesWithTheShowcase()
         {
             EffectsTests.BootToMenu();
             BookUI book = Book;
@@ -55,10 +55,10 @@ namespace Game.Tests
             Assert.False(Showcase.gameObject.activeSelf);
         }
 
-        // J22: a sideways drag on the showcase image turns the showcase camera; a tap plays one of
+        // A sideways drag on the showcase image turns the showcase camera; a tap plays one of
         // the six animations.
         [Fact]
-        public void ShowcaseJob_DragTurnsTheCameraAndATapPlaysARandomAnimation()
+        public void AShowcaseDragTurnsTheCameraAndATapPlaysARandomAnimation()
         {
             EffectsTests.BootToMenu();
             World.Click("BtnBook");
@@ -131,10 +131,10 @@ namespace Game.Tests
             Assert.NotEqual(0, anim.GetInteger("Number"));
         }
 
-        // J22, CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
+        // CharacterDemoUI (the test build's "Shiya" scene from the menu): an attack button sets
         // its trigger on the model and the camera; the menu button goes back.
         [Fact]
-        public void DemoJob_AttackButtonsAnimateModelAndCameraAndTheMenuButtonGoesBack()
+        public void TheDemosAttackButtonsAnimateModelAndCameraAndTheMenuButtonGoesBack()
         {
             EffectsTests.BootToMenu();
             PlayerSaveData.s_PlayerData.IsTestVersion = true;
