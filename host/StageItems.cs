@@ -103,11 +103,6 @@ namespace Host
         }
 
         /// <summary>A quest row: description, progress and the finished mark.</summary>
-        static TaskItemUI TaskRow(string name, Transform parent)
-        {
-            return TaskRow(Obj(name, parent));
-        }
-
         static TaskItemUI TaskRow(GameObject row)
         {
             TaskItemUI item = row.AddComponent<TaskItemUI>();
