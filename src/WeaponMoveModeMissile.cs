@@ -88,54 +88,54 @@ public class WeaponMoveModeMissile : MonoBehaviour , IWeeponMoveMode
 	{
 		// Falls back to the weapon's own position when Type matches neither branch, so the curve
 		// has no outward bend.
-		Vector3 v = MasterWeapon.transform.position;
+		Vector3 controlPoint = MasterWeapon.transform.position;
 
 		if(m_Parameter.Type == WeaponMoveModeMissile.m_MissileType.ForwardAngleRandom)
 		{
-			v = Quaternion.AngleAxis(Random.Range(m_Parameter.ForwardMinAngle,m_Parameter.ForwardMaxAngle), MasterWeapon.transform.forward) * (MasterWeapon.transform.up * m_Parameter.Strength);
-			v = Quaternion.AngleAxis(m_Parameter.RightAngle, MasterWeapon.transform.right) * v;
-			v = MasterWeapon.transform.position + v;
+			controlPoint = Quaternion.AngleAxis(Random.Range(m_Parameter.ForwardMinAngle,m_Parameter.ForwardMaxAngle), MasterWeapon.transform.forward) * (MasterWeapon.transform.up * m_Parameter.Strength);
+			controlPoint = Quaternion.AngleAxis(m_Parameter.RightAngle, MasterWeapon.transform.right) * controlPoint;
+			controlPoint = MasterWeapon.transform.position + controlPoint;
 		}
 		else if(m_Parameter.Type == WeaponMoveModeMissile.m_MissileType.ForwardAngleRange)
 		{
 			// Index fans alternately to each side: 0 gets 0, 1 gets -1, 2 gets +1, 3 gets -2, 4
 			// gets +2 steps of ForwardAngleRange.
-			float a = 0;
+			float angle = 0;
 			if(MasterWeapon.m_index%2 == 0)
 			{
 				if(MasterWeapon.m_index == 0)
 				{
-					a = 0;
+					angle = 0;
 				}
 				else
 				{
-					a = MasterWeapon.m_index/2 * m_Parameter.ForwardAngleRange;
+					angle = MasterWeapon.m_index/2 * m_Parameter.ForwardAngleRange;
 				}
 			}
 			else
 			{
 				// For odd indices, m_index - m_index/2 uses integer division, e.g. 3 - 1 = 2,
 				// giving -90 at the default 45.
-				a = -(MasterWeapon.m_index - MasterWeapon.m_index/2) * m_Parameter.ForwardAngleRange;
+				angle = -(MasterWeapon.m_index - MasterWeapon.m_index/2) * m_Parameter.ForwardAngleRange;
 			}
 
-			v = Quaternion.AngleAxis(a, MasterWeapon.transform.forward) * (MasterWeapon.transform.up * m_Parameter.Strength);
-			v = Quaternion.AngleAxis(m_Parameter.RightAngle, MasterWeapon.transform.right) * v;
-			v = MasterWeapon.transform.position + v;
+			controlPoint = Quaternion.AngleAxis(angle, MasterWeapon.transform.forward) * (MasterWeapon.transform.up * m_Parameter.Strength);
+			controlPoint = Quaternion.AngleAxis(m_Parameter.RightAngle, MasterWeapon.transform.right) * controlPoint;
+			controlPoint = MasterWeapon.transform.position + controlPoint;
 		}
 
 		// LeanTween reads the points as start, control, control, end; the target is both the first
-		// control and the end point, and v pulls the arc outward.
-		LTBezierPath path = new LTBezierPath( new Vector3[] { MasterWeapon.transform.position, MasterWeapon.m_targetPos , v , MasterWeapon.m_targetPos } );
+		// control and the end point, and controlPoint pulls the arc outward.
+		LTBezierPath path = new LTBezierPath( new Vector3[] { MasterWeapon.transform.position, MasterWeapon.m_targetPos , controlPoint , MasterWeapon.m_targetPos } );
 		
 		
 		float distance = Vector3.Distance(MasterWeapon.transform.position, MasterWeapon.m_targetPos);
 		
-		// Despite its name this is a duration in seconds: distance divided by speed, e.g. 10 units
-		// at 5 gives 2 seconds. A zero fSpeed would divide by zero.
-		float speed = distance / MasterWeapon.fSpeed;
+		// A duration in seconds: distance divided by speed, e.g. 10 units at 5 gives 2 seconds. A
+		// zero fSpeed would divide by zero.
+		float duration = distance / MasterWeapon.fSpeed;
 		
-		m_ltDescr = LeanTween.move( MasterWeapon.gameObject, path, speed ).setLoopOnce().setEase(m_Parameter.EaseType);
+		m_ltDescr = LeanTween.move( MasterWeapon.gameObject, path, duration ).setLoopOnce().setEase(m_Parameter.EaseType);
 	}
 }
 

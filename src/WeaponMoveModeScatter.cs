@@ -63,43 +63,43 @@ public class WeaponMoveModeScatter : MonoBehaviour , IWeeponMoveMode
 	/// </summary>
 	void OnMove()
 	{
-		Vector3 m_pos = MasterWeapon.m_targetPos - MasterWeapon.transform.position;
+		Vector3 endPos = MasterWeapon.m_targetPos - MasterWeapon.transform.position;
 		
-		float a = 0;
+		float angle = 0;
 		if(MasterWeapon.m_index%2 == 0)
 		{
 			if(MasterWeapon.m_index == 0)
 			{
-				a = 0;
+				angle = 0;
 			}
 			else
 			{
-				a = MasterWeapon.m_index/2 * m_Parameter.Angle;
+				angle = MasterWeapon.m_index/2 * m_Parameter.Angle;
 			}
 		}
 		else
 		{
-			a = -(MasterWeapon.m_index - MasterWeapon.m_index/2) * m_Parameter.Angle;
+			angle = -(MasterWeapon.m_index - MasterWeapon.m_index/2) * m_Parameter.Angle;
 		}
 
 		// The yaw is applied around world up first, then the tilt around the weapon's right axis.
-		m_pos = Quaternion.AngleAxis(m_Parameter.DownAngle, MasterWeapon.transform.right) * Quaternion.AngleAxis(a, Vector3.up) * m_pos;
+		endPos = Quaternion.AngleAxis(m_Parameter.DownAngle, MasterWeapon.transform.right) * Quaternion.AngleAxis(angle, Vector3.up) * endPos;
 
-		m_pos += MasterWeapon.transform.position;
+		endPos += MasterWeapon.transform.position;
 
 		// The same rotation is applied to the weapon so it faces along its new flight direction.
-		MasterWeapon.transform.rotation = Quaternion.AngleAxis(m_Parameter.DownAngle, MasterWeapon.transform.right) * Quaternion.AngleAxis(a, Vector3.up) * MasterWeapon.transform.rotation;
+		MasterWeapon.transform.rotation = Quaternion.AngleAxis(m_Parameter.DownAngle, MasterWeapon.transform.right) * Quaternion.AngleAxis(angle, Vector3.up) * MasterWeapon.transform.rotation;
 		// targetPos is set to the rotated point, which is what the owning weapon compares against
 		// to stop.
-		targetPos = m_pos;
+		targetPos = endPos;
 
 		// Duration is based on the unrotated distance, so every shot in the fan takes the same
 		// time.
 		float distance = Vector3.Distance(MasterWeapon.transform.position, MasterWeapon.m_targetPos);
 		
-		float speed = distance / MasterWeapon.fSpeed;
+		float duration = distance / MasterWeapon.fSpeed;
 		
-		m_ltDescr = LeanTween.move( MasterWeapon.gameObject, m_pos, speed ).setLoopOnce().setEase(m_Parameter.EaseType);
+		m_ltDescr = LeanTween.move( MasterWeapon.gameObject, endPos, duration ).setLoopOnce().setEase(m_Parameter.EaseType);
 	}
 }
 

@@ -53,8 +53,8 @@ public class WeaponMoveModeTrack : MonoBehaviour , IWeeponMoveMode
 		// mode and destroys its own object.
 		if(MasterWeapon.m_Target == null)
 		{
-			GameObject m_obj = MyGameTools.GetAsset("WeaponMoveMode_Default","WeaponMoveMode",false);
-			MasterWeapon.m_moveTr = MyGameTools.AddChild(m_obj,MasterWeapon.transform,true).transform;
+			GameObject prefab = MyGameTools.GetAsset("WeaponMoveMode_Default","WeaponMoveMode",false);
+			MasterWeapon.m_moveTr = MyGameTools.AddChild(prefab,MasterWeapon.transform,true).transform;
 			MasterWeapon.m_moveMode = MasterWeapon.m_moveTr.GetComponent<IWeeponMoveMode>();
 			MasterWeapon.m_moveMode.StartMove(Move);
 			Destroy(this.gameObject);
@@ -92,18 +92,18 @@ public class WeaponMoveModeTrack : MonoBehaviour , IWeeponMoveMode
 
 		// Remaining distance expected from elapsed time, clamped at zero, e.g. 10 units at speed 5
 		// after 1 second leaves 5.
-		float _d = m_Dis - m_time * MasterWeapon.fSpeed;
-		_d = _d > 0 ? _d : 0;
+		float remainingDis = m_Dis - m_time * MasterWeapon.fSpeed;
+		remainingDis = remainingDis > 0 ? remainingDis : 0;
 		// The chase point lies ahead along the current heading, so targetPos reaches the weapon
-		// itself once _d hits zero, letting the owner's stop check fire.
-		m_targetPos = MasterWeapon.transform.forward * _d +  MasterWeapon.transform.position;
+		// itself once remainingDis hits zero, letting the owner's stop check fire.
+		m_targetPos = MasterWeapon.transform.forward * remainingDis +  MasterWeapon.transform.position;
 		m_time += Time.deltaTime;
 	}
 
 	void OnMoving()
 	{
-		Vector3 m_pos = m_targetPos - MasterWeapon.transform.position;
-		MasterWeapon.transform.position += m_pos.normalized * MasterWeapon.fSpeed * Time.deltaTime;
+		Vector3 dir = m_targetPos - MasterWeapon.transform.position;
+		MasterWeapon.transform.position += dir.normalized * MasterWeapon.fSpeed * Time.deltaTime;
 	}
 
 	/// <summary>
@@ -117,16 +117,16 @@ public class WeaponMoveModeTrack : MonoBehaviour , IWeeponMoveMode
 			return MasterWeapon.transform.position + MasterWeapon.transform.forward;
 		}
 
-		EnemyControl m_enemy = MasterWeapon.m_Target.GetComponent<EnemyControl>();
-		CharacterControl m_player = MasterWeapon.m_Target.GetComponent<CharacterControl>();
+		EnemyControl enemy = MasterWeapon.m_Target.GetComponent<EnemyControl>();
+		CharacterControl player = MasterWeapon.m_Target.GetComponent<CharacterControl>();
 		
-		if( m_enemy != null)
+		if( enemy != null)
 		{
-			return m_enemy.m_MecAnimator.GetFXPos(FXPosition.Hurt).position;
+			return enemy.m_MecAnimator.GetFXPos(FXPosition.Hurt).position;
 		}
-		else if(m_player !=null)
+		else if(player !=null)
 		{
-			return m_player.GetFXPos(FXPosition.Hurt).position;
+			return player.GetFXPos(FXPosition.Hurt).position;
 		}
 		else
 		{
