@@ -10,9 +10,9 @@ public class WeaponMoveToPoint: WeaponMove
 
 	protected override void Init ()
 	{
-		WeaponMoveEndEvent m_event = GetComponent<WeaponMoveEndEvent>();
-		if(m_event != null)
-			m_event.Init(this);
+		WeaponMoveEndEvent moveEndEvent = GetComponent<WeaponMoveEndEvent>();
+		if(moveEndEvent != null)
+			moveEndEvent.Init(this);
 		
 		base.Init ();
 		
@@ -35,16 +35,16 @@ public class WeaponMoveToPoint: WeaponMove
 		
 		if(m_Target !=null)
 		{
-			EnemyControl m_enemy = m_Target.GetComponent<EnemyControl>();
-			CharacterControl m_player = m_Target.GetComponent<CharacterControl>();
+			EnemyControl targetEnemy = m_Target.GetComponent<EnemyControl>();
+			CharacterControl targetPlayer = m_Target.GetComponent<CharacterControl>();
 			
-			if( m_enemy != null)
+			if( targetEnemy != null)
 			{
-				m_targetPos = m_enemy.m_MecAnimator.GetFXPos(FXPosition.Hurt).position;
+				m_targetPos = targetEnemy.m_MecAnimator.GetFXPos(FXPosition.Hurt).position;
 			}
-			else if(m_player !=null)
+			else if(targetPlayer !=null)
 			{
-				m_targetPos = m_player.GetFXPos(FXPosition.Hurt).position;
+				m_targetPos = targetPlayer.GetFXPos(FXPosition.Hurt).position;
 			}
 			else
 			{
@@ -104,11 +104,11 @@ public class WeaponMoveToPoint: WeaponMove
 		{
 			if(m_enemy.CompareTag("Trap"))
 			{	
-				Transform _transform = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
+				Transform attackPoint = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
 				
-				transform.position = _transform.position ;
-				transform.rotation = _transform.transform.rotation;
-				m_targetPos = transform.position + _transform.forward * fDistance;
+				transform.position = attackPoint.position ;
+				transform.rotation = attackPoint.transform.rotation;
+				m_targetPos = transform.position + attackPoint.forward * fDistance;
 				
 			}
 			else
@@ -223,11 +223,11 @@ public class WeaponMoveToPoint: WeaponMove
 		
 		if(fAngle < 360 )	
 		{
-			Vector3 _V = transform.forward * fRadius;
-			Vector3 _PR = Quaternion.Euler(0, fAngle / 2 , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
-			_PR =Quaternion.Euler(0, - (fAngle / 2) , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
+			Vector3 forward = transform.forward * fRadius;
+			Vector3 edge = Quaternion.Euler(0, fAngle / 2 , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
+			edge =Quaternion.Euler(0, - (fAngle / 2) , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
 		}
 	}
 

@@ -11,9 +11,9 @@ public class WeaponMovingContinue : WeaponMove
 
 	protected override void Init ()
 	{
-		WeaponMoveEndEvent m_event = GetComponent<WeaponMoveEndEvent>();
-		if(m_event != null)
-			m_event.Init(this);
+		WeaponMoveEndEvent moveEndEvent = GetComponent<WeaponMoveEndEvent>();
+		if(moveEndEvent != null)
+			moveEndEvent.Init(this);
 		
 		base.Init ();
 
@@ -88,11 +88,11 @@ public class WeaponMovingContinue : WeaponMove
 		{
 			if(m_enemy.CompareTag("Trap"))
 			{	
-				Transform _transform = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
+				Transform attackPoint = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
 				
-				transform.position = _transform.position ;
-				transform.rotation = _transform.transform.rotation;
-				m_targetPos = transform.position + _transform.forward * fDistance;
+				transform.position = attackPoint.position ;
+				transform.rotation = attackPoint.transform.rotation;
+				m_targetPos = transform.position + attackPoint.forward * fDistance;
 				
 			}
 			else
@@ -226,11 +226,11 @@ public class WeaponMovingContinue : WeaponMove
 		
 		if(fAngle < 360 )	
 		{
-			Vector3 _V = transform.forward * fRadius;
-			Vector3 _PR = Quaternion.Euler(0, fAngle / 2 , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
-			_PR =Quaternion.Euler(0, - (fAngle / 2) , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
+			Vector3 forward = transform.forward * fRadius;
+			Vector3 edge = Quaternion.Euler(0, fAngle / 2 , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
+			edge =Quaternion.Euler(0, - (fAngle / 2) , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
 		}
 	}
 }

@@ -49,16 +49,16 @@ public class WeaponRemote : Weapon
 		}
 		else if(m_Target !=null)
 		{
-			EnemyControl m_enemy = m_Target.GetComponent<EnemyControl>();
-			CharacterControl m_player = m_Target.GetComponent<CharacterControl>();
+			EnemyControl targetEnemy = m_Target.GetComponent<EnemyControl>();
+			CharacterControl targetPlayer = m_Target.GetComponent<CharacterControl>();
 			
-			if( m_enemy != null)
+			if( targetEnemy != null)
 			{
-				transform.position = m_enemy.m_MecAnimator.GetFXPos(FXPosition.Default).position;
+				transform.position = targetEnemy.m_MecAnimator.GetFXPos(FXPosition.Default).position;
 			}
-			else if(m_player !=null)
+			else if(targetPlayer !=null)
 			{
-				transform.position = m_player.GetFXPos(FXPosition.Default).position;
+				transform.position = targetPlayer.GetFXPos(FXPosition.Default).position;
 			}
 			else
 			{
@@ -180,11 +180,11 @@ public class WeaponRemote : Weapon
 		
 		if(fAngle < 360 )	
 		{
-			Vector3 _V = transform.forward * fRadius;
-			Vector3 _PR = Quaternion.Euler(0, fAngle / 2 , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
-			_PR =Quaternion.Euler(0, - (fAngle / 2) , 0) * _V; 
-			Gizmos.DrawLine(transform.position , transform.position + _PR );
+			Vector3 forward = transform.forward * fRadius;
+			Vector3 edge = Quaternion.Euler(0, fAngle / 2 , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
+			edge =Quaternion.Euler(0, - (fAngle / 2) , 0) * forward; 
+			Gizmos.DrawLine(transform.position , transform.position + edge );
 		}
 	}
 

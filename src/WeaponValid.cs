@@ -158,10 +158,10 @@ public class WeaponValid : Weapon
         if (fAngle < 360)
         {
             Vector3 forward = this.transform.forward * fRadius;
-            Vector3 MaxAngle = Quaternion.Euler(0, fAngle / 2, 0) * (forward);
-            Gizmos.DrawLine(this.transform.position, this.transform.position + MaxAngle);
-            MaxAngle = Quaternion.Euler(0, -(fAngle / 2), 0) * (forward);
-            Gizmos.DrawLine(this.transform.position, this.transform.position + MaxAngle);
+            Vector3 edge = Quaternion.Euler(0, fAngle / 2, 0) * (forward);
+            Gizmos.DrawLine(this.transform.position, this.transform.position + edge);
+            edge = Quaternion.Euler(0, -(fAngle / 2), 0) * (forward);
+            Gizmos.DrawLine(this.transform.position, this.transform.position + edge);
         }
     }
 }
