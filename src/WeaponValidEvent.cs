@@ -169,16 +169,16 @@ public class WeaponValidEvent : MonoBehaviour
         {
             // Puts the effect on the line from this weapon to the target, stopped 0.1 short of the
             // target's model radius, measured on the ground plane.
-            Vector3 a = this.transform.position;
-            a.y = 0;
-            Vector3 b = def.transform.position;
-            b.y = 0;
+            Vector3 weaponFlat = this.transform.position;
+            weaponFlat.y = 0;
+            Vector3 targetFlat = def.transform.position;
+            targetFlat.y = 0;
             Vector3 hitPos;
             Vector3 dir = def.transform.position - this.transform.position;
             hitPos = dir.normalized;
             hitPos.y = 0;
 
-            hitPos = this.transform.position + hitPos * (Vector3.Distance(a, b) - (def.fModelRadius + 0.1f));
+            hitPos = this.transform.position + hitPos * (Vector3.Distance(weaponFlat, targetFlat) - (def.fModelRadius + 0.1f));
             float high = 0;
             // For validType 3, 4 and 5 the effect stays at the weapon's height. Every other type
             // raises it to half the target's model height.
@@ -209,15 +209,15 @@ public class WeaponValidEvent : MonoBehaviour
         {
             // Uses the target's enemy effect point first, then its character effect point. If the
             // target has neither, nothing is created.
-            EnemyControl a = def.GetComponent<EnemyControl>();
-            CharacterControl b = def.GetComponent<CharacterControl>();
-            if (a != null)
+            EnemyControl enemy = def.GetComponent<EnemyControl>();
+            CharacterControl character = def.GetComponent<CharacterControl>();
+            if (enemy != null)
             {
-                OnCreateParticle(parameter, a.GetFXPos(parameter.FxPos));
+                OnCreateParticle(parameter, enemy.GetFXPos(parameter.FxPos));
             }
-            else if (b != null)
+            else if (character != null)
             {
-                OnCreateParticle(parameter, b.GetFXPos(parameter.FxPos));
+                OnCreateParticle(parameter, character.GetFXPos(parameter.FxPos));
             }
         }
     }
@@ -263,10 +263,10 @@ public class WeaponValidEvent : MonoBehaviour
                 particlePool.position += parameter.Offset;
             else
                 particlePool.localPosition += parameter.Offset;
-            ActiveParticle vfxPerk = particlePool.GetComponent<ActiveParticle>();
-            if (vfxPerk != null)
+            ActiveParticle activeParticle = particlePool.GetComponent<ActiveParticle>();
+            if (activeParticle != null)
             {
-                vfxPerk.SetActive(true);
+                activeParticle.SetActive(true);
             }
         }
         else if (parameter.IsBuffParticle)
@@ -303,10 +303,10 @@ public class WeaponValidEvent : MonoBehaviour
                 particle.position += parameter.Offset;
             else
                 particle.localPosition += parameter.Offset;
-            ActiveParticle vfxPerk = particle.GetComponent<ActiveParticle>();
-            if (vfxPerk != null)
+            ActiveParticle activeParticle = particle.GetComponent<ActiveParticle>();
+            if (activeParticle != null)
             {
-                vfxPerk.SetActive(true);
+                activeParticle.SetActive(true);
             }
             // The destroy coroutine runs on the scene manager, so it keeps going even if this
             // object is destroyed first.
@@ -337,10 +337,10 @@ public class WeaponValidEvent : MonoBehaviour
                 particle.position += parameter.Offset;
             else
                 particle.localPosition += parameter.Offset;
-            ActiveParticle vfxPerk = particle.GetComponent<ActiveParticle>();
-            if (vfxPerk != null)
+            ActiveParticle activeParticle = particle.GetComponent<ActiveParticle>();
+            if (activeParticle != null)
             {
-                vfxPerk.SetActive(true);
+                activeParticle.SetActive(true);
             }
             MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.StartCoroutine(OnDestroyParticle(particle, parameter.DestroyTime));
         }
@@ -394,19 +394,19 @@ public class WeaponValidEvent : MonoBehaviour
     {
         // A follow-up skill is launched only once, until Init re-arms it.
         parameter.ValidEventEnable = false;
-        MonoBehaviour amc = null;
+        MonoBehaviour attacker = null;
         GameObject target = null;
         GameObject Parent = null;
-        int skilltype = SkillStaticData.s_SkillMap[parameter.SkillID].ValidType;
+        int validType = SkillStaticData.s_SkillMap[parameter.SkillID].ValidType;
 
         if (m_Master.Attacker == AttackerType.Player)
         {
-            amc = m_Master.Player;
-            float multiple = SkillStaticData.s_SkillMap[parameter.SkillID].Distance;
-            float attackdis = m_Master.Player.fModelRadius + multiple * GameManagerControl.BasicAtkRange;
-            // Skill types 1 and 7 take no target and are parented to the attacker. All other types
+            attacker = m_Master.Player;
+            float distance = SkillStaticData.s_SkillMap[parameter.SkillID].Distance;
+            float attackdis = m_Master.Player.fModelRadius + distance * GameManagerControl.BasicAtkRange;
+            // Valid types 1 and 7 take no target and are parented to the attacker. All other types
             // go under the scene manager.
-            if (skilltype == 1 || skilltype == 7)
+            if (validType == 1 || validType == 7)
             {
                 target = null;
             }
@@ -414,7 +414,7 @@ public class WeaponValidEvent : MonoBehaviour
             {
                 if (SkillStaticData.s_SkillMap[parameter.SkillID].SkillTarget == 1)
                 {
-                    target = amc.gameObject;
+                    target = attacker.gameObject;
                 }
                 else if (SkillStaticData.s_SkillMap[parameter.SkillID].SkillTarget == 2)
                 {
@@ -426,8 +426,8 @@ public class WeaponValidEvent : MonoBehaviour
         }
         else
         {
-            amc = m_Master.Enemy;
-            if (skilltype == 1 || skilltype == 7)
+            attacker = m_Master.Enemy;
+            if (validType == 1 || validType == 7)
             {
                 target = null;
             }
@@ -438,15 +438,15 @@ public class WeaponValidEvent : MonoBehaviour
         }
 
         //以下設定
-        if (skilltype == 1 || skilltype == 7)  //歸屬於誰的Hierarchy視窗內
+        if (validType == 1 || validType == 7)  //歸屬於誰的Hierarchy視窗內
         {
-            Parent = amc.gameObject;
+            Parent = attacker.gameObject;
         }
         else
         {
             Parent = MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.gameObject;
         }
-        MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.StartCoroutine(IStartSkill(parameter, amc, target, Parent, this.transform));
+        MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.StartCoroutine(IStartSkill(parameter, attacker, target, Parent, this.transform));
     }
 
     IEnumerator IStartSkill(ValidEventParameter parameter, MonoBehaviour attacker, GameObject target, GameObject Parent, Transform startingPos)
