@@ -155,9 +155,9 @@ public class AnimEventFuctions : MonoBehaviour {
             Debug.LogError("沒有指定裂痕位置");
             return;
         }
-        Transform go = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.EarthCrack, null);
-        if (go != null) {
-            go.position = m_tfEarthCrackPos.position;
+        Transform crack = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.EarthCrack, null);
+        if (crack != null) {
+            crack.position = m_tfEarthCrackPos.position;
         }
     }
 
@@ -639,11 +639,11 @@ public class AnimEventFuctions : MonoBehaviour {
     /// itself 0.3s later.
     /// </summary>
     public void PerformanceSummonMonsters(){
-        Transform temp = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform);
-        if (temp != null) {
-            temp.transform.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
-            temp.transform.localScale = Vector3.one;
-            temp.transform.rotation = Quaternion.identity;
+        Transform summonFX = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform);
+        if (summonFX != null) {
+            summonFX.transform.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
+            summonFX.transform.localScale = Vector3.one;
+            summonFX.transform.rotation = Quaternion.identity;
         }
         Destroy(this.gameObject, 0.3f);
     }
@@ -697,9 +697,9 @@ public class AnimEventFuctions : MonoBehaviour {
         // method is the only place it is restored.
         m_MainCamera = Camera.main;
         m_MainCamera.gameObject.SetActive(false);
-        Transform temp = MyGameTools.FindAllChild(this.transform.parent.gameObject, "Camera");
-        if(temp != null) {
-            temp.gameObject.SetActive(true);
+        Transform talkCamera = MyGameTools.FindAllChild(this.transform.parent.gameObject, "Camera");
+        if(talkCamera != null) {
+            talkCamera.gameObject.SetActive(true);
         }
         MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.FadeOutBlackPage();
         yield return Yielders.GetWaitForSeconds(0.25f);
@@ -743,9 +743,9 @@ public class AnimEventFuctions : MonoBehaviour {
             m_bossheadtalkfx.Stop();
         if(m_MainCamera != null)
             m_MainCamera.gameObject.SetActive(true);
-        Transform temp = MyGameTools.FindAllChild(this.transform.parent.gameObject, "Camera");
-        if(temp != null)
-            temp.gameObject.SetActive(false);
+        Transform talkCamera = MyGameTools.FindAllChild(this.transform.parent.gameObject, "Camera");
+        if(talkCamera != null)
+            talkCamera.gameObject.SetActive(false);
     }
 
     //提供劇情Animator ScriptFunction使用

@@ -41,13 +41,13 @@ public class AttackEventControlCollider : MonoBehaviour {
 		// null.
 		float nearestDistance = 999;
 		GameObject result = null;
-		foreach (IMyGameObject artifact in m_listEnemy){
-			float temp = Vector3.Distance(transform.position, artifact.transform.position);
+		foreach (IMyGameObject enemy in m_listEnemy){
+			float distance = Vector3.Distance(transform.position, enemy.transform.position);
 			// Strict comparison keeps the first of two equally distant targets in list order.
-			if( nearestDistance > temp)
+			if( nearestDistance > distance)
 			{
-				nearestDistance = temp;
-				result = artifact.gameObject;
+				nearestDistance = distance;
+				result = enemy.gameObject;
 			}
 		}
 		return result;
@@ -59,12 +59,12 @@ public class AttackEventControlCollider : MonoBehaviour {
 
 		float nearestDistance = 999;
 		IMyGameObject result = null;
-		foreach (IMyGameObject artifact in m_listCharacter){
-			float temp = Vector3.Distance(transform.position, artifact.transform.position);
-			if( nearestDistance > temp)
+		foreach (IMyGameObject character in m_listCharacter){
+			float distance = Vector3.Distance(transform.position, character.transform.position);
+			if( nearestDistance > distance)
 			{
-				nearestDistance = temp;
-				result = artifact;
+				nearestDistance = distance;
+				result = character;
 			}
 		}
 		return result;
