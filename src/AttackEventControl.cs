@@ -96,7 +96,7 @@ public class AttackEventControl : MonoBehaviour
     public GameObject GetNearestCharacterObj(float angle)
     {
         IMyGameObject goAtRange = null;
-        List<IMyGameObject> list = GetObjectListAtRange(ListCharacter, angle, out goAtRange);
+        GetObjectListAtRange(ListCharacter, angle, out goAtRange);
         if (goAtRange == null)
             return null;
         return goAtRange.gameObject;
@@ -105,7 +105,7 @@ public class AttackEventControl : MonoBehaviour
     public IMyGameObject GetNearestCharacter(float angle)
     {
         IMyGameObject goAtRange = null;
-        List<IMyGameObject> list = GetObjectListAtRange(ListCharacter, angle, out goAtRange);
+        GetObjectListAtRange(ListCharacter, angle, out goAtRange);
         return goAtRange;
     }
 

@@ -52,8 +52,7 @@ public class WeaponMovingContinue : WeaponMove
 
 		if(PlayerSaveData.s_PlayerData.IsTestMode && m_attackerType == AttackerType.Enemy && m_enemy.GetMonsterType == MonsterType.Boss_主動)
 		{
-			float type = SkillStaticData.s_SkillMap[m_skillID].ValidType;
-			if(type == 5)
+			if(SkillStaticData.s_SkillMap[m_skillID].ValidType == 5)
 			{
 				// For ValidType 5 the hint is a narrow 10-degree strip one unit longer than the
 				// travel distance, raised to the model height.
