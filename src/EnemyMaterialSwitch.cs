@@ -13,11 +13,11 @@ public class EnemyMaterialSwitch : MonoBehaviour
 
         // Only chapters 120002 and 120003 swap material; any other chapter keeps the renderer's
         // own material. ObjectMaterial needs at least two entries for the second case.
-        if (PlayerSaveData.s_PlayerData.NowChapterID == 120002)
+        if (PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter2)
         {
             thisObjectMaterial.material = ObjectMaterial[0];
         }
-        else if (PlayerSaveData.s_PlayerData.NowChapterID == 120003)
+        else if (PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter3)
         {
             thisObjectMaterial.material = ObjectMaterial[1];
         }

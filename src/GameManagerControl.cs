@@ -114,7 +114,7 @@ public class GameManagerControl : MonoBehaviour {
         get {
             // True only past stage 120002 with no chapter save, so the starting hero is chosen
             // fresh instead of restored.
-            return (int)PlayerSaveData.s_PlayerData.NowChapterID > 120002 && !PlayerSaveData.s_PlayerData.IsNowChapterSaved;
+            return (int)PlayerSaveData.s_PlayerData.NowChapterID > (int)GameAllStageChapter.Chapter2 && !PlayerSaveData.s_PlayerData.IsNowChapterSaved;
         }
     }
     public int GameLifeLimit { get { return m_GameLifeLimit; } }
@@ -412,7 +412,7 @@ public class GameManagerControl : MonoBehaviour {
         m_MainUI.m_GameLifeDisplayUI.SetValue((int)m_fGameTime);
 
         m_BossEventType = StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].BossEventType.ToEnum(BossTrigger.None);
-        isDoubleLife = (int)PlayerSaveData.s_PlayerData.NowChapterID == 120004;
+        isDoubleLife = (int)PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter4;
 
         // These PlayerPrefs keys are the per-skill use counters read back by OnGameRecord and
         // GetGameLog. They are reset here for each stage run.
@@ -1066,28 +1066,28 @@ public class GameManagerControl : MonoBehaviour {
     IEnumerator IGameComplete() {
         string WeaponId = "Weapon_002";
         int ChapterID = (int)PlayerSaveData.s_PlayerData.NowChapterID;
-        if (ChapterID == 120001) {
+        if (ChapterID == (int)GameAllStageChapter.Chapter1) {
             WeaponId = "Weapon_002";
-        } else if (ChapterID == 120002) {
+        } else if (ChapterID == (int)GameAllStageChapter.Chapter2) {
             WeaponId = "Weapon_003";
-        } else if (ChapterID == 120003) {
+        } else if (ChapterID == (int)GameAllStageChapter.Chapter3) {
             WeaponId = "Weapon_004";
-        } else if (ChapterID == 120004) {
+        } else if (ChapterID == (int)GameAllStageChapter.Chapter4) {
             WeaponId = "Weapon_005";
-        } else if (ChapterID == 120005) {
+        } else if (ChapterID == (int)GameAllStageChapter.Chapter5) {
             WeaponId = "Weapon_006";
-        } else if (ChapterID == 120006) {
+        } else if (ChapterID == (int)GameAllStageChapter.Chapter6) {
             WeaponId = "Weapon_007";
         }
         m_MainUI.OnSetActive(false, false);
         m_MainUI.OnSetKeyItemTip(false);
         switch (ChapterID) {
-            case 120001:
+            case (int)GameAllStageChapter.Chapter1:
                 // The wait before the clear scene depends on the chapter: 7.5 s for 120001, 1 s
                 // for 120006 and 16 s otherwise.
                 yield return new WaitForSeconds(7.5f);
                 break;
-            case 120006:
+            case (int)GameAllStageChapter.Chapter6:
                 yield return new WaitForSeconds(1.0f);
                 break;
             default:
@@ -1099,7 +1099,7 @@ public class GameManagerControl : MonoBehaviour {
         m_SceneManager.FadeinBlackPage();
         yield return new WaitForSeconds(0.2f);
         string DemoName;
-        if (ChapterID == 120004) {
+        if (ChapterID == (int)GameAllStageChapter.Chapter4) {
             DemoName = "Char_004";
         } else {
             DemoName = m_CharacterManager.GetCharPrefabName(ChapterID, m_CharacterManager.GetNowCharacterTag);
@@ -1170,17 +1170,17 @@ public class GameManagerControl : MonoBehaviour {
     #region FB Share Confinement
     private string GetChapterShareDesc(int stageID) {
         int desc = 0;
-        if (stageID == 120001) {
+        if (stageID == (int)GameAllStageChapter.Chapter1) {
             desc = 77536;
-        } else if (stageID == 120002) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter2) {
             desc = 77537;
-        } else if (stageID == 120003) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter3) {
             desc = 77538;
-        } else if (stageID == 120004) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter4) {
             desc = 77539;
-        } else if (stageID == 120005) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter5) {
             desc = 77540;
-        } else if (stageID == 120006) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter6) {
             desc = 77541;
         } else {
             return string.Empty;
@@ -1189,17 +1189,17 @@ public class GameManagerControl : MonoBehaviour {
     }
     private string GetChapterName(int stageID) {
         int name = 0;
-        if (stageID == 120001) {
+        if (stageID == (int)GameAllStageChapter.Chapter1) {
             name = 77501;
-        } else if (stageID == 120002) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter2) {
             name = 77502;
-        } else if (stageID == 120003) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter3) {
             name = 77503;
-        } else if (stageID == 120004) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter4) {
             name = 77504;
-        } else if (stageID == 120005) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter5) {
             name = 77505;
-        } else if (stageID == 120006) {
+        } else if (stageID == (int)GameAllStageChapter.Chapter6) {
             name = 77506;
         } else {
             return string.Empty;
@@ -1384,8 +1384,8 @@ public class GameManagerControl : MonoBehaviour {
             Debug.Log(string.Format("完成Boss啟動: {0}->{1}", m_BossEventType.ToString(), id));
             // Stage 120004 saves through OnSavePointFixed, which stores 3 lives and fresh HP
             // instead of the current values.
-            if ((int)PlayerSaveData.s_PlayerData.NowChapterID == 120004) {
-                OnSavePointFixed(120004);
+            if ((int)PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter4) {
+                OnSavePointFixed((int)GameAllStageChapter.Chapter4);
             } else {
                 OnSavePoint();
             }
@@ -1423,7 +1423,7 @@ public class GameManagerControl : MonoBehaviour {
     }
 
     public void OnSavePointFixed(int stageID) {
-        if (stageID != 120004) {
+        if (stageID != (int)GameAllStageChapter.Chapter4) {
             return;
         }
         if (!isGameStart) {

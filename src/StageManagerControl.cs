@@ -112,7 +112,7 @@ public class StageManagerControl : MonoBehaviour
     /// </summary>
     public void OnGameStart()
     {
-        if ((int)PlayerSaveData.s_PlayerData.NowChapterID == 120006)
+        if ((int)PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter6)
         {
             MyPoolSoundManage.m_MyPoolSoundManage.OnPlayBMGSound(MyBGM.Music_011, false);
         }
@@ -462,10 +462,10 @@ public class StageManagerControl : MonoBehaviour
         // chapters do nothing further.
         switch ((int)PlayerSaveData.s_PlayerData.NowChapterID)
         {
-            case 120001:
+            case (int)GameAllStageChapter.Chapter1:
                 OnSetBossShown();
                 break;
-            case 120002:
+            case (int)GameAllStageChapter.Chapter2:
                 {
                     if (m_StageSetting.m_EventTrigger!=null)
                     {
@@ -476,13 +476,13 @@ public class StageManagerControl : MonoBehaviour
                     m_StageSetting.m_gEffect.SetActive(true);
                 }
                 break;
-            case 120003:
+            case (int)GameAllStageChapter.Chapter3:
                 {
                     m_StageSetting.m_gMonsters.SetActive(true);
                     OnSummonBoss();
                 }
                 break;
-            case 120004:
+            case (int)GameAllStageChapter.Chapter4:
                 {
                     OnSoundMainBGM();
 
@@ -513,13 +513,13 @@ public class StageManagerControl : MonoBehaviour
                     OnTriggerContinuePlay(null);
                 }
                 break;
-            case 120005:
+            case (int)GameAllStageChapter.Chapter5:
                 {
                     OnSummonBoss();
                     OnSetBossShown();
                 }
                 break;
-            case 120006:
+            case (int)GameAllStageChapter.Chapter6:
                 {
                     m_GameManager.m_MainUI.OnShowKeyItem(true);
                 }
@@ -684,7 +684,7 @@ public class StageManagerControl : MonoBehaviour
         EnemyControl boss = GetBoss();
         // In chapter 120004 the fake boss, while active in the hierarchy, takes the place of the
         // emitter's boss for the health bar and camera.
-        if ((int)PlayerSaveData.s_PlayerData.NowChapterID==120004 && m_StageSetting.m_gFakeBoss.activeInHierarchy)
+        if ((int)PlayerSaveData.s_PlayerData.NowChapterID==(int)GameAllStageChapter.Chapter4 && m_StageSetting.m_gFakeBoss.activeInHierarchy)
         {
             boss = m_StageSetting.m_gFakeBoss.GetComponentInChildren<EnemyControl>();
         }
@@ -699,7 +699,7 @@ public class StageManagerControl : MonoBehaviour
         {
             m_IsBossShown = true;
             m_GameManager.m_MainUI.m_BossHpInfo.Init(boss,true);
-            if ((int)PlayerSaveData.s_PlayerData.NowChapterID==120004)
+            if ((int)PlayerSaveData.s_PlayerData.NowChapterID==(int)GameAllStageChapter.Chapter4)
             {
                 m_GameManager.OnSaveRemainLife();
                 m_GameManager.m_MainUI.OnFreezeChangeRole(true, 75024);
@@ -720,7 +720,7 @@ public class StageManagerControl : MonoBehaviour
     {
         // Chapter 120005 has no stage gate, so it returns before touching a possibly unassigned
         // gate object.
-        if ((int)PlayerSaveData.s_PlayerData.NowChapterID==120005)
+        if ((int)PlayerSaveData.s_PlayerData.NowChapterID==(int)GameAllStageChapter.Chapter5)
         {//關136此沒有關卡氣牆
             return;
         }
@@ -816,7 +816,7 @@ public class StageManagerControl : MonoBehaviour
         m_GameManager.m_MainUI.m_SwitchAvatarImage.gameObject.SetActive(StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Chapter > 1);
         // For chapter 120004 with a save, the role-switch lock is applied again because reloading
         // does not keep it.
-        if (PlayerSaveData.s_PlayerData.GetChapterSaved(120004) && (int)PlayerSaveData.s_PlayerData.NowChapterID==120004)
+        if (PlayerSaveData.s_PlayerData.GetChapterSaved((int)GameAllStageChapter.Chapter4) && (int)PlayerSaveData.s_PlayerData.NowChapterID==(int)GameAllStageChapter.Chapter4)
         {
             OnTriggerShiyaLeave(null);
         }

@@ -277,14 +277,14 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 	/// then offers to return to the menu.
 	/// </summary>
 	public void OnBtnResetRecord() {
-		PlayerSaveData.s_PlayerData.ProgressChapterID = 120003;
-		PlayerSaveData.s_PlayerData.NowChapterID = 120003;
+		PlayerSaveData.s_PlayerData.ProgressChapterID = (int)GameAllStageChapter.Chapter3;
+		PlayerSaveData.s_PlayerData.NowChapterID = (int)GameAllStageChapter.Chapter3;
 
 		PlayerSaveData.s_PlayerData.OnClearAllChapterSaved ();
 		PlayerSaveData.s_PlayerData.IsCompleteStoryI = false;
 		PlayerSaveData.s_PlayerData.IsEndingI = false;
 
-		int getKeyItemID = StageStaticData.s_StageMap[120004].KeyItemID;
+		int getKeyItemID = StageStaticData.s_StageMap[(int)GameAllStageChapter.Chapter4].KeyItemID;
 		if (GameItemStaticDate.s_GameItemMap.ContainsKey(getKeyItemID)) {
 			MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem (getKeyItemID, 1, false);
 		}

@@ -60,7 +60,7 @@ public class WeaponMoveToPoint: WeaponMove
 		}
 
 		// Obstacle checks are off for chapter 120006 and for skills without collision.
-		if(PlayerSaveData.s_PlayerData.NowChapterID == 120006 || ( !SkillStaticData.s_SkillMap[m_skillID].IsCollision) )
+		if(PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter6 || ( !SkillStaticData.s_SkillMap[m_skillID].IsCollision) )
 		{
 			m_IsCheckObstacle = false;
 		}

@@ -41,7 +41,7 @@ public class WeaponMovingContinue : WeaponMove
 			isCollision = true;
 		}
 
-		if(PlayerSaveData.s_PlayerData.NowChapterID == 120006 || ( !SkillStaticData.s_SkillMap[m_skillID].IsCollision) )
+		if(PlayerSaveData.s_PlayerData.NowChapterID == (int)GameAllStageChapter.Chapter6 || ( !SkillStaticData.s_SkillMap[m_skillID].IsCollision) )
 		{
 			m_IsCheckObstacle = false;
 		}
