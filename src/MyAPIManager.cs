@@ -226,7 +226,7 @@ public class MyAPIManager : MonoBehaviour {
     {
         if (LoadingPrefab == null)
         {
-            LoadingPrefab = Instantiate(MyGameTools.GetAsset("CanvasNatLoadingUI","Prefab",false)) as GameObject;
+            LoadingPrefab = Instantiate(MyGameTools.GetAsset("CanvasNatLoadingUI","Prefab",false));
         }
         LoadingPrefab.SetActive(true);
     }
@@ -243,7 +243,7 @@ public class MyAPIManager : MonoBehaviour {
     {
         if (m_CanvasNatErrorUI == null)
         { 
-            m_CanvasNatErrorUI = Instantiate(MyGameTools.GetAsset("CanvasNatErrorUI", "Prefab", false)) as GameObject;
+            m_CanvasNatErrorUI = Instantiate(MyGameTools.GetAsset("CanvasNatErrorUI", "Prefab", false));
         }
         m_CanvasNatErrorUI.SetActive(true);
     }

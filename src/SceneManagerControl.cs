@@ -497,12 +497,12 @@ public class SceneManagerControl : MonoBehaviour
 
     void InstantiateStage(GameObject AssetGo)
     {
-        m_NowStageScene = Instantiate(AssetGo, Vector3.zero, Quaternion.identity) as GameObject;
+        m_NowStageScene = Instantiate(AssetGo, Vector3.zero, Quaternion.identity);
     }
 
     void InstantiateBoss(GameObject AssetGo)
     {
-        m_NowBossScene = Instantiate(AssetGo, Vector3.zero, Quaternion.identity) as GameObject;
+        m_NowBossScene = Instantiate(AssetGo, Vector3.zero, Quaternion.identity);
     }
 
     void InstantiateGameManager(GameObject AssetGo)
