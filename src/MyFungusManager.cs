@@ -463,10 +463,10 @@ public class MyFungusManager : MonoBehaviour
                     //由後方進入版面
 
                     NextTime = m_BubbleUI[i].SetContent(id);
-                    LeanTween.value(m_BubbleUI[i].gameObject, delegate (float arg1, object arg2)
+                    LeanTween.value(m_BubbleUI[i].gameObject, delegate (float alpha, object target)
                     {
-                        BubbleTalkUI bubbleUI = arg2 as BubbleTalkUI;
-                        bubbleUI.m_Grouo.alpha = arg1;
+                        BubbleTalkUI bubbleUI = target as BubbleTalkUI;
+                        bubbleUI.m_Grouo.alpha = alpha;
                     }, 0f, 1f, UpdateTime).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdateParam(m_BubbleUI[i]);
                     LeanTween.move(m_BubbleUI[i].gameObject, Vector3.zero, UpdateTime).setLoopOnce().setEase(LeanTweenType.linear).setOnComplete(delegate (object obj)
                     {
@@ -481,10 +481,10 @@ public class MyFungusManager : MonoBehaviour
                                                             
                     if (m_BubbleUI[i].m_Grouo.alpha != 0)
                     {
-                        LeanTween.value(m_BubbleUI[i].gameObject, delegate (float arg1, object arg2)
+                        LeanTween.value(m_BubbleUI[i].gameObject, delegate (float alpha, object target)
                         {
-                            BubbleTalkUI bubbleUI = arg2 as BubbleTalkUI;
-                            bubbleUI.m_Grouo.alpha = arg1;
+                            BubbleTalkUI bubbleUI = target as BubbleTalkUI;
+                            bubbleUI.m_Grouo.alpha = alpha;
                         }, 1f, 0f, UpdateTime).setLoopOnce().setEase(LeanTweenType.linear).setOnUpdateParam(m_BubbleUI[i]);
 
                         LeanTween.move(m_BubbleUI[i].gameObject, new Vector3(0f, -Dis, 0f), UpdateTime).setLoopOnce().setEase(LeanTweenType.linear).setOnComplete(delegate (object obj)

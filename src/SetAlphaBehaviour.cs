@@ -61,16 +61,16 @@ public class SetAlphaBehaviour : StateMachineBehaviour
                     // the update argument.
                     LeanTween.value(animator.gameObject, 0, 1, Parameter[m_Count].Time)
                              .setLoopOnce()
-                             .setOnUpdate((arg1, arg2) =>
+                             .setOnUpdate((alpha, target) =>
                              {
-                                 Renderer rend = arg2 as Renderer;
+                                 Renderer rend = target as Renderer;
 
                                  // Reads the renderer's current block first so other per-renderer
                                  // properties are kept. The shader must use _Color, and RGB is
                                  // forced to white.
                                  MaterialPropertyBlock mb = new MaterialPropertyBlock();
                                  rend.GetPropertyBlock(mb);
-                                 mb.SetColor("_Color", new Color(1, 1, 1, arg1));
+                                 mb.SetColor("_Color", new Color(1, 1, 1, alpha));
                                  rend.SetPropertyBlock(mb);
                              }, m_RendererList[i]);
                 }
@@ -78,13 +78,13 @@ public class SetAlphaBehaviour : StateMachineBehaviour
                 {
                     LeanTween.value(animator.gameObject, 1, 0, Parameter[m_Count].Time)
                              .setLoopOnce()
-                             .setOnUpdate((arg1, arg2) =>
+                             .setOnUpdate((alpha, target) =>
                              {
-                                 Renderer rend = arg2 as Renderer;
+                                 Renderer rend = target as Renderer;
 
                                  MaterialPropertyBlock mb = new MaterialPropertyBlock();
                                  rend.GetPropertyBlock(mb);
-                                 mb.SetColor("_Color", new Color(1, 1, 1, arg1));
+                                 mb.SetColor("_Color", new Color(1, 1, 1, alpha));
                                  rend.SetPropertyBlock(mb);
                              }, m_RendererList[i]);
                 }
