@@ -301,7 +301,7 @@ public class ActiveParticle : MonoBehaviour
         newLight.transform.localScale = lt.transform.localScale;
 
         // With isIgnoreEmit the fade out is shortened to a tenth, e.g. time 1.0 gives 0.1 seconds.
-        float settime = isIgnoreEmit ? time * 0.1f : time;
+        float fadeOutTime = isIgnoreEmit ? time * 0.1f : time;
 
         if (isOn)
         {
@@ -320,7 +320,7 @@ public class ActiveParticle : MonoBehaviour
         }
         else
         {
-            LeanTween.value(gameObject, 1.0f, 0.0f, settime)
+            LeanTween.value(gameObject, 1.0f, 0.0f, fadeOutTime)
                 .setLoopOnce().setEase(LeanTweenType.linear)
                 .setOnUpdate((float f) =>
                 {
@@ -339,7 +339,7 @@ public class ActiveParticle : MonoBehaviour
         // Lights driven by their own FadeInOutLight component are left alone.
         if (lt.GetComponent<FadeInOutLight>() != null) return;
 
-        float settime = isIgnoreEmit ? time * 0.1f : time;
+        float fadeOutTime = isIgnoreEmit ? time * 0.1f : time;
 
         if (isOn)
         {
@@ -353,7 +353,7 @@ public class ActiveParticle : MonoBehaviour
         }
         else
         {
-            LeanTween.value(gameObject, 1.0f, 0.0f, settime)
+            LeanTween.value(gameObject, 1.0f, 0.0f, fadeOutTime)
                 .setLoopOnce().setEase(LeanTweenType.linear)
                 .setOnUpdate((float f) =>
                 {
@@ -366,7 +366,7 @@ public class ActiveParticle : MonoBehaviour
     private Dictionary<SpriteRenderer, Color> m_SpriteColors = new Dictionary<SpriteRenderer, Color>();
     private void OnFadeInOutSprite(SpriteRenderer sr, bool isOn)
     {
-        float settime = isIgnoreEmit ? time * 0.1f : time;
+        float fadeOutTime = isIgnoreEmit ? time * 0.1f : time;
 
         if (isOn)
         {
@@ -382,7 +382,7 @@ public class ActiveParticle : MonoBehaviour
         }
         else
         {
-            LeanTween.value(gameObject, 1.0f, 0.0f, settime)
+            LeanTween.value(gameObject, 1.0f, 0.0f, fadeOutTime)
                 .setLoopOnce().setEase(LeanTweenType.linear)
                 .setOnUpdate((float f) =>
                 {

@@ -32,13 +32,13 @@ public class Flash : MonoBehaviour {
 
     public void SetMat()
     {
-        Renderer[] r = GetComponentsInChildren<Renderer>();
+        Renderer[] renderers = GetComponentsInChildren<Renderer>();
 
-        for (int i =0; i<r.Length;i++ )
+        for (int i =0; i<renderers.Length;i++ )
         {
-            if(r[i] is MeshRenderer || r[i] is SkinnedMeshRenderer)
+            if(renderers[i] is MeshRenderer || renderers[i] is SkinnedMeshRenderer)
             { 
-                m_RendList.Add(r[i]);
+                m_RendList.Add(renderers[i]);
             }
         }
 

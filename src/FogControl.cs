@@ -35,8 +35,8 @@ public class FogControl : MonoBehaviour
             {
                 if (MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player != null)
                 {
-                    float disdif = Vector3.Distance(MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position, this.transform.position);
-                    if (disdif <= Dis)
+                    float distance = Vector3.Distance(MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position, this.transform.position);
+                    if (distance <= Dis)
                     {
                         // When fog is first switched on, density starts at 0 so that it fades in
                         // over the next checks.
@@ -51,7 +51,7 @@ public class FogControl : MonoBehaviour
                         {
                             // Density scales linearly with closeness. Example: Density 0.1, Dis
                             // 20, distance 5 gives 0.075.
-                            RenderSettings.fogDensity = Density * ((Dis - disdif) / Dis);
+                            RenderSettings.fogDensity = Density * ((Dis - distance) / Dis);
                         }
                     }
                     else

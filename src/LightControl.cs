@@ -146,12 +146,12 @@ public class LightControl : MonoBehaviour {
 
 	void UpdateLightIntensity(){
 		if(MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player != null){
-			Vector3 pp = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
-			Vector3 mp = this.transform.position;
+			Vector3 playerPos = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
+			Vector3 selfPos = this.transform.position;
 			// Zeroing y and z leaves only the x offset, so the distance is measured along the x
 			// axis alone.
-			pp.z = pp.y = mp.z = mp.y = 0;
-			float newDist = Vector3.Distance(pp, mp);
+			playerPos.z = playerPos.y = selfPos.z = selfPos.y = 0;
+			float newDist = Vector3.Distance(playerPos, selfPos);
 			if(newDist <= Parameter.Dis){
 				if(m_isDarken){
 					if(Parameter.MainLight != null){
@@ -193,10 +193,10 @@ public class LightControl : MonoBehaviour {
 		if(Parameter.MainLight == null)
 			return;
 		if(MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player != null){
-			Vector3 pp = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
-			Vector3 mp = this.transform.position;
-			pp.z = pp.y = mp.z = mp.y = 0;
-			float newDist = Vector3.Distance(pp, mp);
+			Vector3 playerPos = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
+			Vector3 selfPos = this.transform.position;
+			playerPos.z = playerPos.y = selfPos.z = selfPos.y = 0;
+			float newDist = Vector3.Distance(playerPos, selfPos);
 			if(newDist <= Parameter.Dis){
 				if(m_isShadowFade)
 					Parameter.MainLight.shadowStrength = m_originalShadowStrength - (m_originalShadowStrength - Parameter.ShadowStrength) * ((Parameter.Dis - newDist) / Parameter.Dis);
@@ -215,12 +215,12 @@ public class LightControl : MonoBehaviour {
 	void UpdateColorAndIntensity(){
 		if(Parameter.MainLight == null || MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player == null)
 			return;
-		Vector3 pp = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
-		Vector3 mp = this.transform.position;
+		Vector3 playerPos = MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_CharacterManager.player.transform.position;
+		Vector3 selfPos = this.transform.position;
 		// Unlike the other two checks, this one keeps z, so the distance is taken in the
 		// horizontal x-z plane.
-		pp.y = mp.y = 0;
-		float newDist = Vector3.Distance(pp, mp);
+		playerPos.y = selfPos.y = 0;
+		float newDist = Vector3.Distance(playerPos, selfPos);
 		if(newDist <= Parameter.Dis){
 			// rate is 0 at the edge of Dis and 1 at the centre; e.g. Dis 10, distance 2 gives 0.8.
 			float rate = (Parameter.Dis - newDist) / Parameter.Dis;
@@ -228,9 +228,9 @@ public class LightControl : MonoBehaviour {
 			float fIntensity = (m_TargetIntensity - m_LastIntensity) * rate;
 			Parameter.MainLight.intensity = m_LastIntensity + fIntensity;
 
-			Vector3 c = (m_TargetCol_RGB - m_LastColor_RGB) * rate;
-			float a = (m_TargetCol_A - m_LastColor_A) * rate;
-			Parameter.MainLight.color = new Color(m_LastColor_RGB.x + c.x, m_LastColor_RGB.y + c.y, m_LastColor_RGB.z + c.z, m_LastColor_A + a);
+			Vector3 rgbOffset = (m_TargetCol_RGB - m_LastColor_RGB) * rate;
+			float alphaOffset = (m_TargetCol_A - m_LastColor_A) * rate;
+			Parameter.MainLight.color = new Color(m_LastColor_RGB.x + rgbOffset.x, m_LastColor_RGB.y + rgbOffset.y, m_LastColor_RGB.z + rgbOffset.z, m_LastColor_A + alphaOffset);
 
 			// Outside Dis nothing is written, so the light keeps whatever value it last reached.
 			Parameter.MainLight.transform.rotation = Quaternion.Slerp(m_LastRot, m_TargetRot, rate);
