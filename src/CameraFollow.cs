@@ -104,23 +104,23 @@ public class CameraFollow : MonoBehaviour
 
             var centerOffset = angle1 / angle2;
 
-			bool isInfinity = false;
+			bool useLastOffset = false;
             // Falls back to the last good ratio on division by zero, a ratio above 1, or near-zero
             // angles, where the ratio jumps around.
             if (angle1 == angle2 || angle1 == 0 || angle2 == 0 || centerOffset == float.PositiveInfinity )
             {
-				isInfinity = true;
+				useLastOffset = true;
             }
             else if (centerOffset > 1f)
             {
-				isInfinity = true;
+				useLastOffset = true;
             }
 			else if (angle1 < 2.5f || angle2 < 2.5f)
 			{
-				isInfinity = true;
+				useLastOffset = true;
 			}
 
-			if (isInfinity)
+			if (useLastOffset)
 			{
 				centerOffset = lastCenterOffset;
 			}

@@ -90,22 +90,22 @@ public class DebugDrawLine : MonoBehaviour
             angle2 = Vector3.Angle(playerToTarget, Vector3.forward);
 
             mark = angle1 / angle2;
-            bool isInfinity = false;
+            bool useLastMark = false;
 
             if (angle1 == angle2 || angle1 == 0 || angle2 == 0 || mark == float.PositiveInfinity)
             {
-                isInfinity = true;
+                useLastMark = true;
             }
             else if (mark > 1f)
             {
-                isInfinity = true;
+                useLastMark = true;
             }
             else if (angle1 < 1f || angle2 < 1f)
             {
-                isInfinity = true;
+                useLastMark = true;
             }
 
-            if (isInfinity)
+            if (useLastMark)
             {
                 mark = lastMark;
             }
