@@ -198,10 +198,10 @@ public class MyPoolSoundManage : MonoBehaviour
         // '(' makes IndexOf return -1 and Substring throw.
         if (m_BGM != null && IsSetLastBGM == true)
         {
-            string strbmg = m_BGM.name;
-            strbmg = strbmg.Substring(0, strbmg.IndexOf('('));
+            string bgmName = m_BGM.name;
+            bgmName = bgmName.Substring(0, bgmName.IndexOf('('));
 
-            m_LastBGM = strbmg.ToEnum<MyBGM>(MyBGM.None);
+            m_LastBGM = bgmName.ToEnum<MyBGM>(MyBGM.None);
         }
         else
         {

@@ -284,58 +284,58 @@ public class MyPoolGameObjectManage : MonoBehaviour{
 		//使用池子
 		if (m_GameObjectMap.Contains (go.Prefabname)) 
 		{
-			Transform reobj;
+			Transform spawned;
 			if (parent == null) 
 			{
-				reobj = m_PoolGameObject.OnSpawn (go.Prefabname);
+				spawned = m_PoolGameObject.OnSpawn (go.Prefabname);
 			}
 			else 
 			{
-				reobj = m_PoolGameObject.OnSpawn (go.Prefabname, parent);
+				spawned = m_PoolGameObject.OnSpawn (go.Prefabname, parent);
 			}
-			if (reobj == null)
+			if (spawned == null)
 			{
 				return null;
 			}
 			// Remembered so OnCloseAll can pull copies back from foreign parents; this list is
 			// only pruned there.
-			m_GameObjectList.Add (reobj.gameObject);
+			m_GameObjectList.Add (spawned.gameObject);
 			// A Timer of 0 leaves the copy out until someone despawns it.
 			if (go.Timer != 0) 
 			{
-				OnCloseGamObject (reobj, go.Timer);
+				OnCloseGamObject (spawned, go.Timer);
 			}
-			return reobj;
+			return spawned;
 		} 
 		else 
 		{
 			// Not preloaded yet, so the asset is loaded now and registered with no spare copies
 			// kept.
-			Transform prefabobj = GetPrefabTransfrom(go);
+			Transform prefab = GetPrefabTransfrom(go);
 			// If a preload for this name is still pending, it will add the name and pool again
 			// when it finishes.
 			m_GameObjectMap.Add (go.Prefabname);
-			m_PoolGameObject.OnCreatePrefabPool (prefabobj,0);
+			m_PoolGameObject.OnCreatePrefabPool (prefab,0);
 			//使用池子
-			Transform reobj;
+			Transform spawned;
 			if (parent == null)
 			{
-				reobj = m_PoolGameObject.OnSpawn (go.Prefabname);
+				spawned = m_PoolGameObject.OnSpawn (go.Prefabname);
 			} 
 			else 
 			{
-				reobj = m_PoolGameObject.OnSpawn (go.Prefabname, parent);
+				spawned = m_PoolGameObject.OnSpawn (go.Prefabname, parent);
 			}
-			if (reobj == null)
+			if (spawned == null)
 			{
 				return null;
 			}
-			m_GameObjectList.Add (reobj.gameObject);
+			m_GameObjectList.Add (spawned.gameObject);
 			if (go.Timer != 0) 
 			{
-				OnCloseGamObject (reobj, go.Timer);
+				OnCloseGamObject (spawned, go.Timer);
 			}
-			return reobj;
+			return spawned;
 		}
 	}
 
