@@ -80,14 +80,14 @@ public class AttackEventControl : MonoBehaviour
     /// </summary>
     public GameObject GetNearestEnemy(float angle)
     {
-        IMyGameObject goAtRange = null;
+        IMyGameObject nearest = null;
         // ListEnemy is already limited by radius; this call narrows it to the sector and picks the
         // nearest target.
-        List<IMyGameObject> list = GetObjectListAtRange(ListEnemy, angle, out goAtRange);
+        List<IMyGameObject> list = GetObjectListAtRange(ListEnemy, angle, out nearest);
 
         if (list.Count == 0)
             return null;
-        return goAtRange.gameObject;
+        return nearest.gameObject;
     }
 
     /// <summary>
@@ -95,18 +95,18 @@ public class AttackEventControl : MonoBehaviour
     /// </summary>
     public GameObject GetNearestCharacterObj(float angle)
     {
-        IMyGameObject goAtRange = null;
-        GetObjectListAtRange(ListCharacter, angle, out goAtRange);
-        if (goAtRange == null)
+        IMyGameObject nearest = null;
+        GetObjectListAtRange(ListCharacter, angle, out nearest);
+        if (nearest == null)
             return null;
-        return goAtRange.gameObject;
+        return nearest.gameObject;
     }
 
     public IMyGameObject GetNearestCharacter(float angle)
     {
-        IMyGameObject goAtRange = null;
-        GetObjectListAtRange(ListCharacter, angle, out goAtRange);
-        return goAtRange;
+        IMyGameObject nearest = null;
+        GetObjectListAtRange(ListCharacter, angle, out nearest);
+        return nearest;
     }
 
     public void OnNmlAttack(CharacterControl attacker)
@@ -257,15 +257,15 @@ public class AttackEventControl : MonoBehaviour
         // An inactive target is never in range.
         if (!other.gameObject.activeInHierarchy)
             return false;
-        float fThisSize_Radius = 1;
-        float fThisSize_High = 1;
+        float fTargetRadius = 1;
+        float fTargetHalfHigh = 1;
 
-        fThisSize_Radius = other.fModelRadius;
-        fThisSize_High = other.fModelHigh / 2.0f;
+        fTargetRadius = other.fModelRadius;
+        fTargetHalfHigh = other.fModelHigh / 2.0f;
         // The distance is measured to a point half the model's height above the target's pivot,
         // minus the model's radius. For example, a centre 3 units away with fModelRadius 0.5 gives
         // 2.5, which is compared with fDistance.
-        return Vector3.Distance(this.transform.position, other.transform.position + new Vector3(0, fThisSize_High, 0)) - fThisSize_Radius <= fDistance;
+        return Vector3.Distance(this.transform.position, other.transform.position + new Vector3(0, fTargetHalfHigh, 0)) - fTargetRadius <= fDistance;
     }
 
     public int GetEnemyCountAtRange()

@@ -231,39 +231,39 @@ public class WeaponValidEvent : MonoBehaviour
         // non-pooled branches below.
         if (parameter.UsePool && !parameter.IsBuffParticle)
         {
-            Transform particlePool = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObjectForName(parameter.ParticleName, parent);
-            if (particlePool == null)
+            Transform pooledParticle = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObjectForName(parameter.ParticleName, parent);
+            if (pooledParticle == null)
             {
                 return;
             }
-            particlePool.localScale = Vector3.one;
+            pooledParticle.localScale = Vector3.one;
             if (pos != Vector3.zero)
             {
-                particlePool.position = pos;
+                pooledParticle.position = pos;
             }
             else
             {
-                particlePool.localPosition = Vector3.zero;
+                pooledParticle.localPosition = Vector3.zero;
             }
             if (isLook)
             {
-                particlePool.LookAt(lookTarget);
+                pooledParticle.LookAt(lookTarget);
                 // Keeps only the yaw and roll, so the effect stays upright while it faces the
                 // target.
-                particlePool.rotation = Quaternion.Euler(0, particlePool.eulerAngles.y, particlePool.eulerAngles.z);
+                pooledParticle.rotation = Quaternion.Euler(0, pooledParticle.eulerAngles.y, pooledParticle.eulerAngles.z);
             }
             else
             {
-                particlePool.localRotation = Quaternion.identity;
+                pooledParticle.localRotation = Quaternion.identity;
             }
 
             // Offset is applied after the rotation: in world space when a position was given,
             // otherwise in local space.
             if (pos != Vector3.zero)
-                particlePool.position += parameter.Offset;
+                pooledParticle.position += parameter.Offset;
             else
-                particlePool.localPosition += parameter.Offset;
-            ActiveParticle activeParticle = particlePool.GetComponent<ActiveParticle>();
+                pooledParticle.localPosition += parameter.Offset;
+            ActiveParticle activeParticle = pooledParticle.GetComponent<ActiveParticle>();
             if (activeParticle != null)
             {
                 activeParticle.SetActive(true);
