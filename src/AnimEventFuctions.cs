@@ -714,8 +714,7 @@ public class AnimEventFuctions : MonoBehaviour {
         if(m_bossheadtalkfx != null)
             m_bossheadtalkfx.Stop();
         yield return Yielders.GetWaitForSeconds(0.5f);
-        Animator anim = this.GetComponent<Animator>();
-        anim.SetTrigger("Close");
+        this.GetComponent<Animator>().SetTrigger("Close");
         yield return Yielders.GetWaitForSeconds(3f);
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(isShow: true, isHideExp: true);
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnResumeGame();

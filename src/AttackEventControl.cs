@@ -257,11 +257,8 @@ public class AttackEventControl : MonoBehaviour
         // An inactive target is never in range.
         if (!other.gameObject.activeInHierarchy)
             return false;
-        float fTargetRadius = 1;
-        float fTargetHalfHigh = 1;
-
-        fTargetRadius = other.fModelRadius;
-        fTargetHalfHigh = other.fModelHigh / 2.0f;
+        float fTargetRadius = other.fModelRadius;
+        float fTargetHalfHigh = other.fModelHigh / 2.0f;
         // The distance is measured to a point half the model's height above the target's pivot,
         // minus the model's radius. For example, a centre 3 units away with fModelRadius 0.5 gives
         // 2.5, which is compared with fDistance.

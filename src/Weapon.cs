@@ -271,8 +271,7 @@ public class Weapon : MonoBehaviour
                 // hit.
                 if (tryAttackObj != null && tryAttackObj.activeInHierarchy)
                 {
-                    EnemyControl ec = tryAttackObj.GetComponent<EnemyControl>();
-                    ec.OnHitBySkill(this, skillPower);
+                    tryAttackObj.GetComponent<EnemyControl>().OnHitBySkill(this, skillPower);
 
                     return true;
                 }
@@ -312,9 +311,7 @@ public class Weapon : MonoBehaviour
                 GameObject tryAttackObj = AECollider.GetNearestEnemy();
                 if (tryAttackObj != null && tryAttackObj.activeInHierarchy)
                 {
-                    EnemyControl ec = tryAttackObj.GetComponent<EnemyControl>();
-
-                    ec.OnHitBySkill(this, skillPower);
+                    tryAttackObj.GetComponent<EnemyControl>().OnHitBySkill(this, skillPower);
 
                     return true;
                 }

@@ -179,7 +179,6 @@ public class WeaponValidEvent : MonoBehaviour
             hitPos.y = 0;
 
             hitPos = this.transform.position + hitPos * (Vector3.Distance(weaponFlat, targetFlat) - (def.fModelRadius + 0.1f));
-            float high = 0;
             // For validType 3, 4 and 5 the effect stays at the weapon's height. Every other type
             // raises it to half the target's model height.
             if (m_Master.validType == 3 || m_Master.validType == 4 || m_Master.validType == 5)
@@ -188,8 +187,7 @@ public class WeaponValidEvent : MonoBehaviour
             }
             else
             {
-                high = def.fModelHigh / 2;
-                hitPos.y += high;
+                hitPos.y += def.fModelHigh / 2;
             }
             OnCreateParticle(parameter, def.transform, hitPos, true, this.transform);
         }
