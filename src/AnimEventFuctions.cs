@@ -641,9 +641,9 @@ public class AnimEventFuctions : MonoBehaviour {
     public void PerformanceSummonMonsters(){
         Transform summonFX = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform);
         if (summonFX != null) {
-            summonFX.transform.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
-            summonFX.transform.localScale = Vector3.one;
-            summonFX.transform.rotation = Quaternion.identity;
+            summonFX.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
+            summonFX.localScale = Vector3.one;
+            summonFX.rotation = Quaternion.identity;
         }
         Destroy(this.gameObject, 0.3f);
     }

@@ -91,7 +91,7 @@ public class WeaponMoveToPoint: WeaponMove
 			else if(IsSKillCreate)
 			{
 				transform.position = m_StartingPos.position;
-				transform.rotation = m_StartingPos.transform.rotation;
+				transform.rotation = m_StartingPos.rotation;
 				m_targetPos = transform.position + transform.forward * fDistance;
 			}
 			else
@@ -107,7 +107,7 @@ public class WeaponMoveToPoint: WeaponMove
 				Transform attackPoint = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
 				
 				transform.position = attackPoint.position ;
-				transform.rotation = attackPoint.transform.rotation;
+				transform.rotation = attackPoint.rotation;
 				m_targetPos = transform.position + attackPoint.forward * fDistance;
 				
 			}
@@ -122,7 +122,7 @@ public class WeaponMoveToPoint: WeaponMove
 				else if(IsSKillCreate)
 				{
 					transform.position = m_StartingPos.position;
-					transform.rotation = m_StartingPos.transform.rotation;
+					transform.rotation = m_StartingPos.rotation;
 					m_targetPos = transform.position + transform.forward * fDistance;
 				}
 				else

@@ -74,7 +74,7 @@ public class WeaponMovingContinue : WeaponMove
 		if(IsSKillCreate)
 		{
 			transform.position = m_StartingPos.position;
-			transform.rotation = m_StartingPos.transform.rotation;
+			transform.rotation = m_StartingPos.rotation;
 			m_targetPos = transform.position + transform.forward * fDistance;
 		}
 		else if(m_attackerType == AttackerType.Player)
@@ -90,7 +90,7 @@ public class WeaponMovingContinue : WeaponMove
 				Transform attackPoint = m_enemy.m_MecAnimator.GetFXPos(Weapon.GetAttackPos( m_skillID , this));
 				
 				transform.position = attackPoint.position ;
-				transform.rotation = attackPoint.transform.rotation;
+				transform.rotation = attackPoint.rotation;
 				m_targetPos = transform.position + attackPoint.forward * fDistance;
 				
 			}

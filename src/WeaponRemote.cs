@@ -34,7 +34,7 @@ public class WeaponRemote : Weapon
 			if(IsSKillCreate)
 			{
 				transform.position = m_StartingPos.position + m_StartingPos.forward * fDistance;
-				transform.rotation = m_StartingPos.transform.rotation;
+				transform.rotation = m_StartingPos.rotation;
 			}
 			else if(m_attackerType == AttackerType.Player)
 			{
@@ -73,7 +73,7 @@ public class WeaponRemote : Weapon
 			// With no target the strike lands at a random spot within a square of half-width
 			// fDistance around the source.
 			transform.position = m_StartingPos.position + new Vector3(Random.Range(-fDistance,fDistance),0,Random.Range(-fDistance,fDistance));
-			transform.rotation = m_StartingPos.transform.rotation;
+			transform.rotation = m_StartingPos.rotation;
 		}
 		else if(m_attackerType == AttackerType.Player)
 		{
