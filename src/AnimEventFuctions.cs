@@ -641,9 +641,9 @@ public class AnimEventFuctions : MonoBehaviour {
     public void PerformanceSummonMonsters(){
         Transform summonFX = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform);
         if (summonFX != null) {
-            summonFX.transform.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
-            summonFX.transform.localScale = Vector3.one;
-            summonFX.transform.rotation = Quaternion.identity;
+            summonFX.position = this.transform.position + new Vector3(1.5f, 0f, -0.7f);
+            summonFX.localScale = Vector3.one;
+            summonFX.rotation = Quaternion.identity;
         }
         Destroy(this.gameObject, 0.3f);
     }
@@ -714,8 +714,7 @@ public class AnimEventFuctions : MonoBehaviour {
         if(m_bossheadtalkfx != null)
             m_bossheadtalkfx.Stop();
         yield return Yielders.GetWaitForSeconds(0.5f);
-        Animator anim = this.GetComponent<Animator>();
-        anim.SetTrigger("Close");
+        this.GetComponent<Animator>().SetTrigger("Close");
         yield return Yielders.GetWaitForSeconds(3f);
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnSetActive(isShow: true, isHideExp: true);
         MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.OnResumeGame();
