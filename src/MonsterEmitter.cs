@@ -117,18 +117,18 @@ public class MonsterEmitter : MonoBehaviour {
     /// </summary>
     /// <returns>The enemy.</returns>
     /// <param name="setting">Setting.</param>
-    /// <param name="pathName">Path name.</param>
-    private EnemyControl NewEnemy(MonsterSetting setting, string pathName) {
-        GameObject go = MyGameTools.GetAsset(pathName, AbilityStaticData.s_AbilityMap[setting.MonsterID].ModPath, true);
-        EnemyControl c = MyGameTools.AddChild(go, transform, true).GetComponent<EnemyControl>();
-        c.m_SceneManager = m_SceneManager;
-        c.m_Emitter = this;
-        c.OnInitEnemy(setting.MonsterID, setting);
+    /// <param name="modelName">Model name.</param>
+    private EnemyControl NewEnemy(MonsterSetting setting, string modelName) {
+        GameObject go = MyGameTools.GetAsset(modelName, AbilityStaticData.s_AbilityMap[setting.MonsterID].ModPath, true);
+        EnemyControl enemy = MyGameTools.AddChild(go, transform, true).GetComponent<EnemyControl>();
+        enemy.m_SceneManager = m_SceneManager;
+        enemy.m_Emitter = this;
+        enemy.OnInitEnemy(setting.MonsterID, setting);
         // The "Death" tag marks pool entries free to summon; the summon and clear checks depend on
         // it.
-        c.tag = "Death";
-        c.gameObject.SetActive(false);
-        return c;
+        enemy.tag = "Death";
+        enemy.gameObject.SetActive(false);
+        return enemy;
     }
     /// <summary>
     /// Emittss the done.
