@@ -201,8 +201,7 @@ public class MonsterEmitter : MonoBehaviour {
         {
             IsSummonAnim = true;
             SummonAnim.SetTrigger("Open");
-            float time = SummonAnim.GetComponent<EmitterSummonAnim>().SummonAnimDelay;
-            yield return Yielders.GetWaitForSeconds(time);
+            yield return Yielders.GetWaitForSeconds(SummonAnim.GetComponent<EmitterSummonAnim>().SummonAnimDelay);
         }
 
         if (id == 90024) 
@@ -217,15 +216,15 @@ public class MonsterEmitter : MonoBehaviour {
                 if (fxname == "FX_000")
                 {
                     pos.y = pos.y + 0.2f;
-                    fx.transform.position = pos;
-                    fx.transform.localScale = Vector3.one;
-                    fx.transform.rotation = Quaternion.Euler(90, 0, 0);
+                    fx.position = pos;
+                    fx.localScale = Vector3.one;
+                    fx.rotation = Quaternion.Euler(90, 0, 0);
                 }
                 else
                 {
-                    fx.transform.position = pos;
-                    fx.transform.localScale = Vector3.one;
-                    fx.transform.rotation = Quaternion.identity;
+                    fx.position = pos;
+                    fx.localScale = Vector3.one;
+                    fx.rotation = Quaternion.identity;
                 }                
             }
             // The 0.3 second wait lets the emergence effect show before the enemy appears.
