@@ -248,7 +248,7 @@ public class AISystem : MonoBehaviour
             {
                 if (moveTarget != null)
                 {
-                    if (moveTarget.transform.position == m_vOriginPos)
+                    if (moveTarget.position == m_vOriginPos)
                     {
                         return;
                     }
@@ -273,7 +273,7 @@ public class AISystem : MonoBehaviour
                 // The spawned MovePosition marker is placed under the scene manager, not under
                 // this enemy. RemoveMoveTarget destroys it only if its tag is "Position".
                 moveTarget = MyGameTools.AddChild(MyGameTools.GetAsset("MovePosition"), MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform, m_vOriginPos).transform;
-                SetTarget(moveTarget.transform);
+                SetTarget(moveTarget);
             }
 
         }
@@ -329,7 +329,7 @@ public class AISystem : MonoBehaviour
         {
             // While returning to its origin, the enemy ignores anyone in its warning range until
             // it arrives.
-            if (moveTarget.transform.position == m_vOriginPos)
+            if (moveTarget.position == m_vOriginPos)
             {
                 return;
             }
@@ -1780,9 +1780,9 @@ public class AISystem : MonoBehaviour
         Transform tf = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, null);
         if (tf != null)
         {
-            tf.transform.position = this.transform.position;
-            tf.transform.localScale = Vector3.one;
-            tf.transform.rotation = Quaternion.identity;
+            tf.position = this.transform.position;
+            tf.localScale = Vector3.one;
+            tf.rotation = Quaternion.identity;
         }
         // The dodge hides the enemy and then reappears after 0.3 seconds at the sprint point. The
         // coroutine runs on the scene manager because coroutines started on an inactive object
@@ -1795,7 +1795,7 @@ public class AISystem : MonoBehaviour
             this.gameObject.SetActive(true);
             // Here moveTarget is read 0.3 seconds later, after any arrival check may have cleared
             // or destroyed it.
-            this.transform.position = moveTarget.transform.position;
+            this.transform.position = moveTarget.position;
         }));
         if (m_WarnObject != null)
         {
