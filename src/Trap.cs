@@ -103,18 +103,17 @@ public class Trap : EnemyControl
 		}
 
 		// Negative idle times are clamped to 0.
-		var tempIdle = (AbilityStaticData.s_AbilityMap[abilityID].IdleTime >= 0) ? AbilityStaticData.s_AbilityMap[abilityID].IdleTime : 0;
+		var idleTime = (AbilityStaticData.s_AbilityMap[abilityID].IdleTime >= 0) ? AbilityStaticData.s_AbilityMap[abilityID].IdleTime : 0;
 
-		var tempName = AbilityStaticData.s_AbilityMap[abilityID].Name;
 		enemy_status = new EnemyStatus(abilityID,
-			tempName,
+			AbilityStaticData.s_AbilityMap[abilityID].Name,
 			EnemyType.Trap, new BasicAbility(),
 			new AbilityStatus(AbilityStaticData.s_AbilityMap[abilityID].HP,
 				AbilityStaticData.s_AbilityMap[abilityID].PhysicalAttack,
 				AbilityStaticData.s_AbilityMap[abilityID].PhysicalDefend,
 				AbilityStaticData.s_AbilityMap[abilityID].MagicAttack,
 				AbilityStaticData.s_AbilityMap[abilityID].MagicDefend,
-				tempIdle,
+				idleTime,
 				AbilityStaticData.s_AbilityMap[abilityID].HitRate,
 				AbilityStaticData.s_AbilityMap[abilityID].DuckRate,
 				AbilityStaticData.s_AbilityMap[abilityID].CriticalRate,
