@@ -663,8 +663,7 @@ public class EnemyControl : IMyGameObject
         // Static objects show no damage numbers.
         if (!m_AISys.IsStaticObj)
         {
-            DamageData ddData = new DamageData(damage, false);
-            m_DamageList.Add(ddData);
+            m_DamageList.Add(new DamageData(damage, false));
         }
         if (m_flesh != null)
         {
@@ -682,8 +681,7 @@ public class EnemyControl : IMyGameObject
             m_AISys.OnHitButDodge();
             return;
         }
-        bool isBuffSetted =false;  
-        isBuffSetted = OnSetBuff(skill);
+        bool isBuffSetted = OnSetBuff(skill);
         if (skill.m_ValidEvent != null)
         {
             skill.m_ValidEvent(this,isBuffSetted);
