@@ -175,7 +175,7 @@ public class EnemyControl : IMyGameObject
     /// <param name="abilityID"></param>
     public void OnInitstatus(int abilityID, MonsterSetting setting)
     {
-        string name = AbilityStaticData.s_AbilityMap[abilityID].Name;
+        string enemyName = AbilityStaticData.s_AbilityMap[abilityID].Name;
         int normalAtkID = AbilityStaticData.s_AbilityMap[abilityID].NormalAttack;
         float NormalAtkDis;
         // An attack ID of zero means no normal attack, giving a reach of zero and no NormalAttack
@@ -234,7 +234,7 @@ public class EnemyControl : IMyGameObject
         }
         // Attack range is the model radius plus the scaled normal-attack reach; e.g. radius 1,
         // reach 2 and BasicAtkRange 1.5 give 4.
-        enemy_status = new EnemyStatus(abilityID, name, type, new BasicAbility(),
+        enemy_status = new EnemyStatus(abilityID, enemyName, type, new BasicAbility(),
             new AbilityStatus(AbilityStaticData.s_AbilityMap[abilityID].HP,
             AbilityStaticData.s_AbilityMap[abilityID].PhysicalAttack,
             AbilityStaticData.s_AbilityMap[abilityID].PhysicalDefend,
@@ -267,9 +267,9 @@ public class EnemyControl : IMyGameObject
     private SliderBarUI OnAddHpBarObj(Transform parent)
     {
         GameObject hpbarObj = MyGameTools.GetAsset("EnemyInfo", "Prefab", false);
-        EnemyInfoUI obj = MyGameTools.AddChild(hpbarObj, parent, true).GetComponent<EnemyInfoUI>();
-        obj.Init(this, PlayerSaveData.s_PlayerData.IsShowEnemyInfo);
-        return obj.uibarEnemyHp;
+        EnemyInfoUI infoUI = MyGameTools.AddChild(hpbarObj, parent, true).GetComponent<EnemyInfoUI>();
+        infoUI.Init(this, PlayerSaveData.s_PlayerData.IsShowEnemyInfo);
+        return infoUI.uibarEnemyHp;
     }
 
     public void OnInitAI(MonsterSetting ms)
@@ -334,13 +334,13 @@ public class EnemyControl : IMyGameObject
         // Drops are rolled once per reset, not at death, so the outcome is fixed while the monster
         // lives.
         List<MyGameItem> reward_item = new List<MyGameItem>();
-        string reward = AbilityStaticData.s_AbilityMap[enemy_status.enemy_id].Item;
+        string rewardItemText = AbilityStaticData.s_AbilityMap[enemy_status.enemy_id].Item;
         string rewardChance = AbilityStaticData.s_AbilityMap[enemy_status.enemy_id].Chance;
-        if (!string.IsNullOrEmpty(reward) && !string.IsNullOrEmpty(rewardChance))
+        if (!string.IsNullOrEmpty(rewardItemText) && !string.IsNullOrEmpty(rewardChance))
         {
             // Item and chance lists are parallel, '#'-separated; each item entry is "id:count",
             // and the chance at the same index is added to that item's base drop chance.
-            string[] itemSP = reward.Split('#');
+            string[] itemSP = rewardItemText.Split('#');
             string[] chanceSP = rewardChance.Split('#');
 
             for (int idx = 0; idx < itemSP.Length; idx++)
@@ -760,8 +760,8 @@ public class EnemyControl : IMyGameObject
             // The stun effect is made once under the head marker and then just shown or hidden.
             if(DizzyParticle==null)
             { 
-                var obj = MyGameTools.GetAsset("Dizzy", "Particle", true);
-                DizzyParticle = MyGameTools.AddChild(obj, headInfoPos, false);
+                var prefab = MyGameTools.GetAsset("Dizzy", "Particle", true);
+                DizzyParticle = MyGameTools.AddChild(prefab, headInfoPos, false);
             }
             DizzyParticle.SetActive(true);
             DizzyParticle.transform.position = headInfoPos.position;
@@ -794,13 +794,13 @@ public class EnemyControl : IMyGameObject
     /// 特殊攻擊設定動畫速度
     /// </summary>
     /// <param name="AnimSpeed"></param>
-    /// <param name="Time"></param>
-    public void OnSetAnimSpeedTimer(float AnimSpeed, float Time)
+    /// <param name="duration"></param>
+    public void OnSetAnimSpeedTimer(float AnimSpeed, float duration)
     {
         if (!m_AISys.IsStaticObj)
         {
             m_MecAnimator.OnSetAnimSpeed(AnimSpeed);
-            StartCoroutine(MyGameTools.IDelay(Time, () =>
+            StartCoroutine(MyGameTools.IDelay(duration, () =>
             {
                 // After the timed speed the buff speed is worked out again, so buffs changed in
                 // between are respected.
