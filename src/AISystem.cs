@@ -153,7 +153,7 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 號碼記數
     /// </summary>
-    private int iRandMoveIndex = 0;
+    private int iGaurdPosIndex = 0;
     /// <summary>
     /// 警戒
     /// </summary>
@@ -1328,10 +1328,10 @@ public class AISystem : MonoBehaviour
         if (m_gaurdPosArr.Length > 0)
         {
             // Patrol points are visited in order and wrap back to the first.
-            moveTarget = m_gaurdPosArr[iRandMoveIndex++];
-            if (iRandMoveIndex >= m_gaurdPosArr.Length)
+            moveTarget = m_gaurdPosArr[iGaurdPosIndex++];
+            if (iGaurdPosIndex >= m_gaurdPosArr.Length)
             {
-                iRandMoveIndex = 0;
+                iGaurdPosIndex = 0;
             }
             SetTarget(moveTarget);
         }
@@ -1343,19 +1343,19 @@ public class AISystem : MonoBehaviour
     {
         if (m_gaurdPosArr.Length > 0)
         {
-            int index = ++iRandMoveIndex;
+            int index = ++iGaurdPosIndex;
             if (index >= m_gaurdPosArr.Length)
             {
-                iRandMoveIndex = index = 0;
+                iGaurdPosIndex = index = 0;
             }
-            int nextIndex = iRandMoveIndex + 1;
+            int nextIndex = iGaurdPosIndex + 1;
             if (nextIndex >= m_gaurdPosArr.Length)
             {
                 nextIndex = 0;
             }
             Transform tfIndex = m_gaurdPosArr[index];
             Transform tfNextIndex = m_gaurdPosArr[nextIndex];
-            iRandMoveIndex = index;
+            iGaurdPosIndex = index;
             // With a watched character present, the runner picks whichever of the next two points
             // lies at the larger angle from that character, to run away from it.
             if (m_WarnObject != null)
@@ -1364,11 +1364,11 @@ public class AISystem : MonoBehaviour
                 float angleNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
                 if (angle < angleNext)
                 {
-                    iRandMoveIndex = nextIndex;
+                    iGaurdPosIndex = nextIndex;
                 }
             }
 
-            moveTarget = m_gaurdPosArr[iRandMoveIndex];
+            moveTarget = m_gaurdPosArr[iGaurdPosIndex];
             SetTarget(moveTarget);
         }
 
