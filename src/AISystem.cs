@@ -282,9 +282,9 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 當仇恨檢查後譯設定另一個攻擊對象，導致仇恨超出判定值將清除攻擊目標
     /// </summary>
-    public void OnSetGaurdTarget(EnemyControl[] array)
+    public void OnSetGaurdTarget(EnemyControl[] targets)
     {
-        m_gaurdTargets = array;
+        m_gaurdTargets = targets;
     }
     /// <summary>
     /// AI是否是攻擊狀態
@@ -1678,18 +1678,18 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 面向某物體
     /// </summary>
-    /// <param name="obj"></param>
-    private void FacingObj(GameObject obj, float speed)
+    /// <param name="target"></param>
+    private void FacingObj(GameObject target, float speed)
     {
 
-        if (obj == null)
+        if (target == null)
         {
             return;
         }
 
 
 
-        Vector3 targetDir = obj.transform.position - this.transform.position;
+        Vector3 targetDir = target.transform.position - this.transform.position;
         targetDir.y = 0;
         Vector3 forward = this.transform.forward;
         forward.y = 0;
