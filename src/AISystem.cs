@@ -153,7 +153,7 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 號碼記數
     /// </summary>
-    private int iRandMoveIndex = 0;
+    private int iGaurdPosIndex = 0;
     /// <summary>
     /// 警戒
     /// </summary>
@@ -248,7 +248,7 @@ public class AISystem : MonoBehaviour
             {
                 if (moveTarget != null)
                 {
-                    if (moveTarget.transform.position == m_vOriginPos)
+                    if (moveTarget.position == m_vOriginPos)
                     {
                         return;
                     }
@@ -273,7 +273,7 @@ public class AISystem : MonoBehaviour
                 // The spawned MovePosition marker is placed under the scene manager, not under
                 // this enemy. RemoveMoveTarget destroys it only if its tag is "Position".
                 moveTarget = MyGameTools.AddChild(MyGameTools.GetAsset("MovePosition"), MyGameEventManager.s_MyGameEventManager.m_SceneManagerControl.transform, m_vOriginPos).transform;
-                SetTarget(moveTarget.transform);
+                SetTarget(moveTarget);
             }
 
         }
@@ -282,9 +282,9 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 當仇恨檢查後譯設定另一個攻擊對象，導致仇恨超出判定值將清除攻擊目標
     /// </summary>
-    public void OnSetGaurdTarget(EnemyControl[] array)
+    public void OnSetGaurdTarget(EnemyControl[] targets)
     {
-        m_gaurdTargets = array;
+        m_gaurdTargets = targets;
     }
     /// <summary>
     /// AI是否是攻擊狀態
@@ -329,7 +329,7 @@ public class AISystem : MonoBehaviour
         {
             // While returning to its origin, the enemy ignores anyone in its warning range until
             // it arrives.
-            if (moveTarget.transform.position == m_vOriginPos)
+            if (moveTarget.position == m_vOriginPos)
             {
                 return;
             }
@@ -1328,10 +1328,10 @@ public class AISystem : MonoBehaviour
         if (m_gaurdPosArr.Length > 0)
         {
             // Patrol points are visited in order and wrap back to the first.
-            moveTarget = m_gaurdPosArr[iRandMoveIndex++];
-            if (iRandMoveIndex >= m_gaurdPosArr.Length)
+            moveTarget = m_gaurdPosArr[iGaurdPosIndex++];
+            if (iGaurdPosIndex >= m_gaurdPosArr.Length)
             {
-                iRandMoveIndex = 0;
+                iGaurdPosIndex = 0;
             }
             SetTarget(moveTarget);
         }
@@ -1343,19 +1343,19 @@ public class AISystem : MonoBehaviour
     {
         if (m_gaurdPosArr.Length > 0)
         {
-            int index = ++iRandMoveIndex;
+            int index = ++iGaurdPosIndex;
             if (index >= m_gaurdPosArr.Length)
             {
-                iRandMoveIndex = index = 0;
+                iGaurdPosIndex = index = 0;
             }
-            int nextIndex = iRandMoveIndex + 1;
+            int nextIndex = iGaurdPosIndex + 1;
             if (nextIndex >= m_gaurdPosArr.Length)
             {
                 nextIndex = 0;
             }
             Transform tfIndex = m_gaurdPosArr[index];
             Transform tfNextIndex = m_gaurdPosArr[nextIndex];
-            iRandMoveIndex = index;
+            iGaurdPosIndex = index;
             // With a watched character present, the runner picks whichever of the next two points
             // lies at the larger angle from that character, to run away from it.
             if (m_WarnObject != null)
@@ -1364,11 +1364,11 @@ public class AISystem : MonoBehaviour
                 float angleNext = UnityEngine.Vector3.Angle(tfNextIndex.position - this.transform.position, m_WarnObject.transform.position - this.transform.position);
                 if (angle < angleNext)
                 {
-                    iRandMoveIndex = nextIndex;
+                    iGaurdPosIndex = nextIndex;
                 }
             }
 
-            moveTarget = m_gaurdPosArr[iRandMoveIndex];
+            moveTarget = m_gaurdPosArr[iGaurdPosIndex];
             SetTarget(moveTarget);
         }
 
@@ -1678,18 +1678,18 @@ public class AISystem : MonoBehaviour
     /// <summary>
     /// 面向某物體
     /// </summary>
-    /// <param name="obj"></param>
-    private void FacingObj(GameObject obj, float speed)
+    /// <param name="target"></param>
+    private void FacingObj(GameObject target, float speed)
     {
 
-        if (obj == null)
+        if (target == null)
         {
             return;
         }
 
 
 
-        Vector3 targetDir = obj.transform.position - this.transform.position;
+        Vector3 targetDir = target.transform.position - this.transform.position;
         targetDir.y = 0;
         Vector3 forward = this.transform.forward;
         forward.y = 0;
@@ -1780,9 +1780,9 @@ public class AISystem : MonoBehaviour
         Transform tf = MyPoolGameObjectManage.s_MyPoolGameObjectManage.OnCreateGameObject(MyPoolGameObjectManage.FX2024, null);
         if (tf != null)
         {
-            tf.transform.position = this.transform.position;
-            tf.transform.localScale = Vector3.one;
-            tf.transform.rotation = Quaternion.identity;
+            tf.position = this.transform.position;
+            tf.localScale = Vector3.one;
+            tf.rotation = Quaternion.identity;
         }
         // The dodge hides the enemy and then reappears after 0.3 seconds at the sprint point. The
         // coroutine runs on the scene manager because coroutines started on an inactive object
@@ -1795,7 +1795,7 @@ public class AISystem : MonoBehaviour
             this.gameObject.SetActive(true);
             // Here moveTarget is read 0.3 seconds later, after any arrival check may have cleared
             // or destroyed it.
-            this.transform.position = moveTarget.transform.position;
+            this.transform.position = moveTarget.position;
         }));
         if (m_WarnObject != null)
         {
