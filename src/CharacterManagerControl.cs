@@ -610,8 +610,7 @@ public class CharacterManagerControl : MonoBehaviour
         // damage stays on while any time is left.
         ch_spTime += value * 1f;
 
-        bool isSpExtraDmg = ch_spTime > 0 ? true : false;
-        player.CharacterStatus.fightAbi.isSpExtraDmg = isSpExtraDmg;
+        player.CharacterStatus.fightAbi.isSpExtraDmg = ch_spTime > 0;
     }
 
     /// <summary>

@@ -222,8 +222,7 @@ public class MainUIControl : MonoBehaviour
 
             // The "from" vector is straight down, so no key held gives a zero target vector; the
             // arrow is hidden in that case. W+D gives target (1,1,0), a 135 degree turn from down.
-            Quaternion _QuaternionResult = Quaternion.FromToRotation(new Vector3(0, -1, 0), new Vector3(left + right, up + down	, 0));
-            m_JoyStickScript.GetImgDirection.transform.rotation = _QuaternionResult;
+            m_JoyStickScript.GetImgDirection.transform.rotation = Quaternion.FromToRotation(new Vector3(0, -1, 0), new Vector3(left + right, up + down	, 0));
 
             bool isShowDirectionUI = left != 0 || right != 0 || up != 0 || down != 0;
             m_JoyStickScript.GetImgDirection.gameObject.SetActive(isShowDirectionUI);

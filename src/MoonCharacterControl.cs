@@ -218,9 +218,8 @@ public class MoonCharacterControl : CharacterControl
     public override void EnableWalkable()
     {
         m_aiMove.agent.Resume();
-        Rigidbody r = GetComponent<Rigidbody>();
         // Turns physics back to kinematic after a pause, for example one caused by a knockback.
-        r.isKinematic = true;
+        GetComponent<Rigidbody>().isKinematic = true;
     }
     #endregion
 

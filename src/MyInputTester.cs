@@ -110,7 +110,7 @@ public class MyInputTester : MonoBehaviour {
         if (index >= inputDisplayList.Length)
             return index;
 
-        inputDisplayList[index].text = name.ToString() + ": " + value.ToString();
+        inputDisplayList[index].text = name + ": " + value.ToString();
         return ++index;
     }
 
@@ -119,7 +119,7 @@ public class MyInputTester : MonoBehaviour {
         if (index >= inputDisplayList.Length)
             return index;
 
-        inputDisplayList[index].text = name.ToString() + ": " + value.ToString();
+        inputDisplayList[index].text = name + ": " + value.ToString();
         return ++index;
     }
 

@@ -372,8 +372,7 @@ public class SelectSkillUI : MonoBehaviour {
                     else if (i == 3)
                     {
                         Vector2 tempPos;
-                        Vector2 tempAnchoredPosition = m_SkillBtnRT[i].anchoredPosition;
-                        tempPos = new Vector2(tempAnchoredPosition.x, m_UIPos[i + 1].y);
+                        tempPos = new Vector2(m_SkillBtnRT[i].anchoredPosition.x, m_UIPos[i + 1].y);
 
                         LeanTween.move(m_SkillBtnRT[i], tempPos, Up_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear);
                         // Only this tween calls SkillAdvance; it ends together with the others at

@@ -70,7 +70,7 @@ public class ShiyaAnimControl : GameChracterAnim
             {
                 // After 85% of the clip the step shrinks to (1 − 0.75t). For example, at t 1.0 it
                 // is a quarter of its size. Frames between 0.7 and 0.85 do not move.
-                jump_dir = jump_dir - jump_dir * SkillLayer.normalizedTime * 0.75f; ;
+                jump_dir = jump_dir - jump_dir * SkillLayer.normalizedTime * 0.75f;
                 m_SkillMoveRay.direction = jump_dir;
                 m_SkillMoveRay.origin = this.transform.position + (Vector3.up * m_Character.fModelHigh / 2);
                 if (!Physics.SphereCast(m_SkillMoveRay, m_Character.fModelRadius, m_Character.fModelRadius + 0.25f, LayerMask.GetMask("Wall")))
