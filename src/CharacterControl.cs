@@ -583,18 +583,18 @@ public class CharacterControl : IGameCharacter
             // 其餘技能HP，因為沒有回復跟減少的可能時，直接調用此function
 
             // 取得技能受打時的種類
-            float _value = SkillStaticData.s_SkillMap[skill.SkillID].HurtAnimation;
+            float _hurtChance = SkillStaticData.s_SkillMap[skill.SkillID].HurtAnimation;
             bool _ishit = false; // true為Huge, false為Normal
 
             // 觸發受打動畫
-            if (Random.Range(0f, 100f) <= _value)
+            if (Random.Range(0f, 100f) <= _hurtChance)
             {
                 _ishit = true;
                 m_HurtAnimValue = 0;
             }
             else
             {
-                m_HurtAnimValue += _value;
+                m_HurtAnimValue += _hurtChance;
 
                 // 判斷累積破進度要顯示的動畫種類
                 if (m_HurtAnimValue >= GameManagerControl.HurtAnimValueLimit)

@@ -474,9 +474,9 @@ public class CharacterManagerControl : MonoBehaviour
         this.isWaitToFillEnergy = true;
 
         MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.CallServerUseItem(
-            EnergyItemID, 1, (bool b) =>
+            EnergyItemID, 1, (bool isSuccess) =>
             {
-                if (b)
+                if (isSuccess)
                 {
                     OnAddSpEnergy((int)GameItemStaticDate.s_GameItemMap[EnergyItemID].ChangeValue);
                     OnEnergyItemDisplay();
@@ -702,9 +702,9 @@ public class CharacterManagerControl : MonoBehaviour
         this.isWaitToFillAnger = true;
 
         MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.CallServerUseItem(
-            AngerItemID, 1, (bool b) =>
+            AngerItemID, 1, (bool isSuccess) =>
             {
-                if (b)
+                if (isSuccess)
                 {
                     OnAddAnger((int)GameItemStaticDate.s_GameItemMap[AngerItemID].ChangeValue);
                     OnAngerItemDisplay();
@@ -786,17 +786,17 @@ public class CharacterManagerControl : MonoBehaviour
     /// </summary>
     void OnChangeFightListAggro()
     {
-        foreach (EnemyControl ele in m_FightList)
+        foreach (EnemyControl enemy in m_FightList)
         {
-            if (ele != null && ele.IsAlive)
+            if (enemy != null && enemy.IsAlive)
             {
-                if (ele.GetAISys.GetAttackObject == Saltoo)
+                if (enemy.GetAISys.GetAttackObject == Saltoo)
                 {
-                    ele.GetAISys.OnSetAggroAttackObj(Shiya);
+                    enemy.GetAISys.OnSetAggroAttackObj(Shiya);
                 }
-                else if (ele.GetAISys.GetAttackObject == Shiya)
+                else if (enemy.GetAISys.GetAttackObject == Shiya)
                 {
-                    ele.GetAISys.OnSetAggroAttackObj(Saltoo);
+                    enemy.GetAISys.OnSetAggroAttackObj(Saltoo);
                 }
             }
         }
@@ -994,11 +994,11 @@ public class CharacterManagerControl : MonoBehaviour
         if (Moon != null)
             Moon.OnSetFollowTarget(nowCharacter.m_trFollowPos);
 
-        foreach (EnemyControl ele in m_FightList)
+        foreach (EnemyControl enemy in m_FightList)
         {
-            if (ele != null && ele.IsAlive)
+            if (enemy != null && enemy.IsAlive)
             {
-                ele.GetAISys.OnSetAggroAttackObj(this.Saltoo);
+                enemy.GetAISys.OnSetAggroAttackObj(this.Saltoo);
             }
         }
 

@@ -273,9 +273,9 @@ public class GameChracterAnim : MonoBehaviour
     public void FacingAnObj(GameObject obj)
     {
         if (obj == null) return;
-        Vector3 tmp_Pos = obj.transform.position - this.transform.position;
-        tmp_Pos.y = 0;
-        this.Turning(tmp_Pos.normalized * this.speed * Time.deltaTime);
+        Vector3 direction = obj.transform.position - this.transform.position;
+        direction.y = 0;
+        this.Turning(direction.normalized * this.speed * Time.deltaTime);
     }
 
     /// <summary>
@@ -470,17 +470,17 @@ public class GameChracterAnim : MonoBehaviour
     /// <summary>
     /// 動畫速度設定
     /// </summary>
-    /// <param name="AnimSpeed"></param>
-    /// <param name="Time"></param>
-    public void OnSetAnimSpeedTimer(float AnimSpeed, float Time)
+    /// <param name="animSpeed"></param>
+    /// <param name="duration"></param>
+    public void OnSetAnimSpeedTimer(float animSpeed, float duration)
     {
         this.IsBreakPoint = true;
-        anim.speed = AnimSpeed;
+        anim.speed = animSpeed;
         if (m_AnimSpeedTimer != null)
         {
             StopCoroutine(m_AnimSpeedTimer);
         }
-        m_AnimSpeedTimer = StartCoroutine(MyGameTools.IDelay(Time, () => 
+        m_AnimSpeedTimer = StartCoroutine(MyGameTools.IDelay(duration, () => 
         {
             this.IsBreakPoint = false;
         }));
@@ -543,9 +543,9 @@ public class GameChracterAnim : MonoBehaviour
                 // 10 units, the character turns toward it.
                 if (NavMesh.SamplePosition(this.transform.position, out navHit, 10, 1 << 1))
                 {
-                    Vector3 pos = navHit.position - this.transform.position;
-                    pos.y = 0;
-                    transform.rotation = Quaternion.LookRotation(pos);
+                    Vector3 direction = navHit.position - this.transform.position;
+                    direction.y = 0;
+                    transform.rotation = Quaternion.LookRotation(direction);
                 }
                 this.animDieFall();
             }

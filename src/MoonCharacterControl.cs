@@ -346,25 +346,25 @@ public class MoonCharacterControl : CharacterControl
     {
         if (isLeaveTeam)
             return;
-        IGameCharacter[] ch = new IGameCharacter[3]
+        IGameCharacter[] teammates = new IGameCharacter[3]
         {
             m_CharacterManager.Saltoo,
             m_CharacterManager.Shiya,
             m_CharacterManager.Moon
         };
-        foreach (var item in ch)
+        foreach (var teammate in teammates)
         {
-            if (item == null)
+            if (teammate == null)
                 continue;
-            if (item == this)
+            if (teammate == this)
                 continue;
             // Switches only to a teammate target that differs from the current one and carries
             // more aggro. The first match wins, in the order Saltoo, Shiya, Moon.
-            if (item.GetAttackObject != null && item.GetAttackObject != m_AttackObject &&
-                item.GetAggro > aggro)
+            if (teammate.GetAttackObject != null && teammate.GetAttackObject != m_AttackObject &&
+                teammate.GetAggro > aggro)
             {
 
-                OnSetAggroAttackObj(item.GetAttackObject);
+                OnSetAggroAttackObj(teammate.GetAttackObject);
                 return;
             }
         }
