@@ -191,38 +191,38 @@ public class SelectSkillUI : MonoBehaviour {
             ca4 = m_SkillBtnRT[3].gameObject.GetComponent<CanvasGroup>();
         if (m_SkillBtnRT.Count > 4)
             ca5 = m_SkillBtnRT[4].gameObject.GetComponent<CanvasGroup>();
-        LeanTween.value(m_SkillBtnRT[0].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(m_SkillBtnRT[0].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca1.alpha = obj;
+            ca1.alpha = alpha;
         });
-        LeanTween.value(m_SkillBtnRT[1].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(m_SkillBtnRT[1].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca2.alpha = obj;
+            ca2.alpha = alpha;
         }).setDelay(0.1f);
-        LeanTween.value(m_SkillBtnRT[2].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(m_SkillBtnRT[2].gameObject, 1f, 0f, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca3.alpha = obj;
+            ca3.alpha = alpha;
         }).setDelay(0.2f);
         if (ca4 != null)
             ca4.alpha = 0;
         if (ca5 != null)
             ca5.alpha = 0;
-        RectTransform rt = MainUI.m_AttackBtn.GetComponent<RectTransform>();
+        RectTransform attackBtnRT = MainUI.m_AttackBtn.GetComponent<RectTransform>();
         if (m_SkillBtnRT.Count > 3)
         {
-            m_SkillBtnRT[3].anchoredPosition = rt.anchoredPosition;
+            m_SkillBtnRT[3].anchoredPosition = attackBtnRT.anchoredPosition;
         }
         if (m_SkillBtnRT.Count > 4)
         {
-            m_SkillBtnRT[4].anchoredPosition = rt.anchoredPosition;
+            m_SkillBtnRT[4].anchoredPosition = attackBtnRT.anchoredPosition;
         }
 
 
-        LeanTween.move(m_SkillBtnRT[0], rt.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce();
-        LeanTween.move(m_SkillBtnRT[1], rt.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce().setDelay(0.15f);
+        LeanTween.move(m_SkillBtnRT[0], attackBtnRT.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce();
+        LeanTween.move(m_SkillBtnRT[1], attackBtnRT.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce().setDelay(0.15f);
         // The last tween ends at 0.25 + 0.4 = 0.65 s, after the others, so its completion is where
         // the list is rebuilt for the new character.
-        LeanTween.move(m_SkillBtnRT[2], rt.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce().setDelay(0.25f).setOnComplete(() =>
+        LeanTween.move(m_SkillBtnRT[2], attackBtnRT.anchoredPosition, moveTime).setEase(LeanTweenType.easeInQuart).setLoopOnce().setDelay(0.25f).setOnComplete(() =>
         {
             // Must clear before SetSkillBtnList, which appends all five buttons again.
             m_SkillBtnRT.Clear();
@@ -263,17 +263,17 @@ public class SelectSkillUI : MonoBehaviour {
         if (m_SkillBtnRT.Count > 4)
             ca5 = m_SkillBtnRT[4].gameObject.GetComponent<CanvasGroup>();
 
-        LeanTween.value(MainUI.m_SkillBtn1.gameObject, ca1.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(MainUI.m_SkillBtn1.gameObject, ca1.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca1.alpha = obj;
+            ca1.alpha = alpha;
         });
-        LeanTween.value(MainUI.m_SkillBtn2.gameObject, ca2.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(MainUI.m_SkillBtn2.gameObject, ca2.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca2.alpha = obj;
+            ca2.alpha = alpha;
         });
-        LeanTween.value(MainUI.m_SkillBtn3.gameObject, ca3.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float obj) =>
+        LeanTween.value(MainUI.m_SkillBtn3.gameObject, ca3.alpha, 1, alphaTime).setEase(LeanTweenType.linear).setLoopOnce().setOnUpdate((float alpha) =>
         {
-            ca3.alpha = obj;
+            ca3.alpha = alpha;
         });
         if (ca4 != null)
             ca4.alpha = 1;
@@ -371,10 +371,10 @@ public class SelectSkillUI : MonoBehaviour {
                     }
                     else if (i == 3)
                     {
-                        Vector2 tempPos;
-                        tempPos = new Vector2(m_SkillBtnRT[i].anchoredPosition.x, m_UIPos[i + 1].y);
+                        Vector2 cornerPos;
+                        cornerPos = new Vector2(m_SkillBtnRT[i].anchoredPosition.x, m_UIPos[i + 1].y);
 
-                        LeanTween.move(m_SkillBtnRT[i], tempPos, Up_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear);
+                        LeanTween.move(m_SkillBtnRT[i], cornerPos, Up_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear);
                         // Only this tween calls SkillAdvance; it ends together with the others at
                         // Up_moveTime.
                         LeanTween.move(m_SkillBtnRT[i], m_UIPos[i + 1], Up_moveTime / 2).setDelay(Up_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear).setOnComplete(SkillAdvance, isUp);
@@ -419,10 +419,10 @@ public class SelectSkillUI : MonoBehaviour {
                     }
                     else if (i == m_SkillBtnRT.Count - 1)
                     {
-                        Vector2 tempPos;
-                        tempPos = new Vector2(m_SkillBtnRT[i - 1].anchoredPosition.x, m_UIPos[i].y);
+                        Vector2 cornerPos;
+                        cornerPos = new Vector2(m_SkillBtnRT[i - 1].anchoredPosition.x, m_UIPos[i].y);
 
-                        LeanTween.move(m_SkillBtnRT[i], tempPos, Down_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear);
+                        LeanTween.move(m_SkillBtnRT[i], cornerPos, Down_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear);
                         LeanTween.move(m_SkillBtnRT[i], m_UIPos[i - 1], Down_moveTime / 2).setDelay(Down_moveTime / 2).setLoopOnce().setEase(LeanTweenType.linear).setOnComplete(SkillAdvance, isUp);
                     }
                     else
