@@ -737,8 +737,8 @@ public class GameManagerControl : MonoBehaviour {
         }
         // The item must exist in the static item map even for unknown ids, because its picture is
         // looked up before the dialog opens.
-        MsgControlUI.s_MsgControlUI.setImageMsg(GameItemStaticDate.s_GameItemMap[itemID].ItemPicture, contentText.ToString(), true, (bool obj) => {
-            if (obj) {
+        MsgControlUI.s_MsgControlUI.setImageMsg(GameItemStaticDate.s_GameItemMap[itemID].ItemPicture, contentText.ToString(), true, (bool buy) => {
+            if (buy) {
                 MyInAppPurchaseManager.s_IAP.BuyStoreItem(itemID.ToString());
             } else {
                 // Declining the time purchase restarts the stage. Declining other items just
@@ -936,11 +936,11 @@ public class GameManagerControl : MonoBehaviour {
         } else if (isGhostChapter && m_StageManager.m_IsBossShown) {
             // The ghost state advances one step per death: Alive, then SaltooDeath0, 1, 2,
             // ShiyaDeath, then Other. Once a step would reach 5 or more it stays at Other.
-            var i = (int)m_NowGhostState + 1;
-            if (i >= 5) {
+            var nextState = (int)m_NowGhostState + 1;
+            if (nextState >= 5) {
                 m_NowGhostState = GhostState.Other;
             } else {
-                m_NowGhostState = (GhostState)i;
+                m_NowGhostState = (GhostState)nextState;
             }
             OnShowGhost(m_NowGhostState);
         } else {

@@ -363,10 +363,10 @@ public class Require
     public int ID;
     public int Progress;
     public int GoalProgress;
-    public Require(int id, int pro, int goal)
+    public Require(int id, int progress, int goal)
     {
         ID = id;
-        Progress = pro;
+        Progress = progress;
         GoalProgress = goal;
     }
 }

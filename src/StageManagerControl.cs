@@ -395,9 +395,9 @@ public class StageManagerControl : MonoBehaviour
         cover.gameObject.SetActive(true);
         cover.blocksRaycasts = true;
         LeanTween.value(gameObject, 0, 1, 0.5f).setLoopOnce().setEase(LeanTweenType.linear)
-                .setOnUpdate((float obj) =>
+                .setOnUpdate((float alpha) =>
                 {
-                    cover.alpha = obj;
+                    cover.alpha = alpha;
                 });
         // The wait is 0.7 s while the tween runs 0.5 s, so callers resume only after the cover is
         // fully opaque; shortening the wait below 0.5 s would move the player and cameras while
@@ -413,9 +413,9 @@ public class StageManagerControl : MonoBehaviour
         callback();
         CanvasGroup cover = m_GameManager.m_SceneManager.m_CanvasBlackUI;
         LeanTween.value(gameObject, 1, 0, 0.5f).setLoopOnce().setEase(LeanTweenType.linear)
-                .setOnUpdate((float obj) =>
+                .setOnUpdate((float alpha) =>
                 {
-                    cover.alpha = obj;
+                    cover.alpha = alpha;
                 })
                 .setOnComplete(() =>
                 {
