@@ -325,13 +325,12 @@ public class MyGameItemManager : MonoBehaviour
 
 	IEnumerator IGetWeapon(int character)
 	{
-		int id = (int)PlayerSaveData.s_PlayerData.NowChapterID;
+		int chapterID = (int)PlayerSaveData.s_PlayerData.NowChapterID;
 
 		yield return null;
-		MyGameEventManager ev = MyGameEventManager.s_MyGameEventManager;
 		// The prefab name is built from the current chapter and the character, so every pair needs
 		// its own prefab.
-		GameObject go = MyGameTools.AddChild(MyGameTools.GetAsset("GetWeapon_"+id+"_"+character, "Prefab"), ev.m_GameManagerControl.transform);
+		GameObject go = MyGameTools.AddChild(MyGameTools.GetAsset("GetWeapon_"+chapterID+"_"+character, "Prefab"), MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.transform);
 		Destroy(go, 7f);
 		MyPoolSoundManage.m_MyPoolSoundManage.OnPlayEffectSound(MyEffectSound.Audio100);
 
