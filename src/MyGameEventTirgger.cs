@@ -431,7 +431,7 @@ public class MyGameEventTirgger : MonoBehaviour
 
         // A Tips value of 0 hides the direction arrow; any other value is passed on by its enum
         // name.
-        if (this.m_MyGameEventParameter.Tips == 0)
+        if (this.m_MyGameEventParameter.Tips == DirectionTip.Disable)
         {
             MyGameEventManager.s_MyGameEventManager.m_GameManagerControl.m_MainUI.OnDisableDirection();
         }
