@@ -89,7 +89,7 @@ public class StageManagerControl : MonoBehaviour
         }
     }
 
-    public void OnAddTriggerDelay(GameObject tr)
+    public void OnAddTriggerDelay(GameObject trigger)
     {
         // Triggers are only deferred before the game starts; once started, the trigger is left as
         // it is.
@@ -99,12 +99,12 @@ public class StageManagerControl : MonoBehaviour
         }
 
         // Duplicates are ignored so each trigger is reactivated once in OnGameStart.
-        if (m_triggerList.Contains(tr))
+        if (m_triggerList.Contains(trigger))
         {
             return;
         }
-        m_triggerList.Add(tr);
-        tr.SetActive(false);
+        m_triggerList.Add(trigger);
+        trigger.SetActive(false);
     }
 
     /// <summary>
@@ -116,9 +116,9 @@ public class StageManagerControl : MonoBehaviour
         {
             MyPoolSoundManage.m_MyPoolSoundManage.OnPlayBMGSound(MyBGM.Music_011, false);
         }
-        foreach (var tr in m_triggerList)
+        foreach (var trigger in m_triggerList)
         {
-            tr.SetActive(true);
+            trigger.SetActive(true);
         }
     }
 
