@@ -25,10 +25,10 @@ public class MyDataTable {
 			// Columns are matched to public fields by exact header name. Unmatched columns are
 			// ignored, and fields with no column keep their defaults.
 			for( int cindex = 0; cindex < csvTable[index].Length; cindex++){
-				System.Reflection.FieldInfo f = structType.GetField( csvTable[0][cindex] );
-				if (null != f) 
+				System.Reflection.FieldInfo field = structType.GetField( csvTable[0][cindex] );
+				if (null != field) 
 				{
-					if( f.FieldType == typeof( int ) )
+					if( field.FieldType == typeof( int ) )
 					{
 						int outdata = 0;
 						// An empty cell becomes 0. A non-numeric cell throws; numbers read the same
@@ -37,20 +37,20 @@ public class MyDataTable {
 						{
 							outdata = System.Convert.ToInt32( csvTable[index][cindex], System.Globalization.CultureInfo.InvariantCulture );
 						}
-						f.SetValue(dataInstance, outdata );
-					}else if( f.FieldType == typeof( float ) )
+						field.SetValue(dataInstance, outdata );
+					}else if( field.FieldType == typeof( float ) )
 					{
 						float outdata = 0f;
 						if( !string.IsNullOrEmpty( csvTable[index][cindex] ) )                                                      
 						{
 							outdata = System.Convert.ToSingle( csvTable[index][cindex], System.Globalization.CultureInfo.InvariantCulture );
 						}
-						f.SetValue(dataInstance, outdata );
+						field.SetValue(dataInstance, outdata );
 					}else
 					{
 						// Any other field type gets the raw string, so a non-string field here
 						// would make SetValue throw.
-						f.SetValue(dataInstance, csvTable[index][cindex] );
+						field.SetValue(dataInstance, csvTable[index][cindex] );
 					}
 					
 				}

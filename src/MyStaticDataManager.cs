@@ -22,17 +22,17 @@ public class MyStaticDataManager : MonoBehaviour
 	/// missing asset returns empty, and callers then skip that table.
 	/// </summary>
 	private string OnLoadResources( string InName) {
-		TextAsset ta;
+		TextAsset textAsset;
 		if(PlayerSaveData.s_PlayerData.IsDownload)
 		{
-			ta = m_bundle.LoadAsset(InName) as TextAsset;
+			textAsset = m_bundle.LoadAsset(InName) as TextAsset;
 		}
 		else
 		{
-			ta = Resources.Load( "AssetBundle/txt/" + InName ) as TextAsset;
+			textAsset = Resources.Load( "AssetBundle/txt/" + InName ) as TextAsset;
 		}
-		if( ta != null ){
-			return ta.text;
+		if( textAsset != null ){
+			return textAsset.text;
 		}else{
 			return string.Empty;
 		}

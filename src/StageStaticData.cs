@@ -77,11 +77,11 @@ public class StageStaticData
                     {
                         string[] pair = item.Split(new Char[]{':'});
                         int itemID = Int32.Parse(pair[0]);      
-                        int itemValue = Int32.Parse(pair[1]);    
+                        int itemNumber = Int32.Parse(pair[1]);    
                         
                         if (GameItemStaticDate.s_GameItemMap.ContainsKey(itemID))
                         {
-                            m_DefaultItemList.Add(new MyGameItem(itemID, itemValue));
+                            m_DefaultItemList.Add(new MyGameItem(itemID, itemNumber));
                         }
                     }
                 }
