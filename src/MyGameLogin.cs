@@ -417,8 +417,6 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
     }
     void OnBindFBAccount()
     {
-        JSONObject logJSON = new JSONObject();
-        logJSON.AddField("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
         MyAPIManager.s_MyAPIManager.Call(false, "save_fb_user_id",(JSONObject obj)=>{
             if(obj.HasField("error"))
             {
@@ -477,8 +475,6 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
     }
 
     void OnGetAcoountByFB(Action<bool> callback){
-        JSONObject logJSON = new JSONObject();
-        logJSON.AddField("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
         MyAPIManager.s_MyAPIManager.Call(false, "get_user_account_password",(JSONObject obj)=>{
                 if(obj == null)
                 {

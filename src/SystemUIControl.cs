@@ -367,8 +367,6 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 
 	void OnBindFBAccount() {
 		//綁定FB流程
-		JSONObject data = new JSONObject ();
-		data.AddField ("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
 		MyAPIManager.s_MyAPIManager.Call (true, "save_fb_user_id", obj=>{
 			// ERROR_0011 asks whether to unbind or to log out, then returns so neither the success
 			// nor the failure branch runs.
@@ -400,8 +398,6 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 
 	void OnUnbindFB() {
 		//解除關連
-		JSONObject data = new JSONObject ();
-		data.AddField ("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
 		MyAPIManager.s_MyAPIManager.Call (true, "Unbind_fb_user_id", obj=>{
 			if(obj.HasField("error") && obj.GetField("error").str == "ERROR_0013")
 			{
