@@ -9,7 +9,7 @@ public class MyAPIManager : MonoBehaviour {
 
     public static MyAPIManager s_MyAPIManager;
 
-    GameObject LoadingPrefab;
+    GameObject m_CanvasNatLoadingUI;
 
     private string m_apiURL = string.Empty;
     private string m_downloadURL = string.Empty;
@@ -224,19 +224,19 @@ public class MyAPIManager : MonoBehaviour {
 
     void ShowLoading()
     {
-        if (LoadingPrefab == null)
+        if (m_CanvasNatLoadingUI == null)
         {
-            LoadingPrefab = Instantiate(MyGameTools.GetAsset("CanvasNatLoadingUI","Prefab",false));
+            m_CanvasNatLoadingUI = Instantiate(MyGameTools.GetAsset("CanvasNatLoadingUI","Prefab",false));
         }
-        LoadingPrefab.SetActive(true);
+        m_CanvasNatLoadingUI.SetActive(true);
     }
     void CloseLoading()
     {
-        if (LoadingPrefab == null)
+        if (m_CanvasNatLoadingUI == null)
         {
             return;
         }
-        LoadingPrefab.SetActive(false);
+        m_CanvasNatLoadingUI.SetActive(false);
     }
 
     public void ShowNatErrorUI()

@@ -563,12 +563,12 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                     m_MyAPIManager.SetIDandAuthkey();
                     m_MyInAppPurchaseManager.Init();
                     OnSetUDID();
-                    foreach (JSONObject d in obj.GetField("user_item").list)
+                    foreach (JSONObject userItem in obj.GetField("user_item").list)
                     {
-                        int dataID = int.Parse(d.GetField("item_id").str);
+                        int dataID = int.Parse(userItem.GetField("item_id").str);
                         if (GameItemStaticDate.s_GameItemMap[dataID].ItemType == 6) 
                         {
-                            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.OnUpdateStoreItem(dataID, int.Parse(d.GetField("user_item_num").str));
+                            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.OnUpdateStoreItem(dataID, int.Parse(userItem.GetField("user_item_num").str));
                         }
                     }
 

@@ -399,16 +399,16 @@ public class SceneManagerControl : MonoBehaviour
         }
         MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.OnResetTask(questList);
         GameObject[] sections = GameObject.FindGameObjectsWithTag("Section");
-        foreach (GameObject Section in sections)
+        foreach (GameObject sectionObject in sections)
         {
-            SectionControl item = Section.GetComponent<SectionControl>();
+            SectionControl section = sectionObject.GetComponent<SectionControl>();
             // Only section 1 stays active after setup; the others wait for OpenSection.
-            if (item.m_number != 1)
+            if (section.m_number != 1)
             {
-                item.SetActive(false);
+                section.SetActive(false);
             }
 
-            m_listSection.Add(item);
+            m_listSection.Add(section);
         }
     }
 

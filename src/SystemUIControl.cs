@@ -284,9 +284,9 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 		PlayerSaveData.s_PlayerData.IsCompleteStoryI = false;
 		PlayerSaveData.s_PlayerData.IsEndingI = false;
 
-		int getKeyItemID = StageStaticData.s_StageMap[(int)GameAllStageChapter.Chapter4].KeyItemID;
-		if (GameItemStaticDate.s_GameItemMap.ContainsKey(getKeyItemID)) {
-			MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem (getKeyItemID, 1, false);
+		int keyItemID = StageStaticData.s_StageMap[(int)GameAllStageChapter.Chapter4].KeyItemID;
+		if (GameItemStaticDate.s_GameItemMap.ContainsKey(keyItemID)) {
+			MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.AddGameItem (keyItemID, 1, false);
 		}
 		OnBtnOpenMenu ();
         
@@ -298,36 +298,36 @@ public class SystemUIControl : MonoBehaviour, IFBSociety {
 	/// outside 1–6 complete no tasks but still run the rest.
 	/// </summary>
 	public void OnBtnQuickPass() {
-		List<int> list = new List<int>();
+		List<int> taskIDs = new List<int>();
 		int chapter = StageStaticData.s_StageMap[(int)PlayerSaveData.s_PlayerData.NowChapterID].Chapter;
 		if (!isJumped){
 		if (chapter == 1) {
-			list.AddRange (new int[8]{ 100001, 100002, 100003, 100020, 100021, 100022, 100026, 100027 });
+			taskIDs.AddRange (new int[8]{ 100001, 100002, 100003, 100020, 100021, 100022, 100026, 100027 });
 		}else if(chapter == 2){
 			// In chapter 2, switches the main character away from Saltoo before its tasks
 			// complete.
 			if (m_GameManager.m_CharacterManager.player.m_chTag == CharacterManagerControl.CharacterTag.Saltoo){
 				m_GameManager.m_CharacterManager.OnChangeMainCharacter(true);
 			}			
-			list.AddRange (new int[8]{ 100004, 100005, 100006, 100023, 100029, 100030, 100031,100032});			
+			taskIDs.AddRange (new int[8]{ 100004, 100005, 100006, 100023, 100029, 100030, 100031,100032});			
 		}else if(chapter == 3){
-			list.AddRange (new int[7]{ 100007, 100008, 100009,100010, 100034, 100035, 100036});			
+			taskIDs.AddRange (new int[7]{ 100007, 100008, 100009,100010, 100034, 100035, 100036});			
 		}else if(chapter == 4){
-			list.AddRange (new int[7]{ 100011, 100012, 100013, 100024, 100039, 100040, 100041 });			
+			taskIDs.AddRange (new int[7]{ 100011, 100012, 100013, 100024, 100039, 100040, 100041 });			
 			//補足死掉的次數
 			for(int i=0; i < m_GameManager.GameLifeLimit;i++){
 				m_GameManager.OnAddGameLife(true);
 			}
 		}else if(chapter == 5){
-			list.AddRange (new int[7]{ 100014, 100015, 100016, 100044, 100045, 100046, 100047 });			
+			taskIDs.AddRange (new int[7]{ 100014, 100015, 100016, 100044, 100045, 100046, 100047 });			
 		}else if(chapter == 6){
-			list.AddRange (new int[7]{ 100017, 100018, 100019, 100025, 100050, 100051, 100052 });
+			taskIDs.AddRange (new int[7]{ 100017, 100018, 100019, 100025, 100050, 100051, 100052 });
 		}
 
 		//直接送任務獎勵
 		m_GameManager.m_StageManager.TestAddKeyItem();
 
-		foreach(int task in list){
+		foreach(int task in taskIDs){
 			MyGameEventManager.s_MyGameEventManager.m_MyTaskManagerControl.CompleteTask(task, true);
 		}
 
