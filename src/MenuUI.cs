@@ -285,7 +285,7 @@ public class MenuUI : MonoBehaviour
     public void OnBtnOpenSettingButton(GameObject Next)
     {
         if (!PlayerSaveData.s_PlayerData.IsTestVersion) { return; }
-        Next.gameObject.SetActive(true);
+        Next.SetActive(true);
         TestButtonCount++;
 
         if (TestButtonCount > 4)
