@@ -417,8 +417,6 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
     }
     void OnBindFBAccount()
     {
-        JSONObject logJSON = new JSONObject();
-        logJSON.AddField("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
         MyAPIManager.s_MyAPIManager.Call(false, "save_fb_user_id",(JSONObject obj)=>{
             if(obj.HasField("error"))
             {
@@ -477,8 +475,6 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
     }
 
     void OnGetAcoountByFB(Action<bool> callback){
-        JSONObject logJSON = new JSONObject();
-        logJSON.AddField("fb_user_id", PlayerSaveData.s_PlayerData.FBUserID);
         MyAPIManager.s_MyAPIManager.Call(false, "get_user_account_password",(JSONObject obj)=>{
                 if(obj == null)
                 {
@@ -567,12 +563,12 @@ public class MyGameLogin : MonoBehaviour, IFBSociety
                     m_MyAPIManager.SetIDandAuthkey();
                     m_MyInAppPurchaseManager.Init();
                     OnSetUDID();
-                    foreach (JSONObject d in obj.GetField("user_item").list)
+                    foreach (JSONObject userItem in obj.GetField("user_item").list)
                     {
-                        int dataID = int.Parse(d.GetField("item_id").str);
+                        int dataID = int.Parse(userItem.GetField("item_id").str);
                         if (GameItemStaticDate.s_GameItemMap[dataID].ItemType == 6) 
                         {
-                            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.OnUpdateStoreItem(dataID, int.Parse(d.GetField("user_item_num").str));
+                            MyGameEventManager.s_MyGameEventManager.m_MyGameItemManager.OnUpdateStoreItem(dataID, int.Parse(userItem.GetField("user_item_num").str));
                         }
                     }
 
