@@ -816,7 +816,7 @@ public class MainUIControl : MonoBehaviour
         MyGameTools.ShowLog (( isSaltoo ? "saltoo" : "shiya" ) + ( toggleCount++ ));
     }
 
-    void OnStopScaleRole ()
+    void OnStopSacleRole ()
     {
         if (m_ScaleSaltoo != null)
             m_ScaleSaltoo.pause ();
